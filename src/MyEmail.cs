@@ -1,0 +1,114 @@
+using UnityEngine;
+using System;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// Opens prefilled e-mail dialogs; curType records which dialog is open until the e-mail event
+/// handler resets it to None.
+/// </summary>
+class MyEmail
+{
+    private enum EmailType
+    {
+        Support,
+        Friend,
+        News,
+        None,
+    }
+
+    private static EmailType curType;
+
+    public static void Init()
+    {
+        IWEmailManager.Instance.Init();
+        // Subscribes on each call, so calling Init twice makes the handler run twice per event.
+        IWEmailManager.Instance.OnEmailEvent += OnEmailEventHandler;
+    }
+
+    private static string GetLangCode()
+    {
+        // Only Russian has its own e-mail resources; every other language loads the English ones.
+        switch(LanguageDispatcher.instance.currentLanguage)
+        {
+            case SystemLanguage.Russian:
+                {
+                    return "ru";
+                }
+            case SystemLanguage.English:
+                {
+                    return "en";
+                }
+            default:
+                {
+                    return "en";
+                }
+        }
+    }
+
+    public static void SendSupportMessage()
+    {
+        curType = EmailType.Support;
+
+        string subj = String.Empty;
+        string body = String.Empty;
+
+        // Resource path looks like EmailStrings/en.lproj/support; a missing asset leaves cont
+        // null, and reading cont.text then throws.
+        TextAsset cont = Resources.Load("EmailStrings/" + GetLangCode() + ".lproj/support") as TextAsset;
+        {
+            Match m = Regex.Match(cont.text, "Address = \"(?<addr>[^\"]+)\";");
+            m = Regex.Match(cont.text, "Subject = \"(?<subj>[^\"]+)\";");
+            m = Regex.Match(cont.text, "Body = \"(?<body>[^\"]+)\";");
+        }
+
+        string video_free = (GameService.instance.mainWorkflow.parameters.bundleID.Contains("Free")) ? " Free" : String.Empty;
+
+        string v = GameService.instance.mainWorkflow.parameters.Version;
+
+        IWEmailManager.ShowSendMailDialog(String.Empty,
+                                          subj,
+                                          body);
+    }
+
+    public static void SendFriendMessage()
+    {
+        curType = EmailType.Friend;
+
+        TextAsset cont = Resources.Load("EmailStrings/" + GetLangCode() + ".lproj/tellafriend") as TextAsset;
+
+        Match m = Regex.Match(cont.text, "Address = \"(?<addr>[^\"]+)\";");
+        m = Regex.Match(cont.text, "Subject = \"(?<subj>[^\"]+)\";");
+        m = Regex.Match(cont.text, "Body = \"(?<body>[^~]+)\";");
+        IWEmailManager.ShowSendMailDialog(String.Empty,
+                                          String.Empty,
+                                          "GOGOGO");
+    }
+
+    public static void SendNewsMessage()
+    {
+        curType = EmailType.News;
+
+        string subj = LanguageDispatcher.instance.GetString("email_subj");
+        string body = LanguageDispatcher.instance.GetString("email_mes");
+        IWEmailManager.ShowSendMailDialog("support@lordano.com", 
+                                          subj, 
+                                          body);
+    }
+
+    private static void OnEmailEventHandler(IWEmailManager.EmailEvents emailEvents)
+    {
+        switch(emailEvents)
+        {
+            case IWEmailManager.EmailEvents.CLOSED:
+                {
+                    break;
+                }
+            case IWEmailManager.EmailEvents.SENT:
+                {
+                    break;
+                }
+        }
+        // Any event, including ones not handled by the cases above, clears the current type.
+        curType = EmailType.None;
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Wave number label that removes itself two seconds after Init.
+/// </summary>
+internal class NextWaveIndexLabel : BaseBehaviour
+{
+    public Transform labelTransform;
+    public tk2dTextMesh label;
+    public tk2dTextMesh counterLabel;
+
+    public void Init(int index)
+    {
+        counterLabel.text = ((int)index).ToString();
+        // Moved to y 2000, out of the camera's view; the label only lives for the two-second
+        // countdown.
+        this.cachedTransform.position = new Vector3(0f, 2000f, 0f);
+        base.StartCoroutine("Dissolve");
+    }
+
+    private IEnumerator Dissolve()
+    {
+        yield return new WaitForSeconds(2f);
+        Destroy(this.gameObject);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses BaseTower behaviour unchanged.
+/// </summary>
+internal class PoisonTower : BaseTower
+{
+}

@@ -1,0 +1,265 @@
+/// <summary>
+/// One shop tab: fades its sprites and text meshes together through a shared alpha and forwards
+/// clicks to the tabs controller.
+/// </summary>
+internal class ShopTab : BaseBehaviour
+{
+    public ShopTabsController controller;
+
+    public ShopTabController tabController;
+
+    public ShopBuyElement icon;
+
+    public UnityEngine.GameObject content;
+
+    public System.Collections.Generic.List<tk2dBaseSprite> sprites = new System.Collections.Generic.List<tk2dBaseSprite>();
+
+    public System.Collections.Generic.List<tk2dTextMesh> textMeshes = new System.Collections.Generic.List<tk2dTextMesh>();
+
+    public System.Collections.Generic.List<ShopBuyElement> elements = new System.Collections.Generic.List<ShopBuyElement>();
+
+    /// <summary>
+    /// Shared alpha across the fade coroutines; Close and FastHide set it to 0, FastShow to 1, so a
+    /// later fade starts from there.
+    /// </summary>
+    private float alpha = 1f;
+
+    public void Click()
+    {
+        this.controller.TabClicked(this);
+    }
+
+    public void Show()
+    {
+        // Stopping the running fade first keeps Show and Hide from changing alpha at the same
+        // time.
+        base.StopAllCoroutines();
+        base.StartCoroutine("ShowProcess");
+        if (this.tabController != null)
+        {
+            this.tabController.OnShow();
+        }
+        this.CustomShow();
+    }
+
+    /// <summary>
+    /// Наследуемое поведение при відкритии. Оверайд попазкі
+    /// </summary>
+    public virtual void CustomShow()
+    {
+    }
+
+    public void Hide()
+    {
+        base.StopAllCoroutines();
+        base.StartCoroutine("HideProcess");
+        if (this.tabController != null)
+        {
+            this.tabController.OnHide();
+        }
+    }
+
+    /// <summary>
+    /// Hides at once and leaves the content inactive at alpha 0, so a later Show fades in from
+    /// fully transparent.
+    /// </summary>
+    public void Close()
+    {
+        base.StopAllCoroutines();
+        this.content.SetActive(false);
+        foreach (tk2dBaseSprite current in this.sprites)
+        {
+            if (!(current == null))
+            {
+                current.color = new UnityEngine.Color
+                {
+                    r = current.color.r,
+                    g = current.color.g,
+                    b = current.color.b,
+                    a = 0f
+                };
+            }
+        }
+        foreach (tk2dTextMesh current2 in this.textMeshes)
+        {
+            if (!(current2 == null))
+            {
+                current2.color = new UnityEngine.Color
+                {
+                    r = current2.color.r,
+                    g = current2.color.g,
+                    b = current2.color.b,
+                    a = 0f
+                };
+                // Text meshes need Commit for a colour change to show; sprites do not.
+                current2.Commit();
+            }
+        }
+        this.alpha = 0f;
+    }
+
+    public virtual void BonusElementClicked(BankBonusElement clickedElement)
+    {
+        this.controller.BonusElementClicked(clickedElement);
+    }
+
+    public void UpgradeElementClicked(ShopUpgradeElement clickedElement)
+    {
+        this.controller.UpgradeElementClicked(clickedElement);
+    }
+
+    private System.Collections.IEnumerator ShowProcess()
+    {
+        float counter = this.controller.showHideTime;
+        float step = 1f / this.controller.showHideTime;
+        // deltaTime is read once before the loop, so every step uses the first frame's delta and
+        // the fade length follows that frame rate.
+        float deltaTime = UnityEngine.Time.deltaTime;
+        this.content.SetActive(true);
+        // alpha can go past 1 on the last step and is not clamped.
+        while (this.alpha < 1f)
+        {
+            this.alpha += step * deltaTime;
+            foreach (tk2dBaseSprite current in this.sprites)
+            {
+                if (!(current == null))
+                {
+                    current.color = new UnityEngine.Color
+                    {
+                        r = current.color.r,
+                        g = current.color.g,
+                        b = current.color.b,
+                        a = this.alpha
+                    };
+                }
+            }
+            foreach (tk2dTextMesh current2 in this.textMeshes)
+            {
+                if (!(current2 == null))
+                {
+                    current2.color = new UnityEngine.Color
+                    {
+                        r = current2.color.r,
+                        g = current2.color.g,
+                        b = current2.color.b,
+                        a = this.alpha
+                    };
+                    current2.Commit();
+                }
+            }
+            yield return null;
+        }
+        yield break;
+    }
+
+    private System.Collections.IEnumerator HideProcess()
+    {
+        float counter = this.controller.showHideTime;
+        float step = 1f / this.controller.showHideTime;
+        // Sprites fade by their own alpha, not the shared one, so a sprite starting below alpha 1
+        // reaches 0 before the others and then goes negative.
+        float deltaTime = UnityEngine.Time.deltaTime;
+        while (this.alpha > 0f)
+        {
+            foreach (tk2dBaseSprite current in this.sprites)
+            {
+                if (!(current == null))
+                {
+                    current.color = new UnityEngine.Color
+                    {
+                        r = current.color.r,
+                        g = current.color.g,
+                        b = current.color.b,
+                        a = current.color.a - step * deltaTime
+                    };
+                }
+            }
+            foreach (tk2dTextMesh current2 in this.textMeshes)
+            {
+                if (!(current2 == null))
+                {
+                    current2.color = new UnityEngine.Color
+                    {
+                        r = current2.color.r,
+                        g = current2.color.g,
+                        b = current2.color.b,
+                        a = current2.color.a - step * deltaTime
+                    };
+                    current2.Commit();
+                }
+            }
+            this.alpha -= step * deltaTime;
+            yield return null;
+        }
+        // Content is switched off only after the fade ends; if a Show stops this coroutine first,
+        // it stays active.
+        this.content.SetActive(false);
+        yield break;
+    }
+
+    public void FastShow()
+    {
+        this.content.SetActive(true);
+        this.alpha = 1f;
+        foreach (tk2dBaseSprite current in this.sprites)
+        {
+            if (!(current == null))
+            {
+                current.color = new UnityEngine.Color
+                {
+                    r = current.color.r,
+                    g = current.color.g,
+                    b = current.color.b,
+                    a = 1f
+                };
+            }
+        }
+        foreach (tk2dTextMesh current2 in this.textMeshes)
+        {
+            if (!(current2 == null))
+            {
+                current2.color = new UnityEngine.Color
+                {
+                    r = current2.color.r,
+                    g = current2.color.g,
+                    b = current2.color.b,
+                    a = 1f
+                };
+                current2.Commit();
+            }
+        }
+    }
+
+    public void FastHide()
+    {
+        this.content.SetActive(false);
+        this.alpha = 0f;
+        foreach (tk2dBaseSprite current in this.sprites)
+        {
+            if (!(current == null))
+            {
+                current.color = new UnityEngine.Color
+                {
+                    r = current.color.r,
+                    g = current.color.g,
+                    b = current.color.b,
+                    a = 0f
+                };
+            }
+        }
+        foreach (tk2dTextMesh current2 in this.textMeshes)
+        {
+            if (!(current2 == null))
+            {
+                current2.color = new UnityEngine.Color
+                {
+                    r = current2.color.r,
+                    g = current2.color.g,
+                    b = current2.color.b,
+                    a = 0f
+                };
+                current2.Commit();
+            }
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Changes visibility, a collider, or object positions at Awake according to the target platform
+/// and the free or full build.
+/// </summary>
+internal class StandaloneBlock : BaseBehaviour
+{
+    #region Unity properties
+
+    public StandaloneStatus status;
+    public BoxCollider collider;
+    public List<ObjectToReplace> objectsToReplace = new List<ObjectToReplace>();
+    public BlockDependentPalatform dependentPlatform;
+
+    #endregion
+
+    #region Unity Methods
+
+    private void Awake()
+    {
+        bool result = false;
+
+        // WebPlayer and IOS are never treated as matching, and Android always is.
+        switch (dependentPlatform)
+        {
+            case BlockDependentPalatform.Standalone:
+                result = GameService.instance.mainWorkflow.IsStandaloneVersion;
+                break;
+            case BlockDependentPalatform.WebPlayer:
+                break;
+            case BlockDependentPalatform.Android:
+                result = true;
+                break;
+            case BlockDependentPalatform.IOS:
+                break;
+        }
+
+        bool result2 = true;
+
+        switch (status)
+        {
+            case StandaloneStatus.Active:
+                gameObject.SetActive(result);
+                break;
+
+            case StandaloneStatus.Inactive:
+                gameObject.SetActive(!result);
+                break;
+
+            case StandaloneStatus.ActiveCollider:
+                collider.enabled = result;
+                break;
+
+            case StandaloneStatus.InactiveCollider:
+                collider.enabled = !result;
+                break;
+
+            // Only changes visibility when the platform matches. The reposition below then applies
+            // only in the full version.
+            case StandaloneStatus.ActiveInFreeVersion:
+                result2 = !GameService.instance.mainWorkflow.parameters.freeVersion;
+                if (result)
+                {
+                    gameObject.SetActive(GameService.instance.mainWorkflow.parameters.freeVersion);
+                }
+                break;
+            
+            default:
+                // For unknown statuses the objects are never moved.
+                result2 = false;
+                break;
+        }
+
+        // Objects are moved only when the platform matches and the status allows it.
+        if (result && result2)
+        {
+            foreach (var objectToReplace in objectsToReplace)
+            {
+                objectToReplace.transform.localPosition = objectToReplace.newLocalPosition;
+            }
+        }
+    }
+
+    #endregion
+}
+[Serializable]
+internal class ObjectToReplace
+{
+    public Transform transform;
+    public Vector3 newLocalPosition;
+}

@@ -1,0 +1,7 @@
+public class TournamentLeagueDescriptor
+{
+    public TournamentLeague league;
+    public int firstPositionPrise;
+    public int secondPositionPrise;
+    public int thirdPositionPrise;
+}
