@@ -1,0 +1,5 @@
+// The start: placeholder until the host is written.
+class Program
+{
+    static void Main() { }
+}
