@@ -1,0 +1,6 @@
+public enum ComplexityLevelTypes
+{
+	Easy,
+	Middle,
+	Hard
+}

@@ -1,0 +1,5 @@
+public enum NetworkGameTypes
+{
+	PvP,
+	Cooperation
+}
