@@ -6,6 +6,8 @@ using UnityEngine;
 public class BaseBehaviour : MonoBehaviour
 {
 	private Transform _cachedTransform;
+	private GameObject _cachedGameObject;
+	private Collider _cachedCollider;
 
 	public Transform cachedTransform
 	{
@@ -16,6 +18,33 @@ public class BaseBehaviour : MonoBehaviour
 				_cachedTransform = transform;
 			}
 			return _cachedTransform;
+		}
+	}
+
+	public GameObject cachedGameObject
+	{
+		get
+		{
+			if (_cachedGameObject == null)
+			{
+				_cachedGameObject = gameObject;
+			}
+			return _cachedGameObject;
+		}
+	}
+
+	/// <summary>
+	/// The collider on this object (callers that need its size cast it to BoxCollider).
+	/// </summary>
+	public Collider cachedCollider
+	{
+		get
+		{
+			if (_cachedCollider == null)
+			{
+				_cachedCollider = collider;
+			}
+			return _cachedCollider;
 		}
 	}
 }

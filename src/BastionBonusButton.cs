@@ -69,7 +69,7 @@ internal class BastionBonusButton : BaseBehaviour
             }
 
             // The timer only runs in Play mode, so pauses or other modes stall recovery.
-            if (GameService.instance.mode == GameService.GameMode.Play)
+            if (GameService.instance.mode == GameModes.Play)
             {
                 recoveryTimer -= UnityEngine.Time.deltaTime;
                 progressBar.Value = recoveryTimer / recoveryTime;

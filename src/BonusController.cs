@@ -85,7 +85,7 @@ class BonusController : BaseBehaviour
 
 	void Update()
 	{
-		if (GameService.instance.mode == GameModes.Game)
+		if (GameService.instance.mode == GameModes.Play)
 		{
 			// Iterates backwards because BonusUpdate can call CompleteBonus, which removes the
 			// current entry from currentBonuses during the loop.
@@ -351,7 +351,7 @@ class BonusController : BaseBehaviour
 		buttons.First(a => a.bonusType == BonusTypes.ProtectiveBarrage).SwitchToNormal();
 		// The time scale is restored only in Game mode, so a pause or other mode set meanwhile is
 		// not overwritten.
-		if (GameService.instance.mode == GameModes.Game)
+		if (GameService.instance.mode == GameModes.Play)
 		{
 			GameService.instance.timeManager.timeScale = prevTimeScale;
 		}
@@ -380,7 +380,7 @@ class BonusController : BaseBehaviour
 			time += Time.deltaTime;
 			yield return null;
 		}
-		if (GameService.instance.mode == GameModes.Game)
+		if (GameService.instance.mode == GameModes.Play)
 		{
 			GameService.instance.timeManager.timeScale = prevTimeScale;
 		}
@@ -419,7 +419,7 @@ class BonusController : BaseBehaviour
 
 	void SquashingDownHandler(int Button, Vector3 position, MouseEventReceiver rec)
 	{
-		if (GameService.instance.mode != GameModes.Game)
+		if (GameService.instance.mode != GameModes.Play)
 		{
 			return;
 		}
@@ -613,7 +613,7 @@ class BonusController : BaseBehaviour
 			while (tempTimer > 0)
 			{
 				// The interval only counts down in Game mode, so pauses don't advance infections.
-				if (GameService.instance.mode == GameModes.Game)
+				if (GameService.instance.mode == GameModes.Play)
 				{
 					tempTimer -= Time.deltaTime;
 				}

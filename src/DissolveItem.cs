@@ -24,7 +24,7 @@ internal class DissolveItem : BaseBehaviour
 		// 2-second fade alpha is 0.5.
 		while (timer >= 0f)
 		{
-			if (GameService.instance.mode == GameService.GameMode.Normal)
+			if (GameService.instance.mode == GameModes.Play)
 			{
 				timer -= Time.deltaTime * GameService.instance.timeManager.timeScale;
 				Color c = sprite.color;

@@ -267,7 +267,7 @@ public class EnemyUnit : BaseBehaviour
     public void Update()
     {
         // All movement and timers stop outside Default mode or once either side is out of lives.
-        if (GameService.instance.mode != GameMode.Default
+        if (GameService.instance.mode != GameModes.Play
             || ProfileService.instance.currentLevelData == null 
             || ProfileService.instance.currentLevelData.lives <= 0 
             || NetworkManager.MultiplayerMode && NetworkManager.IsPvP && NetworkManager.Instance.OpponentLives <= 0)
@@ -516,7 +516,7 @@ public class EnemyUnit : BaseBehaviour
             float localTime = Random.Range(15, 30);
             while (localTime > 0)
             {
-                if (GameService.instance.mode == GameMode.Default)
+                if (GameService.instance.mode == GameModes.Play)
                     localTime -= Time.deltaTime;
                 yield return null;
             }

@@ -361,7 +361,7 @@ internal class NewWaveManager : MonoBehaviour
             return typesArray;
         foreach (SubWave subWave in waves[currentWave + 1].subWaves)
         {
-            EnemyGroup attackerGroup = EnemyUnitDescriptor.GetEnemyGroup(subWave.type);
+            EnemyGroups attackerGroup = EnemyUnitDescriptor.GetEnemyGroup(subWave.type);
             typesArray[(int)attackerGroup] = true;
         }
         return typesArray;

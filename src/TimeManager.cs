@@ -29,7 +29,7 @@ class TimeManager : MonoBehaviour
     }
     void Update()
     {
-        if (GameService.instance.mode == Mode.Game)
+        if (GameService.instance.mode == GameModes.Play)
         {
             // Scaled step. For example, a 0.02 s frame at scale 2 sends 0.04 to subscribers.
             float deltaTime = Time.deltaTime * timeScale;

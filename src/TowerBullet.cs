@@ -71,7 +71,7 @@ public class TowerBullet : BaseBehaviour
         while (distance > 0f)
         {
 			// Flight pauses in any mode other than Normal while the frame loop keeps running.
-			if (GameService.instance.mode == GameMode.Normal)
+			if (GameService.instance.mode == GameModes.Play)
 			{
 				float delta = speed * UnityEngine.Time.deltaTime * GameService.instance.timeManager.timeScale;
             	// The last step is clamped so the bullet stops exactly on the aim point and the

@@ -118,7 +118,7 @@ internal class AttackMarker : BaseBehaviour
         var waveManager = GameService.instance.levelManager.waveManager;
         while(true)
         {
-            if (GameService.instance.mode != ScreenStates.Fight)
+            if (GameService.instance.mode != GameModes.Play)
             {
                 yield return null;
                 continue;

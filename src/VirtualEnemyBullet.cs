@@ -5,7 +5,7 @@ internal class VirtualEnemyBullet : BaseEnemyBullet
 {
 	protected override void Update()
 	{
-		if (GameService.instance.mode != GameService.GameMode.Normal)
+		if (GameService.instance.mode != GameModes.Play)
 			return;
 
 		// While in flight, the bullet only counts down the remaining distance. It bursts the frame

@@ -1,0 +1,9 @@
+/// <summary>
+/// Currencies a free-currency button pays: Gold, Silver and Lives.
+/// </summary>
+public enum CurrencyTypes
+{
+	Gold,
+	Silver,
+	Lives
+}

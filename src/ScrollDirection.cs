@@ -1,0 +1,8 @@
+/// <summary>
+/// Direction a ScrollPanel lays out its pages.
+/// </summary>
+public enum ScrollDirection
+{
+	Horizontal,
+	Vertical
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Character who speaks a tutorial hint.
+/// </summary>
+public enum TutorialPersType
+{
+	Commandor,
+	Zombie,
+	Woman
+}

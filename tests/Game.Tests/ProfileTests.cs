@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[Collection("Game")]
+public class ProfileTests : IDisposable
+{
+	readonly string dataDir;
+
+	// Each test starts the game with an empty data folder of its own, as on a first launch.
+	public ProfileTests()
+	{
+		dataDir = Path.Combine(Path.GetTempPath(), "profile-tests-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		ProfileService.instance = null;
+		ProfileService.created = false;
+	}
+
+	public void Dispose()
+	{
+		// The loaded achievements listen to the dispatcher; later tests start without them.
+		EventDispatcher.instance.ClearAll(true);
+		ProfileService.instance = null;
+		ProfileService.created = false;
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		Directory.Delete(dataDir, true);
+	}
+
+	// As the game starts: the loading screen's callback loads the profile.
+	static ProfileService Start()
+	{
+		ProfileService.instance = null;
+		ProfileService.created = false;
+		SaveLoader.Load();
+		Assert.True(ProfileService.created);
+		return ProfileService.instance;
+	}
+
+	[Fact]
+	public void SavedProfileComesBackAtTheNextStart()
+	{
+		ProfileService profile = Start();
+		profile.worlds.Add(WorldTypes.SimpleMode, new WorldData(new WorldDefinition { worldType = WorldTypes.SimpleMode, worldName = "simple", levelCount = 3 }));
+		profile.commonData.stars = 150;
+		profile.commonData.crystalls = 25;
+		// A silver medal on the second level, which the victory opened, as VictoryWindow records it.
+		CurrentLevelData level = new CurrentLevelData(WorldTypes.SimpleMode, LevelTypes.Level_2);
+		level.complexityType = ComplexityLevelTypes.Easy;
+		level.levelResult = LevelResult.Silver;
+		level.award = 40;
+		profile.worlds[WorldTypes.SimpleMode].levels[1].opened = true;
+		profile.worlds[WorldTypes.SimpleMode].levels[(int)level.levelType].Init(level);
+		UpgradeDescriptor upgrade = GameService.instance.shopDescriptorCollection.GetUpgradeDescriptor(UpgradeTypes.FireTower, UpgradeLevels.Level_2);
+		Assert.True(profile.purchasesData.BuyUpgrade(upgrade));
+		profile.purchasesData.AddBonus(BonusTypes.Freezing, 3);
+		profile.options.musicVolume = 0.25f;
+		profile.options.soundVolume = 0.5f;
+		SaveLoader.Save();
+
+		ProfileService loaded = Start();
+
+		Assert.NotSame(profile, loaded);
+		Assert.Equal(150, loaded.commonData.stars);
+		Assert.Equal(25, loaded.commonData.crystalls);
+		LevelData second = loaded.worlds[WorldTypes.SimpleMode].levels[1];
+		Assert.True(second.opened);
+		Assert.False(loaded.worlds[WorldTypes.SimpleMode].levels[2].opened);
+		ComplexityResult easy = second.results.First(a => a.type == ComplexityLevelTypes.Easy);
+		Assert.Equal(LevelResult.Silver, easy.result);
+		Assert.Equal(40, easy.award);
+		Assert.Equal(1, loaded.commonData.completedLevels);
+		Assert.Equal(LevelTypes.Level_2, loaded.commonData.openMapLevel);
+		Assert.True(loaded.purchasesData.GetPurchaseItem(UpgradeTypes.FireTower, UpgradeLevels.Level_2).bought);
+		Assert.False(loaded.purchasesData.GetPurchaseItem(UpgradeTypes.FireTower, UpgradeLevels.Level_3).bought);
+		Assert.Equal(3, loaded.purchasesData.GetBonusItem(BonusTypes.Freezing).count);
+		Assert.Equal(0.25f, loaded.options.musicVolume);
+		Assert.Equal(0.5f, loaded.options.soundVolume);
+	}
+
+	[Fact]
+	public void FirstStartWithoutSaveGivesNewProfile()
+	{
+		Assert.False(File.Exists(SaveLoader.GetFilePath()));
+
+		ProfileService profile = Start();
+
+		Assert.Equal(0, profile.commonData.stars);
+		Assert.Equal(10, profile.commonData.crystalls);
+		Assert.Equal(0.7f, profile.options.musicVolume);
+		Assert.Null(profile.beetweenWavesData.currentLevelData);
+		Assert.NotEmpty(profile.achievementsData.achievements);
+		Assert.All(profile.purchasesData.GetPurchaseItems().Where(a => a.GetDescriptor().shopPrice > 0), a => Assert.False(a.bought));
+		// The first spend of the new profile writes the save file.
+		profile.commonData.crystalls = 12;
+		Assert.True(File.Exists(SaveLoader.GetFilePath()));
+	}
+}
