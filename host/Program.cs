@@ -146,7 +146,7 @@ class Program
 
 	static string Escape(string s)
 	{
-		return s == null ? "" : s.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"");
+		return s == null ? "" : s.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "\\\"");
 	}
 
 	static string Number(float f)

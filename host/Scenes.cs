@@ -68,9 +68,50 @@ static class Scenes
 		},
 	};
 
-	// The MainWorkflow inspector values that the jobs read (worlds, parameters) are set here (issue 4).
+	// The MainWorkflow inspector values that the code reads: the worlds of the map and the build's parameters. Its
+	// statsMesh (the FPS and memory text) is left to the engine stand-in, which gives it a blank text mesh child.
 	static void SetMainWorkflowValues(Component mainWorkflow)
 	{
+		MainWorkflow workflow = (MainWorkflow)mainWorkflow;
+		// The single-player world: its levels are XML/Missions/SimpleMode.1-3, each paying up to three stars (medals);
+		// no world follows it. A new profile gets a WorldData of three levels from it.
+		workflow.worlds = new List<WorldDefinition>
+		{
+			new WorldDefinition
+			{
+				worldType = WorldTypes.SimpleMode, worldName = "SimpleMode", levelCount = 3, starsPerLevel = 3,
+				spriteName = "world_1", levelSpritePrefix = "level_", nextWorld = WorldTypes.None, weatherName = "weather_world_0",
+			},
+		};
+		// The free build with the store: its products are the packages the bank sells (BuyStarsButton) and the
+		// beginner pack. Keys and ids of the services are local stand-ins.
+		workflow.parameters = new Parameters
+		{
+			tk2dPlatformForAndroid = "1x",
+			chartboostAppID = "local-chartboost-app",
+			chartboostAppSignature = "local-chartboost-signature",
+			twitterKey = "local-twitter-key",
+			twitterSecret = "local-twitter-secret",
+			androidPublicKey = "local-store-key",
+			flurryID = "local-flurry-id",
+			bundleID = "com.example.towerdefence.Free",
+			Version = "1.0",
+			freeVersion = true,
+			withCheats = false,
+			IAPConfig = new List<PurchaseDefinition>
+			{
+				new PurchaseDefinition(PurchasePackages.StarsPackage1, "stars_package_1"),
+				new PurchaseDefinition(PurchasePackages.StarsPackage2, "stars_package_2"),
+				new PurchaseDefinition(PurchasePackages.StarsPackage3, "stars_package_3"),
+				new PurchaseDefinition(PurchasePackages.StarsPackage4, "stars_package_4"),
+				new PurchaseDefinition(PurchasePackages.StarsPackage5, "stars_package_5"),
+				new PurchaseDefinition(PurchasePackages.CrystallsPackage1, "crystalls_package_1"),
+				new PurchaseDefinition(PurchasePackages.CrystallsPackage2, "crystalls_package_2"),
+				new PurchaseDefinition(PurchasePackages.CrystallsPackage3, "crystalls_package_3"),
+				new PurchaseDefinition(PurchasePackages.CrystallsPackage4, "crystalls_package_4"),
+				new PurchaseDefinition(PurchasePackages.BeginnerPack, "beginner_pack"),
+			},
+		};
 	}
 
 	public static void Build(string scene)

@@ -15,6 +15,11 @@ public abstract class BaseAchievement : ISerializable
 	public int award;
 	public bool completed;
 
+	public bool finished
+	{
+		get { return completed; }
+	}
+
 	public BaseAchievement(AchievementTypes _type, int _count, int _award)
 	{
 		type = _type;
@@ -66,6 +71,14 @@ public abstract class BaseAchievement : ISerializable
 		{
 			Complete();
 		}
+	}
+
+	/// <summary>
+	/// The cheat panel's button: the achievement completes (and pays) without its events.
+	/// </summary>
+	public void CompleteCheat()
+	{
+		Complete();
 	}
 
 	/// <summary>

@@ -48,6 +48,15 @@ public abstract class BaseTutorial : ISerializable
 		Subscribe();
 	}
 
+	/// <summary>
+	/// The player closed the tip this step showed (any press closes it): the step is done and is
+	/// not shown again.
+	/// </summary>
+	public void CloseTip()
+	{
+		Complete();
+	}
+
 	protected void Complete()
 	{
 		completed = true;

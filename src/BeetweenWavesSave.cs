@@ -41,7 +41,6 @@ public class BeetweenWavesSave : ISerializable
 	/// Captures the live wave manager and towers into this object and also upserts a separate copy
 	/// into the profile list, so the two never share tower or level data objects.
 	/// </summary>
-#if LEVEL_MANAGER
 	public void Init()
 	{
 		currentLevelData = new CurrentLevelData(ProfileService.instance.currentLevelData);
@@ -74,7 +73,6 @@ public class BeetweenWavesSave : ISerializable
 			currentBeetweenWavesSave.towers.Add(new SavedTower(i));
 		}
 	}
-#endif
 
 	/// <summary>
 	/// Deep copy: level data and each tower are rebuilt, so changing the copy leaves the source

@@ -20,7 +20,7 @@ class BestScoreItem : BaseBehaviour {
 				}
 			}
 			if(curCount > max) {
-				var user = DefaultFBWrapper.Instance.CurrentUser;
+				var user = FBWrapper.Instance.CurrentUser;
 				cachedGameObject.SetActive(true);
 				// "bot" users get their avatar at half the normal scale.
 				float scale = "bot".Equals(user.id) ? 6.0f / 16.0f : 12.0f / 16.0f;	

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -10,6 +11,12 @@ public class BonusDescriptor : IShopDescriptor
 {
 	public BonusTypes type;
 	public string name;
+
+	/// <summary>
+	/// What the supply does (a text tag, or the text itself); {0} stands for its strength in
+	/// percent and {1} for its duration in seconds at the level described.
+	/// </summary>
+	public string description;
 
 	public List<float> time = new List<float>();
 	public List<float> coef = new List<float>();
@@ -25,4 +32,14 @@ public class BonusDescriptor : IShopDescriptor
 	public int pack2_price;
 	public int pack3_count;
 	public int pack3_price;
+
+	/// <summary>
+	/// The description for the supply at a level: Level_1 is the supply as unlocked, each level up
+	/// a research. The duration is the level's share of a minute.
+	/// </summary>
+	public string GetDescription(LevelTypes level)
+	{
+		int i = (int)level - (int)LevelTypes.Level_1;
+		return string.Format(LanguageDispatcher.instance.GetString(description), (int)Math.Round(coef[i] * 100f), (int)Math.Round(time[i] * 60f));
+	}
 }

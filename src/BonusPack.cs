@@ -33,6 +33,12 @@ public class BonusPack
 			textTag = "bon_1";
 			seconds = 259200;
 			break;
+
+		case BonusPackTypes.RessurectionPack:
+			bonusType = BonusTypes.Ressurection;
+			spriteName = "infobar_37";
+			textTag = "bon_3";
+			break;
 		}
 	}
 	

@@ -1,8 +1,9 @@
 /// <summary>
-/// Return-bonus packs offered after days away.
+/// Return-bonus packs offered after days away, and the resurrection pack the shop gives once.
 /// </summary>
 public enum BonusPackTypes
 {
 	FreezePack,
-	FirestormPack
+	FirestormPack,
+	RessurectionPack
 }

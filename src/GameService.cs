@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 /// <summary>
 /// The game's hub, made on first use and kept for the whole run. The managers of a scene register
 /// themselves here from their Awake; the data collections are read from Resources the first time
@@ -5,6 +8,12 @@
 /// </summary>
 class GameService
 {
+	/// <summary>
+	/// Level money per star: a price in level money paid in stars costs price / gold_silverCoef
+	/// (a 70 tower costs 7 stars).
+	/// </summary>
+	public static int gold_silverCoef = 10;
+
 	private static GameService _instance;
 
 	public static GameService instance
@@ -20,6 +29,51 @@ class GameService
 	}
 
 	public SoundManager soundManager;
+	public MainWorkflow mainWorkflow;
+	public NewLevelManager levelManager;
+	public TimeManager timeManager;
+	public EffectManager effectManager;
+	public ScreenUIController screenUIController;
+	public WorldScaling worldScaling;
+	public BonusController bonusController;
+	public OftenTemporaryObjectsManager oftenTemporaryObjectsManager;
+
+	/// <summary>
+	/// Keeps the count of the fading corpses on the level (a plain object, made with the hub).
+	/// </summary>
+	public DissolvingsManager dissolvingsManager = new DissolvingsManager();
+
+	/// <summary>
+	/// Each team's bastion on the level, as the bastions register themselves (Bastion.SetTeam).
+	/// </summary>
+	public Dictionary<Teams, Bastion> bastions = new Dictionary<Teams, Bastion>();
+
+	/// <summary>
+	/// The player's bastion: the one of the player's team.
+	/// </summary>
+	public Bastion bastion
+	{
+		get
+		{
+			Bastion result;
+			bastions.TryGetValue(NetworkManager.Team, out result);
+			return result;
+		}
+	}
+
+	/// <summary>
+	/// The store's products, as IWIAPManager answered them at start (null until it has).
+	/// </summary>
+	public List<IWIAPProduct> purchases;
+
+	public IWIAPProduct GetProductById(string id)
+	{
+		if (purchases == null)
+		{
+			return null;
+		}
+		return purchases.FirstOrDefault(a => a.productId == id);
+	}
 
 	private WorldsDescriptorCollection _worldDescriptorCollection;
 	private ShopDescriptionCollection _shopDescriptorCollection;
@@ -27,6 +81,7 @@ class GameService
 	private LevelPrizesCollection _levelPrizesCollection;
 	private NetworkingData _networkingData;
 	private CommanderData _commanderData;
+	private AchievementCollection _achievementCollection;
 
 	public WorldsDescriptorCollection worldDescriptorCollection
 	{
@@ -97,6 +152,18 @@ class GameService
 				_commanderData = CommanderXMLReader.Read();
 			}
 			return _commanderData;
+		}
+	}
+
+	public AchievementCollection achievementCollection
+	{
+		get
+		{
+			if (_achievementCollection == null)
+			{
+				_achievementCollection = new AchievementCollection();
+			}
+			return _achievementCollection;
 		}
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class GetAchievementWindow : MainWindowScript
+class GetAchievementWindow : MainWindowScript
 {
 	public AchievementWindowItem item;
 	public Transform content;

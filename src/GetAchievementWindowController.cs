@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Controlls achievement information window.
 /// </summary>
-public class GetAchievementWindowController : WindowPanelController
+class GetAchievementWindowController : WindowPanelController
 {
 	#region Callbacks
 

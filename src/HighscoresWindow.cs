@@ -56,7 +56,7 @@ class HighscoresWindow : MainWindowScript
 
         friendsNotPlayLabel.SetActive(false);
 
-        if (DefaultFBWrapper.Instance.IsLoggedIn)
+        if (FBWrapper.Instance.IsLoggedIn)
         {
             facebookLoginButton.SetActive(false);
 
@@ -128,8 +128,8 @@ class HighscoresWindow : MainWindowScript
     {
         lockPlane.SetActive(true);
 
-        DefaultFBWrapper.Instance.Login((res) => {
-            if (DefaultFBWrapper.Instance.IsLoggedIn)
+        FBWrapper.Instance.Login((res) => {
+            if (FBWrapper.Instance.IsLoggedIn)
             {
                 facebookLoginButton.SetActive(false);
             }

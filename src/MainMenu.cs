@@ -16,9 +16,9 @@ class MainMenu : BaseBehaviour
   void Awake()
   {
     // Sets the icon from the current state first, since the events only report later changes.
-    FacebookLoginHandler(DefaultFBWrapper.Instance.IsLoggedIn);
-    DefaultFBWrapper.Instance.OnLoginEvent += FacebookLoginHandler;
-    DefaultFBWrapper.Instance.OnLogoutEvent += FacebookLoginHandler;
+    FacebookLoginHandler(FBWrapper.Instance.IsLoggedIn);
+    FBWrapper.Instance.OnLoginEvent += FacebookLoginHandler;
+    FBWrapper.Instance.OnLogoutEvent += FacebookLoginHandler;
 
     // The Twitter manager raises no event here, so its state is polled.
     StartCoroutine(TwitterLoginCheckCoroutine());
@@ -34,8 +34,8 @@ class MainMenu : BaseBehaviour
   /// </summary>
   void OnDestroy()
   {
-    DefaultFBWrapper.Instance.OnLoginEvent -= FacebookLoginHandler;
-    DefaultFBWrapper.Instance.OnLogoutEvent -= FacebookLoginHandler;
+    FBWrapper.Instance.OnLoginEvent -= FacebookLoginHandler;
+    FBWrapper.Instance.OnLogoutEvent -= FacebookLoginHandler;
 
     GoogleGameService.Instance.onSignEvent -= GoogleGameServiceSignHandler;
   }
@@ -144,7 +144,7 @@ class MainMenu : BaseBehaviour
   void FacebookLoginHandler(bool isLoggedIn)
   {
     // Reads the live state instead of the argument, so login and logout events share one handler.
-    if (DefaultFBWrapper.Instance.IsLoggedIn)
+    if (FBWrapper.Instance.IsLoggedIn)
     {
       facebookStateSprite.SetSprite("logOut");
     } else

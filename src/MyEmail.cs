@@ -99,11 +99,11 @@ class MyEmail
     {
         switch(emailEvents)
         {
-            case IWEmailManager.EmailEvents.CLOSED:
+            case IWEmailManager.EmailEvents.EMAIL_ERROR:
                 {
                     break;
                 }
-            case IWEmailManager.EmailEvents.SENT:
+            case IWEmailManager.EmailEvents.EMAIL_SENT:
                 {
                     break;
                 }

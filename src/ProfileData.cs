@@ -98,7 +98,6 @@ public class CommonData : ISerializable
 		{
 			// When short of stars this never spends; it opens a dialog or the bank window and
 			// returns false.
-#if MAIN_WORKFLOW
 			if(GameService.instance.mainWorkflow.IsStandaloneVersion)
 			{
 				var window = WindowManager.instance.OpenWindow(WindowTypes.Dialog, new UnityEngine.Vector3(0f, 2000f, -10f));
@@ -109,7 +108,6 @@ public class CommonData : ISerializable
 				var bankWindow = WindowManager.instance.OpenWindow(WindowTypes.Bank);
 				(bankWindow.mainWindowScript as ZombieBank).InitAsBuyStars();
 			}
-#endif
 			return false;
 		}
 	}

@@ -26,6 +26,41 @@ public class ProfileService : ISerializable
 	public TournInfo tournInfo;
 	public FriendBotInfo friendBotInfo;
 	public bool InGameplay;
+	public RateMeData rateMeData = new RateMeData();
+
+	/// <summary>
+	/// The steps of the store purchases of this run, logged as they happen (not saved).
+	/// </summary>
+	public PurchaseHistory ph = new PurchaseHistory();
+
+	/// <summary>
+	/// Facebook payments the store has taken but not yet confirmed (not saved).
+	/// </summary>
+	public FacebookPayments facebookPayments = new FacebookPayments();
+
+	/// <summary>
+	/// The Facebook friends' best results per level, as the highscore windows read them (not saved).
+	/// </summary>
+	public FriendsFacebookResults friendFacebookResults = new FriendsFacebookResults();
+
+	PlayerCommanderSkills _playerCommanderSkills;
+
+	/// <summary>
+	/// The player's own commander skills: loaded from the tournament server once the player is
+	/// signed in to Facebook, until then the current user's at level 0 (not saved).
+	/// </summary>
+	public PlayerCommanderSkills playerCommanderSkills
+	{
+		get
+		{
+			if (_playerCommanderSkills == null)
+			{
+				_playerCommanderSkills = new PlayerCommanderSkills();
+			}
+			return _playerCommanderSkills;
+		}
+		set { _playerCommanderSkills = value; }
+	}
 
 	BeetweenWavesSave _beetweenWavesData;
 
@@ -54,12 +89,10 @@ public class ProfileService : ISerializable
 		commonData = new CommonData();
 		purchasesData = new PurchasesData();
 		worlds = new Dictionary<WorldTypes, WorldData>();
-#if MAIN_WORKFLOW
 		foreach (WorldDefinition wd in GameService.instance.mainWorkflow.worlds)
 		{
 			worlds.Add(wd.worldType, new WorldData(wd));
 		}
-#endif
 		beetweenWavesSaves = new List<BeetweenWavesSave>();
 		options = new Options();
 		tutorialData = new TutorialData();
@@ -94,6 +127,7 @@ public class ProfileService : ISerializable
 		info.AddValue("fsd", freeStarsData);
 		info.AddValue("ti", tournInfo);
 		info.AddValue("fbi", friendBotInfo);
+		info.AddValue("rmd", rateMeData);
 	}
 
 	/// <summary>
@@ -123,6 +157,11 @@ public class ProfileService : ISerializable
 		freeStarsData = (FreeStarsData)info.GetValue("fsd", typeof(FreeStarsData));
 		tournInfo = (TournInfo)info.GetValue("ti", typeof(TournInfo));
 		friendBotInfo = (FriendBotInfo)info.GetValue("fbi", typeof(FriendBotInfo));
+		// Profiles saved before the rate-me state was kept start a new one.
+		if (SerializationExtents.Contains(info, "rmd"))
+		{
+			rateMeData = (RateMeData)info.GetValue("rmd", typeof(RateMeData));
+		}
 	}
 
 	#endregion

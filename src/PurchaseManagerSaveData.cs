@@ -14,7 +14,6 @@ class PurchaseManagerSaveData : ISerializable
 
     public PurchaseManagerSaveData(SerializationInfo info, StreamingContext context)
     {
-#if PURCHASE_MANAGER
         // Saves with the long key names come from the older format; current saves use the short
         // keys written by GetObjectData.
         if (info.Contains("isTowerActive")) {
@@ -65,12 +64,10 @@ class PurchaseManagerSaveData : ISerializable
                 PurchaseManager.instance.Init(bd, bst);
 			}
         }
-#endif
     }
 	
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-#if PURCHASE_MANAGER
         bool isTowerActive = (PurchaseManager.instance.towerDescriptor != null);
         // The start time is stored rather than the remaining time, so time spent while the game
         // was closed still counts.
@@ -87,6 +84,5 @@ class PurchaseManagerSaveData : ISerializable
             info.AddValue("bdt", (int)PurchaseManager.instance.bonusDescriptor.type);
             info.AddValue("bst", PurchaseManager.instance.bonusStartTime);
         }
-#endif
     }
 }

@@ -30,12 +30,10 @@ public class PurchasesData : ISerializable
         set
         {
             _beginnerPackShowTime = value;
-#if PURCHASE_MANAGER
             if (_beginnerPackShowTime > 0)
             {
                 PurchaseManager.instance.InitBeginnerPack();
             }
-#endif
         }
     }
 
@@ -57,12 +55,10 @@ public class PurchasesData : ISerializable
         set
         {
             _doublePurchasesTime = value;
-#if PURCHASE_MANAGER
             if (_doublePurchasesTime == true)
             {
                 PurchaseManager.instance.InitDoublePurchasesBonus();
             }
-#endif
         }
     }
 
@@ -163,10 +159,8 @@ public class PurchasesData : ISerializable
 		var item = items.AsEnumerable().FirstOrDefault(a => a.type == descriptor.type && a.upgradeLevel == descriptor.upgradeLevel);
 		if (item != null)
 		{
-#if EVENTS_SERVICE
 			EventsService.Instance.LogEvent(FlurryLogs.BuyUpgrade, new Dictionary<string, object> { { "upgrade_id", descriptor.type.ToString()}, { "sub_level", descriptor.upgradeLevel.ToString()} });
 			EventsService.Instance.LogEvent(FlurryLogs.UpgradesCount, new Dictionary<string, object> { { "count", ((items.AsEnumerable().Where(a => a.bought == true))).Count().ToString() } });
-#endif
 			item.bought = true;
 			SaveLoader.Save();
 			return true;
@@ -195,32 +189,26 @@ public class PurchasesData : ISerializable
             item.bought = true;
             if (addit)
             {
-#if EVENTS_SERVICE
 				EventsService.Instance.LogEvent(FlurryLogs.BuySupply, new Dictionary<string, object> {{"supply", descriptor.name}, {"from", Application.loadedLevelName == "StartScene" ? "mission" : "game" } });
 
 				EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", descriptor.pack2_price.ToString() }, { "target", "supply_" + descriptor.name } });
 
-#endif
                 item.count += descriptor.pack2_count;
             }
             else if (unlock)
             {
                 item.count += descriptor.unlockBonus;
-#if EVENTS_SERVICE
 
 				EventsService.Instance.LogEvent("unlock_supply", new Dictionary<string, object> { { "supply", descriptor.name }, { "finished_mission_count", ProfileService.instance.commonData.completedLevels.ToString() } });
 
 				EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", descriptor.pack2_price.ToString() }, { "target", "supply_" + descriptor.name } });
-#endif
 			}
             else
             {
-#if EVENTS_SERVICE
 				EventsService.Instance.LogEvent(FlurryLogs.BuySupply, new Dictionary<string, object> { { "supply", descriptor.name }, { "from", Application.loadedLevelName == "StartScene" ? "mission" : "game" } });
 
 				EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", descriptor.pack2_price.ToString() }, { "target", "supply_" + descriptor.name } });
 
-#endif
 				item.count += descriptor.pack1_count;
             }
             SaveLoader.Save();

@@ -17,4 +17,9 @@ public class SerializableVector3
 		y = v.y;
 		z = v.z;
 	}
+
+	public Vector3 ToVector3()
+	{
+		return new Vector3(x, y, z);
+	}
 }

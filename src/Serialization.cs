@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
+using ExitGames.Client.Photon;
 
 public static class SerializationExtents {
 	/// <summary>
@@ -631,7 +632,6 @@ public class LevelSlotBonusesData : ISerializable
 	/// Derived from the mission's base lives, not the current level state. With 100 base lives and
 	/// FewLives_40 this gives 60. FewLives_20 is checked first if both are present.
 	/// </summary>
-#if LEVEL_MANAGER
 	public int livesWithBonuses {
 		get {
 			int lives = GameService.instance.levelManager.missionDescriptor.livesCount;
@@ -644,7 +644,6 @@ public class LevelSlotBonusesData : ISerializable
 			return lives;
 		}
 	}
-#endif
 	
 	/// <summary>
 	/// ToArray fixes a key order for the loop, so each "b"+i key is paired with its own "b"+i+"v"

@@ -44,7 +44,7 @@ class Shop : MainWindowScript
         {
             // The z offset of -1 places the new window in front of the shop.
             WindowPanelController wpc1 = WindowManager.instance.OpenWindow(WindowTypes.BonusPackWindow, cachedTransform.position + new Vector3(0, 0, -1));
-            (wpc1.mainWindowScript as BonusWindow).Init(BonusTypes.Ressurection);
+            (wpc1.mainWindowScript as BonusWindow).Init(new BonusPack(BonusPackTypes.RessurectionPack, 3));
             // The flag is set at once, so reopening the shop never shows this offer again.
             ProfileService.instance.commonData.ressurectionBonusPackShowed = true;
         }

@@ -42,10 +42,45 @@ class ShopDescriptionCollection
 			float slow = 1f;
 			float slowTime = 0f;
 			float slowProbability = 0f;
+			// Names, sprites, sound and the flight of the bullet belong to the type as well.
+			var typeDescriptor = new UpgradeDescriptor();
 			foreach (XmlAttribute attribute in upgradeNode.Attributes)
 			{
 				switch (attribute.Name)
 				{
+					case "name":
+						typeDescriptor.name = attribute.Value;
+						break;
+					case "description":
+						typeDescriptor.description = attribute.Value;
+						break;
+					case "sprite_name":
+						typeDescriptor.spriteName = attribute.Value;
+						break;
+					case "icon_sprite_name":
+						typeDescriptor.iconSpriteName = attribute.Value;
+						break;
+					case "shoot_sound":
+						typeDescriptor.shootSound = attribute.Value;
+						break;
+					case "rotation_speed":
+						typeDescriptor.rotationSpeed = FloatParser.Parse(attribute.Value);
+						break;
+					case "bullet_speed":
+						typeDescriptor.bulletSpeed = FloatParser.Parse(attribute.Value);
+						break;
+					case "bullet_range":
+						typeDescriptor.bulletRange = FloatParser.Parse(attribute.Value);
+						break;
+					case "self_radius":
+						typeDescriptor.self_radius = FloatParser.Parse(attribute.Value);
+						break;
+					case "defense":
+						typeDescriptor.defense = FloatParser.Parse(attribute.Value);
+						break;
+					case "defense_time":
+						typeDescriptor.defenseTime = FloatParser.Parse(attribute.Value);
+						break;
 					case "bullet_name":
 						bulletName = attribute.Value;
 						break;
@@ -96,6 +131,17 @@ class ShopDescriptionCollection
 				descriptor.slow_probability = slowProbability;
 				descriptor.hitCoefficients.AddRange(hitCoefficients);
 				descriptor.slowFlags.AddRange(slowFlags);
+				descriptor.name = typeDescriptor.name;
+				descriptor.description = typeDescriptor.description;
+				descriptor.spriteName = typeDescriptor.spriteName;
+				descriptor.iconSpriteName = typeDescriptor.iconSpriteName;
+				descriptor.shootSound = typeDescriptor.shootSound;
+				descriptor.rotationSpeed = typeDescriptor.rotationSpeed;
+				descriptor.bulletSpeed = typeDescriptor.bulletSpeed;
+				descriptor.bulletRange = typeDescriptor.bulletRange;
+				descriptor.self_radius = typeDescriptor.self_radius;
+				descriptor.defense = typeDescriptor.defense;
+				descriptor.defenseTime = typeDescriptor.defenseTime;
 				foreach (XmlAttribute attribute in levelNode.Attributes)
 				{
 					switch (attribute.Name)
@@ -160,6 +206,9 @@ class ShopDescriptionCollection
 						break;
 					case "name":
 						descriptor.name = attribute.Value;
+						break;
+					case "description":
+						descriptor.description = attribute.Value;
 						break;
 					case "time":
 						descriptor.time = attribute.Value.Split(' ').Select(a => FloatParser.Parse(a)).ToList();

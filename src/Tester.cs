@@ -5,7 +5,6 @@ using System;
 
 using UnityEngine;
 
-using Com.SelmeTor.Game.Tower_Defense_Sniper_Strike.CenteredEnums;
 
 /// <summary>
 /// Test component that runs the bot simulation of level 50 in simple mode two seconds after Awake.
@@ -21,11 +20,11 @@ class Tester : BaseBehaviour
     {
         // Waits so other services can start before the Facebook login attempt.
         yield return new WaitForSeconds(2);
-        DefaultFBWrapper.Instance.Login(new Action<bool> ((bool res) =>
+        FBWrapper.Instance.Login(new Action<bool> ((bool res) =>
         {
             if(res == true)
             {
-                DefaultFBWrapper.Instance.GetScores();
+                FBWrapper.Instance.GetScores();
             }
         }));
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class TutorialPanelController : WindowPanelController
+class TutorialPanelController : WindowPanelController
 {
 	#region Callbacks
 

@@ -50,6 +50,39 @@ public class UpgradeDescriptor : IShopDescriptor
 	/// </summary>
 	public float experience;
 
+	/// <summary>
+	/// The type's name and description as the shop and the tower menu show them (a text tag, or
+	/// the text itself).
+	/// </summary>
+	public string name;
+	public string description;
+
+	/// <summary>
+	/// The tower's sprite name before its two-character look suffix, and its icon in the hero slots.
+	/// </summary>
+	public string spriteName;
+	public string iconSpriteName;
+	public string shootSound;
+
+	/// <summary>
+	/// The tower's own radius, which enemies' and their bullets' reach adds to.
+	/// </summary>
+	public float self_radius;
+
+	public float rotationSpeed;
+	public float bulletSpeed;
+
+	/// <summary>
+	/// Splash radius of the bullet around the point it hits.
+	/// </summary>
+	public float bulletRange;
+
+	/// <summary>
+	/// A hit lowers the target's defence by this factor for defenseTime seconds (0: none).
+	/// </summary>
+	public float defense;
+	public float defenseTime;
+
 	public float attackRadius;
 	public float attackSpeed;
 	public float bulletPower;
@@ -79,6 +112,32 @@ public class UpgradeDescriptor : IShopDescriptor
 				target = target.previous;
 			}
 			return target;
+		}
+	}
+
+	/// <summary>
+	/// The combat values of the last level this one leads to (along next[0]): the range the
+	/// build menu shows as the tower's best.
+	/// </summary>
+	public EnemyCannonDescriptor max
+	{
+		get
+		{
+			UpgradeDescriptor target = this;
+			while (target.next.Count > 0)
+			{
+				target = target.next[0];
+			}
+			return new EnemyCannonDescriptor
+			{
+				attackRadius = target.attackRadius,
+				attackSpeed = target.attackSpeed,
+				bulletName = target.bulletName,
+				bulletPower = target.bulletPower,
+				bulletSpeed = target.bulletSpeed,
+				bulletRange = target.bulletRange,
+				rotationSpeed = target.rotationSpeed
+			};
 		}
 	}
 

@@ -487,7 +487,7 @@ internal class VictoryWindow : MainWindowScript
         // otherwise the panel finishes straight away.
         if (ProfileService.instance.tutorialData.CheckTutorial(TutorialType.SaveTower) || (int)ProfileService.instance.currentLevelData.levelType >= 1)
         {
-            GameService.instance.screenUIController.ShowHeroesPanel(leftPosition: true);
+            GameService.instance.screenUIController.ShowHeroesPanel(afterFinish: true);
         }
         else
         {

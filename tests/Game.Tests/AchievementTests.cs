@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
@@ -30,6 +31,13 @@ public class AchievementTests : IDisposable
 		EventDispatcher.instance.ClearAll(true);
 		ProfileService.instance = null;
 		ProfileService.created = false;
+		if (GameService.instance.mainWorkflow == null)
+		{
+			// A new profile's worlds come from MainWorkflow, as the host's StartScene builds it.
+			PlayerLoop.Reset();
+			PlayerLoop.SceneBuilder = Scenes.Build;
+			PlayerLoop.LoadFirstScene("StartScene");
+		}
 		SaveLoader.Load();
 		return ProfileService.instance;
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
@@ -32,6 +33,13 @@ public class ProfileTests : IDisposable
 	{
 		ProfileService.instance = null;
 		ProfileService.created = false;
+		if (GameService.instance.mainWorkflow == null)
+		{
+			// A new profile's worlds come from MainWorkflow, as the host's StartScene builds it.
+			PlayerLoop.Reset();
+			PlayerLoop.SceneBuilder = Scenes.Build;
+			PlayerLoop.LoadFirstScene("StartScene");
+		}
 		SaveLoader.Load();
 		Assert.True(ProfileService.created);
 		return ProfileService.instance;
@@ -41,7 +49,6 @@ public class ProfileTests : IDisposable
 	public void SavedProfileComesBackAtTheNextStart()
 	{
 		ProfileService profile = Start();
-		profile.worlds.Add(WorldTypes.SimpleMode, new WorldData(new WorldDefinition { worldType = WorldTypes.SimpleMode, worldName = "simple", levelCount = 3 }));
 		profile.commonData.stars = 150;
 		profile.commonData.crystalls = 25;
 		// A silver medal on the second level, which the victory opened, as VictoryWindow records it.

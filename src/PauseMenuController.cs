@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The level's pause menu (the game waits under it): go on, restart, leave for the main menu, or go
+/// back to one of the level's between-waves saves through its wave buttons.
+/// </summary>
+class PauseMenuController : MainWindowScript
+{
+	public List<WaveButton> waveButtons;
+
+	/// <summary>
+	/// The wave buttons show the latest saves, oldest first; buttons without a save hide.
+	/// </summary>
+	public override void Init()
+	{
+		List<BeetweenWavesSave> saves = ProfileService.instance.beetweenWavesSaves;
+		int first = saves.Count - waveButtons.Count;
+		for (int i = 0; i < waveButtons.Count; i++)
+		{
+			int index = first + i;
+			waveButtons[i].Init(index >= 0 && index < saves.Count ? saves[index] : null);
+		}
+	}
+
+	public void LoadWave(BeetweenWavesSave save)
+	{
+		windowController.Close();
+		GameService.instance.mainWorkflow.LoadWave(save);
+	}
+
+	public void ContinueButtonClick()
+	{
+		windowController.Close();
+	}
+
+	public void RestartButtonClick()
+	{
+		windowController.Close();
+		GameService.instance.mainWorkflow.RestartLevel();
+	}
+
+	public void MainMenuButtonClick()
+	{
+		windowController.Close();
+		GameService.instance.mainWorkflow.FromLevelToMainMenu();
+	}
+}

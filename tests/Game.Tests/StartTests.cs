@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The start as the host runs it: StartScene's root objects (host/Scenes.cs), then the player loop.
+[Collection("Game")]
+public class StartTests : IDisposable
+{
+	readonly string dataDir;
+
+	// Each test starts the game with an empty data folder of its own, as on a first launch.
+	public StartTests()
+	{
+		dataDir = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+	}
+
+	public void Dispose()
+	{
+		Forget();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		if (Directory.Exists(dataDir))
+		{
+			Directory.Delete(dataDir, true);
+		}
+	}
+
+	// A fresh start of the program: no objects, no profile, no registered managers; the host builds StartScene
+	// (Awake), then one second of frames runs Start and the loading screen's coroutine.
+	static void StartGame()
+	{
+		Forget();
+		PlayerLoop.SceneBuilder = Scenes.Build;
+		PlayerLoop.LoadFirstScene("StartScene");
+		PlayerLoop.RunFrames(30);
+	}
+
+	// What a run of the program leaves: its objects, its profile and the managers registered in Awake.
+	static void Forget()
+	{
+		PlayerLoop.Reset();
+		EventDispatcher.instance.ClearAll(true);
+		ProfileService.instance = null;
+		ProfileService.created = false;
+		GameService.instance.mainWorkflow = null;
+		GameService.instance.soundManager = null;
+		GameService.instance.effectManager = null;
+		CamerasManager.instance = null;
+		LoadingScreen.instance = null;
+	}
+
+	[Fact]
+	public void StartShowsTheLoadingScreenThenTheMainMenuWithMusicAndANewProfile()
+	{
+		StartGame();
+
+		Assert.True(ProfileService.created);
+		// The new profile has the host's single-player world with its three levels.
+		Assert.Equal(3, ProfileService.instance.worlds[WorldTypes.SimpleMode].levels.Count);
+		Assert.False(LoadingScreen.instance.gameObject.activeSelf);
+		GameObject menu = PlayerLoop.FindActive("ui.main.menu(Clone)");
+		Assert.NotNull(menu);
+		Assert.Single(PlayerLoop.Components(menu).OfType<MainMenu>());
+		AudioSource music = PlayerLoop.Components(GameService.instance.soundManager.gameObject).OfType<AudioSource>().Single(a => a.loop);
+		Assert.Equal("music_menu", music.clip.name);
+		Assert.True(music.isPlaying);
+	}
+
+	[Fact]
+	public void StartLoadsTheSavedProfile()
+	{
+		StartGame();
+		ProfileService.instance.commonData.stars = 1234;
+
+		StartGame();
+
+		Assert.True(ProfileService.created);
+		Assert.Equal(1234, ProfileService.instance.commonData.stars);
+		Assert.NotNull(PlayerLoop.FindActive("ui.main.menu(Clone)"));
+	}
+}
