@@ -29,7 +29,7 @@ public class StartTests : IDisposable
 
 	// A fresh start of the program: no objects, no profile, no registered managers; the host builds StartScene
 	// (Awake), then one second of frames runs Start and the loading screen's coroutine.
-	static void StartGame()
+	internal static void StartGame()
 	{
 		Forget();
 		PlayerLoop.SceneBuilder = Scenes.Build;
@@ -38,7 +38,7 @@ public class StartTests : IDisposable
 	}
 
 	// What a run of the program leaves: its objects, its profile and the managers registered in Awake.
-	static void Forget()
+	internal static void Forget()
 	{
 		PlayerLoop.Reset();
 		EventDispatcher.instance.ClearAll(true);
