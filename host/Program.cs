@@ -4,6 +4,8 @@
 //   frames N                 run N frames (PlayerLoop.FrameTime each)
 //   send OBJECT METHOD [ARG] SendMessage to the active object of that name (ARG is converted to the method's parameter type)
 //   click X Y                a mouse click at the world point (X, Y), then one frame
+//   drag X1 Y1 X2 Y2         the mouse pressed at (X1, Y1), held while it moves to (X2, Y2), then released (PlayerLoop.Drag's frames)
+//   key NAME                 the key (a KeyCode name, e.g. Escape: the back key) pressed for one frame
 //   show                     the active objects, indented by hierarchy, with their position, components, sprite names and texts
 //   quit                     ends (so does the end of the input, or the game calling Application.Quit)
 using System;
@@ -16,6 +18,8 @@ class Program
 {
 	static void Main()
 	{
+		// The tournament server stand-in listens on 127.0.0.1 and sets TOURNAMENT_SERVER, where the game sends its requests.
+		TournamentServer.Start();
 		PlayerLoop.SceneBuilder = Scenes.Build;
 		PlayerLoop.LoadFirstScene("StartScene");
 		string line;
@@ -71,6 +75,20 @@ class Program
 					return "error: usage: click X Y";
 				}
 				PlayerLoop.Click(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+				return "ok";
+			case "drag":
+				if (words.Length != 5)
+				{
+					return "error: usage: drag X1 Y1 X2 Y2";
+				}
+				PlayerLoop.Drag(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), float.Parse(words[4], CultureInfo.InvariantCulture));
+				return "ok";
+			case "key":
+				if (words.Length != 2)
+				{
+					return "error: usage: key NAME";
+				}
+				PlayerLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 				return "ok";
 			case "show":
 				foreach (GameObject root in PlayerLoop.RootObjects())

@@ -10,14 +10,18 @@ static class Scenes
 	// A root object: its name, world position, components (type names in the Game assembly) and inspector values.
 	// A component whose type is not in the build yet is skipped, so the scenes fill in as classes join the build.
 	// A value "@Name" refers to the root object of that name (its GameObject, Transform or component of the field's
-	// type); other values are numbers, booleans, strings or enum names. Fields left null are filled by the engine
-	// stand-in (see stubs/UnityEngine/Deserialiser.cs).
+	// type), "@Name/a/b" to the child at that path under it (made, with the component asked for, where missing) (for a
+	// List field each such value adds one item, for an array "@A, @B/c, ..." lists them all); other
+	// values are numbers, booleans, strings or enum names. Fields left null are filled by the engine stand-in (see
+	// stubs/UnityEngine/Deserialiser.cs).
 	class Root
 	{
 		public string name;
 		public Vector3 position;
-		public string[] components;
+		public string[] components = new string[0];
 		public string[][] values = new string[0][];
+		// A root that is an instance of Resources/<prefab>.prefab (a prefab placed in the scene), renamed to its name.
+		public string prefab;
 	}
 
 	static readonly Dictionary<string, Root[]> scenes = new Dictionary<string, Root[]>
@@ -35,6 +39,8 @@ static class Scenes
 				},
 				// The menus are placed at y = 2000, where the UI camera looks.
 				new Root { name = "UI Camera", position = new Vector3(0f, 2000f, -10f), components = new[] { "UnityEngine.Camera", "CameraInitializator" } },
+				// The debug panel of the menus and the map (its handlers are on ZombieMap); it shows itself only in a build with cheats.
+				new Root { name = "CheatBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "CheatBlock" } },
 			}
 		},
 		{
@@ -46,24 +52,65 @@ static class Scenes
 					name = "UI Camera", position = new Vector3(0f, 2000f, -10f), components = new[] { "UnityEngine.Camera", "CameraInitializator" },
 					values = new[] { new[] { "UnityEngine.Camera", "depth", "1" } },
 				},
-				new Root { name = "NewLevelManager", components = new[] { "NewLevelManager" } },
+				// The level's builder: the first bastion of the level is the scene's Bastion, the others are copies of it.
+				new Root
+				{
+					name = "NewLevelManager", components = new[] { "NewLevelManager" },
+					values = new[] { new[] { "NewLevelManager", "boxSprite", "@Bastions/Bastion" }, new[] { "NewLevelManager", "boxOverlaySprite", "@Bastions/Bastion/BoxOverlay" }, new[] { "NewLevelManager", "towerTargetPrefab", "Resources/tower.target" } },
+				},
 				new Root { name = "NewWaveManager", components = new[] { "NewWaveManager", "AttackMarkerManager" } },
 				new Root { name = "TimeManager", components = new[] { "TimeManager" } },
 				new Root { name = "OftenTemporaryObjectsManager", components = new[] { "OftenTemporaryObjectsManager" } },
 				new Root
 				{
 					name = "WorldScaling", components = new[] { "WorldScaling" },
-					values = new[] { new[] { "WorldScaling", "scaleCamera", "@Game Camera" } },
+					values = new[]
+					{
+						new[] { "WorldScaling", "scaleCamera", "@Game Camera" },
+						// The view: 2048 x 1536 (the levels' back size), one unit a pixel at scale 1 (384 = half the screen's
+						// 768), zoomed in down to scale 0.5; it is dragged on the level's scroll plane.
+						new[] { "WorldScaling", "defaultScale", "384" }, new[] { "WorldScaling", "maxScale", "0.5" },
+						new[] { "WorldScaling", "worldWidth", "2048" }, new[] { "WorldScaling", "worldHeight", "1536" },
+						new[] { "WorldScaling", "mouseReceiver", "@ScrollReceiver" },
+					},
 				},
-				new Root { name = "Bastion", components = new[] { "Bastion" } },
+				// The level's scroll plane (level.scroll.receiver: a MouseEventReceiver with a 2048 x 1536 box collider), at
+				// x = 5000, where WorldScaling and DraggableTower expect the drags on the level (x above 3000).
+				new Root { name = "ScrollReceiver", position = new Vector3(5000f, 0f, 10f), prefab = "level.scroll.receiver" },
+				// The player's bastion (level.bastion: the castle sprite with its Bastion script and the overlay child
+				// "BoxOverlay"), under a root of its own, so that sprites the code leaves unset are not taken for it.
+				new Root { name = "Bastions", prefab = "level.bastion" },
 				new Root
 				{
-					name = "ScreenUIController", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenUIController", "BonusController" },
+					name = "ScreenUIController", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenUIController" },
 					values = new[] { new[] { "ScreenUIController", "uiCamera", "@UI Camera" } },
 				},
+				// The waves' list of the screen (ScreenUIController.waveAttackersBlock) with its first item, which it copies for
+				// each enemy type of each wave.
+				new Root
+				{
+					name = "WaveAttackersBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "WaveAttackersBlock", "MovablePanel" },
+					values = new[] { new[] { "WaveAttackersBlock", "items", "@WaveAttackersBlockItem" }, new[] { "WaveAttackersBlock", "separatorPrefab", "Resources/ui.wave.separator" } },
+				},
+				new Root { name = "WaveAttackersBlockItem", position = new Vector3(0f, 2000f, 0f), components = new[] { "WaveAttackersBlockItem" } },
+				// The lives' heart of the screen (ScreenUIController.heart) with its three stars of the level's result.
+				new Root
+				{
+					name = "ScreenHeart", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenHeart" },
+					values = new[] { new[] { "ScreenHeart", "levelStars", "@ScreenHeart/star1, @ScreenHeart/star2, @ScreenHeart/star3" } },
+				},
+				// The commanders' panel (ScreenUIController.friendsPanel): a root, so the friend slots it makes find it as their container.
+				new Root { name = "FriendsPanel", position = new Vector3(0f, 2000f, 0f), components = new[] { "FriendsPanelController", "MovablePanel" } },
+				// The supplies' panel (ScreenUIController.bonusController): an object of its own, which it hides while no supply
+				// is bought, and which slides away as the friends' and heroes' panels slide in.
+				new Root { name = "BonusController", position = new Vector3(0f, 2000f, 0f), components = new[] { "BonusController", "MovablePanel" } },
 				new Root { name = "UINetworkController", position = new Vector3(0f, 2000f, 0f), components = new[] { "UINetworkController" } },
-				new Root { name = "TowerMenuPanelController", position = new Vector3(0f, 2000f, 0f), components = new[] { "TowerMenuPanelController" } },
-				new Root { name = "TowerSlotMenuPanelController", position = new Vector3(0f, 2000f, 0f), components = new[] { "TowerSlotMenuPanelController" } },
+				// The tower menu and the build menu of a tower place (ui.tower.menu and ui.tower.slot.menu: the panel with its menu
+				// script, buttons and blocks); each registers itself as its window in Awake.
+				new Root { name = "TowerMenuPanelController", position = new Vector3(0f, 2000f, 0f), prefab = "ui.tower.menu" },
+				new Root { name = "TowerSlotMenuPanelController", position = new Vector3(0f, 2000f, 0f), prefab = "ui.tower.slot.menu" },
+				// The level's debug panel (its handlers are on NewWaveManager); it shows itself only in a build with cheats.
+				new Root { name = "CheatBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "CheatBlock" } },
 			}
 		},
 	};
@@ -97,7 +144,8 @@ static class Scenes
 			bundleID = "com.example.towerdefence.Free",
 			Version = "1.0",
 			freeVersion = true,
-			withCheats = false,
+			// A build with the debug panels when the environment variable GAME_CHEATS is 1.
+			withCheats = Environment.GetEnvironmentVariable("GAME_CHEATS") == "1",
 			IAPConfig = new List<PurchaseDefinition>
 			{
 				new PurchaseDefinition(PurchasePackages.StarsPackage1, "stars_package_1"),
@@ -125,7 +173,8 @@ static class Scenes
 		Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
 		foreach (Root root in roots)
 		{
-			GameObject go = new GameObject(root.name);
+			GameObject go = root.prefab != null ? (GameObject)UnityEngine.Object.Instantiate(Resources.Load(root.prefab)) : new GameObject(root.name);
+			go.name = root.name;
 			go.transform.position = root.position;
 			foreach (string typeName in root.components)
 			{
@@ -150,6 +199,32 @@ static class Scenes
 		}
 	}
 
+	// The root object of that name, or the child at a path under it ("Name/a/b"), made where missing; a child made for a
+	// component field gets that component.
+	static GameObject Find(Dictionary<string, GameObject> made, string path, Type memberType)
+	{
+		string[] parts = path.Split('/');
+		GameObject go = made[parts[0]];
+		for (int i = 1; i < parts.Length; i++)
+		{
+			Transform child = go.transform.FindChild(parts[i]);
+			if (child == null)
+			{
+				GameObject created = new GameObject(parts[i]);
+				created.transform.parent = go.transform;
+				created.transform.localPosition = Vector3.zero;
+				Type type = memberType.IsGenericType ? memberType.GetGenericArguments()[0] : memberType;
+				if (i == parts.Length - 1 && typeof(Component).IsAssignableFrom(type) && type != typeof(Transform))
+				{
+					typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(created, null);
+				}
+				child = created.transform;
+			}
+			go = child.gameObject;
+		}
+		return go;
+	}
+
 	static void SetValue(Dictionary<string, GameObject> made, GameObject go, string componentType, string member, string text)
 	{
 		Type type = PlayerLoop.FindType(componentType);
@@ -167,20 +242,48 @@ static class Scenes
 		PropertyInfo property = field == null ? type.GetProperty(member, flags) : null;
 		Type memberType = field != null ? field.FieldType : property.PropertyType;
 		object value;
-		if (text.StartsWith("@"))
+		if (text.StartsWith("Resources/"))
 		{
-			GameObject other = made[text.Substring(1)];
-			if (memberType == typeof(GameObject))
+			// A prefab asset (an inspector field pointing to a prefab): Resources/<name>.prefab.
+			value = Resources.Load(text.Substring("Resources/".Length));
+		}
+		else if (text.StartsWith("@"))
+		{
+			if (memberType.IsArray)
 			{
-				value = other;
-			}
-			else if (memberType == typeof(Transform))
-			{
-				value = other.transform;
+				// An array field: "@A, @B/c, ..." holds those objects' components of the array's element type.
+				string[] parts = text.Split(',');
+				Array array = Array.CreateInstance(memberType.GetElementType(), parts.Length);
+				for (int i = 0; i < parts.Length; i++)
+				{
+					GameObject element = Find(made, parts[i].Trim().Substring(1), memberType.GetElementType());
+					array.SetValue(typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(memberType.GetElementType()).Invoke(element, null), i);
+				}
+				value = array;
 			}
 			else
 			{
-				value = typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(memberType).Invoke(other, null);
+				GameObject other = Find(made, text.Substring(1), memberType);
+				if (memberType.IsGenericType && memberType.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					// A list field: "@Name" adds that root's component of the list's element type.
+					Type elementType = memberType.GetGenericArguments()[0];
+					object list = field != null ? field.GetValue(target) : property.GetValue(target);
+					memberType.GetMethod("Add").Invoke(list, new[] { typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(elementType).Invoke(other, null) });
+					return;
+				}
+				if (memberType == typeof(GameObject))
+				{
+					value = other;
+				}
+				else if (memberType == typeof(Transform))
+				{
+					value = other.transform;
+				}
+				else
+				{
+					value = typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(memberType).Invoke(other, null);
+				}
 			}
 		}
 		else if (memberType == typeof(string))

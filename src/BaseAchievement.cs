@@ -64,9 +64,14 @@ public abstract class BaseAchievement : ISerializable
 		Subscribe();
 	}
 
+	/// <summary>
+	/// Counts the event and reports the progress to the game service (GameServiceHelper); reaching
+	/// count completes the achievement.
+	/// </summary>
 	protected void UpdateCounter(int value)
 	{
 		counter += value;
+		GameServiceHelper.UpdateAchievementProgress(GameService.instance.achievementCollection.GetDescriptor(type), counter, count, value);
 		if (counter >= count)
 		{
 			Complete();
@@ -82,7 +87,9 @@ public abstract class BaseAchievement : ISerializable
 	}
 
 	/// <summary>
-	/// Stops listening and pays the award; a completed achievement pays nothing more.
+	/// Stops listening, pays the award, reports the unlock to the game service and to Facebook and
+	/// shows the pop-up (queued after the one on screen, if any); a completed achievement pays
+	/// nothing more.
 	/// </summary>
 	protected void Complete()
 	{
@@ -95,5 +102,18 @@ public abstract class BaseAchievement : ISerializable
 		Unsubscribe();
 		EventDispatcher.instance.Unsubscribe(EventTypes.ClearAll, ClearAllHandler);
 		ProfileService.instance.commonData.stars += award;
+		GameServiceHelper.UnlockAchievement(GameService.instance.achievementCollection.GetDescriptor(type));
+		FBAchievementsService.PublishAchievement(type);
+
+		WindowPanelController w = WindowManager.instance.GetWindowController(WindowTypes.GetAchievement);
+		if (w == null || w.IsOpened == false)
+		{
+			w = WindowManager.instance.OpenWindow(WindowTypes.GetAchievement);
+			(w.mainWindowScript as GetAchievementWindow).Init(type);
+		}
+		else
+		{
+			(w.mainWindowScript as GetAchievementWindow).OpenAfterThis(type);
+		}
 	}
 }

@@ -123,6 +123,20 @@ public class BaseTower : BaseBehaviour
 		{
 			cannon.Init();
 		}
+		FlamethrowerTower flamethrower = this as FlamethrowerTower;
+		if (flamethrower != null)
+		{
+			foreach (FlamethrowerCannon barrel in flamethrower.cannons)
+			{
+				barrel.Init(descriptor);
+			}
+		}
+		// A tower placed during the level stays on its place (it can be dragged again once the level is won:
+		// ShowAfterFinish).
+		if (draggableTower != null && !ProfileService.instance.currentLevelData.finished)
+		{
+			draggableTower.enabled = false;
+		}
 		if (radius != null)
 		{
 			radius.gameObject.SetActive(false);
@@ -212,6 +226,17 @@ public class BaseTower : BaseBehaviour
 
 		if (GameService.instance.mode != GameModes.Play)
 		{
+			return;
+		}
+		// A flamethrower's barrels each pick their own target, turn to it and fire (FlamethrowerCannon).
+		FlamethrowerTower flamethrower = this as FlamethrowerTower;
+		if (flamethrower != null)
+		{
+			foreach (FlamethrowerCannon barrel in flamethrower.cannons)
+			{
+				barrel.UpdateTimer();
+				barrel.PublicUpdate();
+			}
 			return;
 		}
 		shootTimer -= Time.deltaTime * GameService.instance.timeManager.timeScale;

@@ -2,9 +2,10 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// One tutorial step of the profile. It is completed by the game event of the action it teaches and
-/// then stays completed, so it is not shown again. An uncompleted step listens from Reinit on and
-/// subscribes again after every EventDispatcher.ClearAll.
+/// One tutorial step of the profile. An uncompleted step listens from Reinit on (and subscribes again
+/// after every EventDispatcher.ClearAll) for the game event where its condition first holds; then it
+/// shows its speaker saying its text in the tutorial window (or after the tip on screen) and is
+/// completed, so it is never shown again.
 /// </summary>
 [System.Serializable]
 public abstract class BaseTutorial : ISerializable
@@ -55,6 +56,26 @@ public abstract class BaseTutorial : ISerializable
 	public void CloseTip()
 	{
 		Complete();
+	}
+
+	/// <summary>
+	/// Shows the step's tip, spoken by persType with the translated textTag, in the tutorial window
+	/// (which pauses the game until a press closes it), queued after the tip on screen if there is
+	/// one; the step is then completed.
+	/// </summary>
+	protected void Show(TutorialPersType persType, string textTag)
+	{
+		Complete();
+		WindowPanelController w = WindowManager.instance.GetWindowController(WindowTypes.Tutorial);
+		if (w == null || w.IsOpened == false)
+		{
+			w = WindowManager.instance.OpenWindow(WindowTypes.Tutorial);
+			(w.mainWindowScript as TutorialComponent).Init(type, persType, textTag);
+		}
+		else
+		{
+			(w.mainWindowScript as TutorialComponent).AddInQueue(type, persType, textTag);
+		}
 	}
 
 	protected void Complete()

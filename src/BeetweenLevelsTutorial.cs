@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the map opens between levels, after a level has been completed.
+/// Shown when the map opens between levels, after a level has been completed: a zombie tells that the next level is open.
 /// </summary>
 [System.Serializable]
 class BeetweenLevelsTutorial : BaseTutorial
@@ -32,7 +32,7 @@ class BeetweenLevelsTutorial : BaseTutorial
 	{
 		if (ProfileService.instance.commonData.completedLevels > 0)
 		{
-			Complete();
+			Show(TutorialPersType.Zombie, "tut_between_levels");
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player uses a bonus (technology) in a level.
+/// Shown when a wave starts while the player has supplies (after the FastMode step): the commander tells how to use them.
 /// </summary>
 [System.Serializable]
 class BonusTutorial : BaseTutorial
@@ -20,16 +20,19 @@ class BonusTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.UseBonus, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.NextWaveStarted, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.UseBonus, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.NextWaveStarted, Handler);
 	}
 
-	void Handler(object bonusType)
+	void Handler()
 	{
-		Complete();
+		if (ProfileService.instance.tutorialData.CheckTutorial(TutorialType.FastMode) && ProfileService.instance.purchasesData.bonuses.Exists(a => a.count > 0))
+		{
+			Show(TutorialPersType.Commandor, "tut_bonus");
+		}
 	}
 }

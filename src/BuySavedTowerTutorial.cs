@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player builds a tower in a level that has saved towers to place.
+/// Shown when the player opens the building menu in a level that has saved towers to place (after the BuyTower step): the commander tells how to build a saved tower.
 /// </summary>
 [System.Serializable]
 class BuySavedTowerTutorial : BaseTutorial
@@ -20,19 +20,19 @@ class BuySavedTowerTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.BuiltCountChanged, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.TowerSlotMenuOpened, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.BuiltCountChanged, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.TowerSlotMenuOpened, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		if (ProfileService.instance.currentLevelData.levelHeroes.Count > 0)
+		if (ProfileService.instance.tutorialData.CheckTutorial(TutorialType.BuyTower) && ProfileService.instance.currentLevelData.levelHeroes.Count > 0)
 		{
-			Complete();
+			Show(TutorialPersType.Commandor, "tut_buy_saved_tower");
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player builds a tower in a level.
+/// Shown when the player first opens the building menu on an empty place: the commander tells how to build a tower.
 /// </summary>
 [System.Serializable]
 class BuyTowerTutorial : BaseTutorial
@@ -20,16 +20,16 @@ class BuyTowerTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.BuiltCountChanged, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.TowerSlotMenuOpened, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.BuiltCountChanged, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.TowerSlotMenuOpened, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		Show(TutorialPersType.Commandor, "tut_buy_tower");
 	}
 }

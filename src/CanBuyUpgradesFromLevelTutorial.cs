@@ -2,7 +2,8 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player buys an upgrade in the shop.
+/// Shown when the upgrades shop opens again after the first visit, once a level has been won: the woman tells that
+/// won levels open upgrades to buy.
 /// </summary>
 [System.Serializable]
 class CanBuyUpgradesFromLevelTutorial : BaseTutorial
@@ -20,16 +21,19 @@ class CanBuyUpgradesFromLevelTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.BuyUpgrade, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.OpenWindow, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.BuyUpgrade, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.OpenWindow, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		if ((WindowTypes)obj == WindowTypes.UpgradesShop && ProfileService.instance.tutorialData.CheckTutorial(TutorialType.FirstShop) && ProfileService.instance.commonData.completedLevels > 0)
+		{
+			Show(TutorialPersType.Woman, "tut_can_buy_upgrades");
+		}
 	}
 }

@@ -2,7 +2,8 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player starts the waves (NextWaveStarted).
+/// Shown when the level's built count first rises (a tower dragged from the purchase panel onto its place): the
+/// commander tells the player to press play and start the battle.
 /// </summary>
 [System.Serializable]
 class ClickPlayTutorial : BaseTutorial
@@ -20,16 +21,19 @@ class ClickPlayTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.NextWaveStarted, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.BuiltCountChanged, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.NextWaveStarted, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.BuiltCountChanged, Handler);
 	}
 
 	void Handler()
 	{
-		Complete();
+		if (ProfileService.instance.currentLevelData.built > 0)
+		{
+			Show(TutorialPersType.Commandor, "tut_click_play");
+		}
 	}
 }

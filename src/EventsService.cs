@@ -37,7 +37,7 @@ public class EventsService: IEventsService {
 		eventsServices = new List<IEventsService>();
 
 		eventsServices.Add(new AppFlyerEventsService().Setup());
-		eventsServices.Add(new AndroidFlurryService().Setup());
+		eventsServices.Add(new WP8FlurryService().Setup());
 		eventsServices.Add(new FacebookEventsService().Setup());
 		Debug.Log(TAG + "Registered event services: " + eventsServices.Count);
 		return this;

@@ -2,7 +2,8 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player changes the game speed.
+/// Shown when a wave starts after the BuyTower step (not at the level's first wave, which starts as it loads): the
+/// commander tells of the fast mode (the speed button).
 /// </summary>
 [System.Serializable]
 class FastModeTutorial : BaseTutorial
@@ -20,16 +21,19 @@ class FastModeTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.SpeedChanged, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.NextWaveStarted, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.SpeedChanged, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.NextWaveStarted, Handler);
 	}
 
 	void Handler()
 	{
-		Complete();
+		if (ProfileService.instance.tutorialData.CheckTutorial(TutorialType.BuyTower))
+		{
+			Show(TutorialPersType.Commandor, "tut_fast_mode");
+		}
 	}
 }

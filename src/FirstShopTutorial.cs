@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player first opens the shop.
+/// Shown on the first visit to the shop (the upgrades shop window opens): the woman tells what the shop sells.
 /// </summary>
 [System.Serializable]
 class FirstShopTutorial : BaseTutorial
@@ -20,16 +20,19 @@ class FirstShopTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.OpenShop, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.OpenWindow, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.OpenShop, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.OpenWindow, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		if ((WindowTypes)obj == WindowTypes.UpgradesShop)
+		{
+			Show(TutorialPersType.Woman, "tut_first_shop");
+		}
 	}
 }

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player upgrades a commander (friend).
+/// Shown when the map opens after two completed levels: the woman tells of friends, who become commanders to upgrade.
 /// </summary>
 [System.Serializable]
 class FriendTutorial : BaseTutorial
@@ -20,16 +20,19 @@ class FriendTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.UpgradeFriend, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.MapOpen, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.UpgradeFriend, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.MapOpen, Handler);
 	}
 
 	void Handler()
 	{
-		Complete();
+		if (ProfileService.instance.commonData.completedLevels >= 2)
+		{
+			Show(TutorialPersType.Woman, "tut_friend");
+		}
 	}
 }

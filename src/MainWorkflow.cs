@@ -211,6 +211,7 @@ class MainWorkflow : MonoBehaviour
 
     void Start()
     {
+        if (GameService.instance.mainWorkflow == this)
         ShowLoadingScreen();
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         proc = Process.GetCurrentProcess();

@@ -51,21 +51,25 @@ class MyEmail
 
         string subj = String.Empty;
         string body = String.Empty;
+        string addr = String.Empty;
 
         // Resource path looks like EmailStrings/en.lproj/support; a missing asset leaves cont
         // null, and reading cont.text then throws.
         TextAsset cont = Resources.Load("EmailStrings/" + GetLangCode() + ".lproj/support") as TextAsset;
         {
             Match m = Regex.Match(cont.text, "Address = \"(?<addr>[^\"]+)\";");
+            addr = m.Groups["addr"].Value;
             m = Regex.Match(cont.text, "Subject = \"(?<subj>[^\"]+)\";");
+            subj = m.Groups["subj"].Value;
             m = Regex.Match(cont.text, "Body = \"(?<body>[^\"]+)\";");
+            body = m.Groups["body"].Value;
         }
 
         string video_free = (GameService.instance.mainWorkflow.parameters.bundleID.Contains("Free")) ? " Free" : String.Empty;
 
         string v = GameService.instance.mainWorkflow.parameters.Version;
 
-        IWEmailManager.ShowSendMailDialog(String.Empty,
+        IWEmailManager.ShowSendMailDialog(addr,
                                           subj,
                                           body);
     }
@@ -77,11 +81,14 @@ class MyEmail
         TextAsset cont = Resources.Load("EmailStrings/" + GetLangCode() + ".lproj/tellafriend") as TextAsset;
 
         Match m = Regex.Match(cont.text, "Address = \"(?<addr>[^\"]+)\";");
+        string addr = m.Groups["addr"].Value;
         m = Regex.Match(cont.text, "Subject = \"(?<subj>[^\"]+)\";");
+        string subj = m.Groups["subj"].Value;
         m = Regex.Match(cont.text, "Body = \"(?<body>[^~]+)\";");
-        IWEmailManager.ShowSendMailDialog(String.Empty,
-                                          String.Empty,
-                                          "GOGOGO");
+        string body = m.Groups["body"].Value;
+        IWEmailManager.ShowSendMailDialog(addr,
+                                          subj,
+                                          body);
     }
 
     public static void SendNewsMessage()

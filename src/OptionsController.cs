@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The options window: music and sounds on or off. The volumes live in the profile's Options, and
+/// The options window: music, sounds and effects on or off. The volumes live in the profile's Options, and
 /// SoundManager follows them through the UpdateVolume event; the bars show them.
 /// </summary>
 class OptionsController : MainWindowScript
@@ -36,6 +36,11 @@ class OptionsController : MainWindowScript
 	{
 		ProfileService.instance.options.soundVolume = ProfileService.instance.options.soundVolume > 0f ? 0f : 1f;
 		Init();
+	}
+
+	public void EffectsButtonClick()
+	{
+		ProfileService.instance.options.enableEffects = !ProfileService.instance.options.enableEffects;
 	}
 
 	/// <summary>

@@ -1,12 +1,31 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The level's pause menu (the game waits under it): go on, restart, leave for the main menu, or go
-/// back to one of the level's between-waves saves through its wave buttons.
+/// back to one of the level's between-waves saves through its wave buttons (the three latest).
 /// </summary>
 class PauseMenuController : MainWindowScript
 {
 	public List<WaveButton> waveButtons;
+
+	// A menu whose prefab brings fewer wave buttons gets the rest from the button prefab.
+	const int waveButtonsCount = 3;
+	const string waveButtonPrefab = "ui.wave.button";
+
+	protected override void Awake()
+	{
+		base.Awake();
+		for (int i = waveButtons.Count; i < waveButtonsCount; i++)
+		{
+			GameObject go = Instantiate(Resources.Load(waveButtonPrefab)) as GameObject;
+			go.name = waveButtonPrefab + "." + i;
+			go.transform.parent = cachedTransform;
+			WaveButton button = go.GetComponent<WaveButton>();
+			button.controller = this;
+			waveButtons.Add(button);
+		}
+	}
 
 	/// <summary>
 	/// The wave buttons show the latest saves, oldest first; buttons without a save hide.

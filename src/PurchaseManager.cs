@@ -153,6 +153,9 @@ class PurchaseManager : BaseBehaviour
 	
 	IEnumerator BeginnerPackCoroutine() {
 		yield return null;
+		// At start the focus comes before the loading screen has loaded the profile.
+		while (!ProfileService.created)
+			yield return null;
 		
 		if(ProfileService.instance.purchasesData.beginnerPackShowTime > 0L && !ProfileService.instance.purchasesData.beginnerPackBuyed) {
 			// The offer lasts 24 hours from when it was first shown. A show time of zero means it
@@ -167,6 +170,9 @@ class PurchaseManager : BaseBehaviour
 	
 	IEnumerator DoublePurchasesCoroutine() {
 		yield return null;
+		// At start the focus comes before the loading screen has loaded the profile.
+		while (!ProfileService.created)
+			yield return null;
 		
 		if(ProfileService.instance.purchasesData.doublePurchasesTime && ProfileService.instance.purchasesData.doublePurchasesEndTime > 0L) {
 			// Remaining whole seconds until the stored end time; once it reaches zero the flag is

@@ -61,7 +61,10 @@ class PurchaseManagerSaveData : ISerializable
                 long bst = info.GetInt64("bst");
 
                 BonusDescriptor bd = GameService.instance.shopDescriptorCollection.GetBonusDescriptor(bdt);
-                PurchaseManager.instance.Init(bd, bst);
+                // Init reads the bonus level from the profile, so it waits until the profile is loaded.
+                EventDispatcher.EventDelegate init = null;
+                init = () => { EventDispatcher.instance.Unsubscribe(EventTypes.LoadProfile, init); PurchaseManager.instance.Init(bd, bst); };
+                EventDispatcher.instance.Subscribe(EventTypes.LoadProfile, init);
 			}
         }
     }

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player repairs a tower.
+/// Shown when the player opens the menu of a damaged tower: the woman tells how to repair it.
 /// </summary>
 [System.Serializable]
 class RepairTowerTutorial : BaseTutorial
@@ -20,16 +20,19 @@ class RepairTowerTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.RepairTower, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.TowerMenuOpened, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.RepairTower, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.TowerMenuOpened, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		if (((BaseTower)obj).health < ((BaseTower)obj).descriptor.health)
+		{
+			Show(TutorialPersType.Woman, "tut_repair");
+		}
 	}
 }

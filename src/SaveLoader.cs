@@ -53,6 +53,7 @@ public static class SaveLoader
 		ProfileService.instance = profile;
 		ProfileService.created = true;
 		profile.achievementsData.Reinit();
+		profile.tutorialData.Reinit();
 		EventDispatcher.instance.FireEvent(EventTypes.LoadProfile);
 	}
 

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player saves a tower for the next levels.
+/// Shown when a won level lets the player save towers: the commander tells how to keep a tower for the next levels.
 /// </summary>
 [System.Serializable]
 class SaveTowerTutorial : BaseTutorial
@@ -20,16 +20,16 @@ class SaveTowerTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.SaveTower, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.TimeToSaveTowers, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.SaveTower, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.TimeToSaveTowers, Handler);
 	}
 
 	void Handler()
 	{
-		Complete();
+		Show(TutorialPersType.Commandor, "tut_save_tower");
 	}
 }

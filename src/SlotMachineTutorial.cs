@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player spins the slot machine.
+/// Shown when the slot machine first opens before a level: the woman tells how to spin it for a bonus.
 /// </summary>
 [System.Serializable]
 class SlotMachineTutorial : BaseTutorial
@@ -20,16 +20,19 @@ class SlotMachineTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.Spin, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.OpenWindow, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.Spin, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.OpenWindow, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		if ((WindowTypes)obj == WindowTypes.SlotMachine)
+		{
+			Show(TutorialPersType.Woman, "tut_slot_machine");
+		}
 	}
 }

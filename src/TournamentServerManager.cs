@@ -8,7 +8,7 @@ using UnityEngine;
 public class TournamentServerManager : MonoBehaviour
 {
     public const string TAG = "Unity:Deadstand:TournamentServerManager: ";
-    private const string host = "http://203.0.113.10:5001/api/";
+    private static string host { get { return Environment.GetEnvironmentVariable("TOURNAMENT_SERVER") ?? "http://203.0.113.10:5001/api/"; } }
 
     private const string aesSalt = "AES_IV_BASE64_PLACEHOLDER";
 

@@ -22,6 +22,8 @@ class UniRateWrapper
 
         // How long to wait before reminding the User that they havn't rated, or wished to be reminded (in days)
         UniRate.Instance.remindPeriod = 1.0f;
+
+        Subscribe();
     }
 
     public static void CheckTimeToShow()

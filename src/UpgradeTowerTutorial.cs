@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 /// <summary>
-/// Completed when the player upgrades a tower in a level.
+/// Shown when the player first opens a tower's menu: the commander tells how to upgrade the tower in the battle.
 /// </summary>
 [System.Serializable]
 class UpgradeTowerTutorial : BaseTutorial
@@ -20,16 +20,16 @@ class UpgradeTowerTutorial : BaseTutorial
 
 	protected override void Subscribe()
 	{
-		EventDispatcher.instance.Subscribe(EventTypes.UpgradeTower, Handler);
+		EventDispatcher.instance.Subscribe(EventTypes.TowerMenuOpened, Handler);
 	}
 
 	protected override void Unsubscribe()
 	{
-		EventDispatcher.instance.Unsubscribe(EventTypes.UpgradeTower, Handler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.TowerMenuOpened, Handler);
 	}
 
-	void Handler()
+	void Handler(object obj)
 	{
-		Complete();
+		Show(TutorialPersType.Commandor, "tut_upgrade_tower");
 	}
 }

@@ -42,7 +42,8 @@ class WindowManager
 		{ WindowTypes.TournamentWindow, "ui.tournament" },
 		{ WindowTypes.TournCompleted, "ui.tourn.completed" },
 		{ WindowTypes.TournGameOver, "ui.tourn.game.over" },
-		{ WindowTypes.TournWin, "ui.tourn.win" }
+		{ WindowTypes.TournWin, "ui.tourn.win" },
+		{ WindowTypes.Tutorial, "ui.tutorial" }
 	};
 
 	// A window opened without a position goes on the UI layer (y = 2000, where MainWorkflow puts the

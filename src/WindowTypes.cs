@@ -31,5 +31,6 @@ public enum WindowTypes
 	TournamentWindow,
 	TournCompleted,
 	TournGameOver,
-	TournWin
+	TournWin,
+	Tutorial
 }

@@ -27,6 +27,7 @@ class ZombieBankTab : BaseBehaviour {
 	
 	public void Show() {	
 		StopAllCoroutines();
+		StartCoroutine(ShowProcess());
 		CustomShow();
 		// Subscribing also calls each handler once, so balances are current as soon as the tab
 		// shows.
@@ -38,6 +39,7 @@ class ZombieBankTab : BaseBehaviour {
 	
 	public void Hide() {
 		StopAllCoroutines();
+		StartCoroutine(HideProcess());
 		// Must pair with the Show subscription; otherwise handlers keep writing to labels of a
 		// hidden tab.
 		SubscribeHandlers(false);

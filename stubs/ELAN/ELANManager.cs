@@ -15,6 +15,6 @@ public static class ELANManager
 	internal static void Schedule(ELANNotification notification)
 	{
 		Scheduled.Add(notification);
-		Debug.Log("ELAN: notification " + notification.ID + " '" + notification.title + "' in " + notification.delay + " " + notification.delayTypeTime);
+		Debug.Log("ELAN: notification " + notification.ID + " '" + notification.title + "': '" + notification.message + "' in " + notification.delay + " " + notification.delayTypeTime);
 	}
 }

@@ -32,6 +32,9 @@ public static class FB
 
 	public static string AccessToken { get; private set; } = "";
 
+	// The player's posts other than scores (open graph actions such as "get"), each as "action {form}", for the run.
+	public static readonly List<string> Posted = new List<string>();
+
 	// Facebook asks the game to hide while its dialogs are up; the stand-in shows no dialog, so it never calls this.
 	private static HideUnityDelegate onHideUnity;
 
@@ -84,6 +87,9 @@ public static class FB
 		Answer(callback, answer);
 	}
 
+	// The requests sent, in order: "title: message (data) to id,id,...".
+	public static readonly List<string> AppRequests = new List<string>();
+
 	// The request dialog: sends to the ids given, or, with none, to every friend. Answers {"request": id, "to": [ids]}.
 	public static void AppRequest(string message, string[] to = null, string data = "", string title = "", FacebookDelegate callback = null)
 	{
@@ -95,6 +101,7 @@ public static class FB
 		}
 		List<object> ids = to != null ? to.Cast<object>().ToList() : Friends().Select(f => f["id"]).ToList();
 		string request = NewId();
+		AppRequests.Add(title + ": " + message + " (" + data + ") to " + string.Join(",", ids));
 		Debug.Log("FB: app request " + request + " '" + title + "': '" + message + "' (" + data + ") to " + string.Join(",", ids));
 		Answer(callback, new Dictionary<string, object> { { "request", request }, { "to", ids } });
 	}
@@ -112,16 +119,25 @@ public static class FB
 		Answer(callback, new Dictionary<string, object> { { "id", id } });
 	}
 
+	// App events: nothing is sent; each is logged and kept in Logged (as the line logged, without "FB: ").
 	public static class AppEvents
 	{
+		public static readonly List<string> Logged = new List<string>();
+
 		public static void LogEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{
-			Debug.Log("FB: app event " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value : "") + (parameters != null ? " " + Json.Serialize(parameters) : ""));
+			Keep("app event " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value : "") + (parameters != null ? " " + Json.Serialize(parameters) : ""));
 		}
 
 		public static void LogPurchase(float logPurchase, string currency = "USD", Dictionary<string, object> parameters = null)
 		{
-			Debug.Log("FB: app purchase " + logPurchase + " " + currency + (parameters != null ? " " + Json.Serialize(parameters) : ""));
+			Keep("app purchase " + logPurchase + " " + currency + (parameters != null ? " " + Json.Serialize(parameters) : ""));
+		}
+
+		private static void Keep(string line)
+		{
+			Logged.Add(line);
+			Debug.Log("FB: " + line);
 		}
 	}
 
@@ -191,6 +207,7 @@ public static class FB
 		if (parts[0] == "me" && parts.Length == 2)
 		{
 			string id = NewId();
+			Posted.Add(parts[1] + (formData != null ? " " + Json.Serialize(formData) : ""));
 			Debug.Log("FB: posted " + parts[1] + " " + id + (formData != null ? " " + Json.Serialize(formData) : ""));
 			return new Dictionary<string, object> { { "id", id } };
 		}

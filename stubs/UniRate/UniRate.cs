@@ -1,4 +1,4 @@
-// Stand-in for the UniRate plug-in (the "rate this game" prompt), in the namespace the game keeps it in: counts the significant events and, once the settings allow, shows the prompt, which here is only logged and counted (PromptsShown); no player answers it, so its events are never raised.
+// Stand-in for the UniRate plug-in (the "rate this game" prompt), in the namespace the game keeps it in: counts the significant events and, once the settings allow, shows the prompt, which here is only logged and counted (PromptsShown); the player's answer is taken from answer (the environment variable GAME_RATE_ANSWER: rate, decline or remind; none leaves the prompt unanswered) and raises its event.
 using System;
 using UnityEngine;
 
@@ -20,6 +20,9 @@ namespace Com.SelmeTor.Game.Tower_Defense_Sniper_Strike
 		private int eventCount;
 
 		public int PromptsShown { get; private set; }
+
+		// What the player answers the prompt: "rate", "decline", "remind", or null for no answer.
+		public string answer = Environment.GetEnvironmentVariable("GAME_RATE_ANSWER");
 
 		public event Action OnUserAttemptToRate;
 		public event Action OnUserDeclinedToRate;
@@ -44,7 +47,12 @@ namespace Com.SelmeTor.Game.Tower_Defense_Sniper_Strike
 			if (canPromptForRating && eventCount >= eventsUntilPrompt && 1 >= usesUntilPrompt && (DateTime.Now - firstUse).TotalDays >= daysUntilPrompt)
 			{
 				PromptsShown++;
-				Debug.Log("UniRate: rate prompt shown (" + marketType + ")");
+				Debug.Log("UniRate: rate prompt shown (" + marketType + ")" + (answer != null ? ", answered " + answer : ""));
+				Action answered = answer == "rate" ? OnUserAttemptToRate : answer == "decline" ? OnUserDeclinedToRate : answer == "remind" ? OnUserWantReminderToRate : null;
+				if (answered != null)
+				{
+					answered();
+				}
 			}
 		}
 	}

@@ -20,8 +20,12 @@ namespace UnityEngine
 			PlayerLoop.quitRequested = true;
 		}
 
+		// Nothing is opened: each address is logged and kept in OpenedURLs.
+		public static readonly System.Collections.Generic.List<string> OpenedURLs = new System.Collections.Generic.List<string>();
+
 		public static void OpenURL(string url)
 		{
+			OpenedURLs.Add(url);
 			Debug.Log("Application.OpenURL: " + url);
 		}
 

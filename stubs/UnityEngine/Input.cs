@@ -1,10 +1,15 @@
-// Stand-in for UnityEngine's Input: the mouse as the host's `click X Y` sets it (button down for that one frame); no keys are pressed.
+// Stand-in for UnityEngine's Input: the mouse as the host's `click X Y` (button down for that one frame) and `drag` (held while it moves) set it, and the key the host's `key NAME` presses (down for one frame).
 namespace UnityEngine
 {
 	public static class Input
 	{
 		// The frame in which the button went down (PlayerLoop.Click).
 		internal static int mouseDownFrame = -1;
+		// The last frame in which the button is still held (PlayerLoop.Drag); the release is seen the frame after.
+		internal static int mouseHeldUntilFrame = -1;
+		// The key that went down and its frame (PlayerLoop.PressKey).
+		internal static KeyCode keyDown;
+		internal static int keyDownFrame = -1;
 
 		public static Vector3 mousePosition { get; internal set; }
 
@@ -20,17 +25,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return button == 0 && mouseDownFrame == Time.frameCount;
+			return button == 0 && mouseDownFrame <= Time.frameCount && Time.frameCount <= System.Math.Max(mouseDownFrame, mouseHeldUntilFrame);
 		}
 
 		public static bool GetKey(KeyCode key)
 		{
-			return false;
+			return GetKeyDown(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
-			return false;
+			return key == keyDown && keyDownFrame == Time.frameCount;
 		}
 	}
 }

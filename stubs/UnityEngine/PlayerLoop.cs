@@ -7,6 +7,9 @@
 //   PlayerLoop.RunFrame() / RunFrames(n)  one frame: Time advances by FrameTime * Time.timeScale; Start for scripts that have not
 //                                   started, Update, coroutines, LateUpdate, then Destroy takes effect and a level asked for is loaded.
 //   PlayerLoop.Click(x, y)          puts the mouse at the world point (x, y) with the button down, and runs one frame.
+//   PlayerLoop.Drag(x1, y1, x2, y2) presses at (x1, y1), moves the held mouse to (x2, y2) over DragFrames frames, and releases
+//                                   it in the frame after (DragFrames + 2 frames in all).
+//   PlayerLoop.PressKey(key)        the key goes down for one frame, and that frame runs.
 //   PlayerLoop.Send(go, method, arg)  SendMessage with an optional argument given as text (converted to the method's parameter type).
 //   PlayerLoop.SendToAll(message, arg)  a message to every script of the active objects (OnApplicationPause, ...).
 //   PlayerLoop.Quit()               sends OnApplicationQuit; PlayerLoop.QuitRequested tells whether the game called Application.Quit.
@@ -14,7 +17,7 @@
 //                                   Components(go) the components of an object.
 //   PlayerLoop.FindType(name)       a type by its full name across the loaded assemblies (the game's are in "Game").
 //   PlayerLoop.Exceptions           exceptions thrown by scripts: like Unity, the loop logs them and goes on.
-//   PlayerLoop.Reset()              forgets every object, coroutine, loaded asset and the clock (for tests; the state is static,
+//   PlayerLoop.Reset()              forgets (destroys) every object, coroutine, loaded asset and the clock (for tests; the state is static,
 //                                   so tests using it must not run in parallel).
 // While the host builds a scene, objects get no Awake; once all root objects exist, their scripts' null object
 // fields are filled (see Deserialiser), then Awake and OnEnable run.
@@ -104,6 +107,31 @@ namespace UnityEngine
 			RunFrame();
 		}
 
+		// The frames a drag moves over.
+		public const int DragFrames = 10;
+
+		public static void Drag(float x1, float y1, float x2, float y2)
+		{
+			Input.mousePosition = new Vector3(x1, y1, 0f);
+			Input.mouseDownFrame = Time.frameCount + 1;
+			Input.mouseHeldUntilFrame = Time.frameCount + 1 + DragFrames;
+			RunFrame();
+			for (int i = 1; i <= DragFrames; i++)
+			{
+				float k = (float)i / DragFrames;
+				Input.mousePosition = new Vector3(x1 + (x2 - x1) * k, y1 + (y2 - y1) * k, 0f);
+				RunFrame();
+			}
+			RunFrame();
+		}
+
+		public static void PressKey(KeyCode key)
+		{
+			Input.keyDown = key;
+			Input.keyDownFrame = Time.frameCount + 1;
+			RunFrame();
+		}
+
 		public static void Send(GameObject go, string methodName, string arg)
 		{
 			SendMessage(go, methodName, arg, arg != null, true);
@@ -162,6 +190,15 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The forgotten objects count as destroyed, so what still refers to them (a singleton) sees null, as after a new start.
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components)
+				{
+					c.destroyed = true;
+				}
+			}
 			objects.Clear();
 			coroutines.Clear();
 			toDestroy.Clear();
@@ -176,6 +213,8 @@ namespace UnityEngine
 			Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Input.mouseDownFrame = -1;
+			Input.mouseHeldUntilFrame = -1;
+			Input.keyDownFrame = -1;
 			Input.mousePosition = Vector3.zero;
 			Application.loadedLevelName = "";
 		}
@@ -364,7 +403,8 @@ namespace UnityEngine
 					SceneBuilder(name);
 				}
 				List<GameObject> made = objects.Skip(first).Where(go => go.transform.parentValue == null).ToList();
-				foreach (GameObject root in made)
+				// A prefab placed in the scene (an instance, marked placeholder) had its references filled when it was read.
+				foreach (GameObject root in made.Where(go => !go.placeholder))
 				{
 					foreach (Component c in root.components.ToArray())
 					{

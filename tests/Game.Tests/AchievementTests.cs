@@ -133,16 +133,16 @@ public class AchievementTests : IDisposable
 	}
 
 	[Fact]
-	public void SlotMachineTutorialIsCompletedByASpinAndStaysCompleted()
+	public void SlotMachineTutorialIsCompletedWhenItsTipShowsAndStaysCompleted()
 	{
 		ProfileService profile = Start();
 		// NewLevelManager starts the tutorials when a level is loaded.
 		profile.tutorialData.Reinit();
 		Assert.False(profile.tutorialData.CheckTutorial(TutorialType.SlotMachine));
 
-		// Back to the map, where StartLevelWindow opens the slot machine, which fires Spin.
+		// Back to the map, where StartLevelWindow opens the slot machine (WindowManager reports the window open).
 		EventDispatcher.instance.ClearAll(false);
-		EventDispatcher.instance.FireEvent(EventTypes.Spin);
+		EventDispatcher.instance.FireEvent(EventTypes.OpenWindow, WindowTypes.SlotMachine);
 		Assert.True(profile.tutorialData.CheckTutorial(TutorialType.SlotMachine));
 		Assert.False(profile.tutorialData.CheckTutorial(TutorialType.SaveTower));
 		SaveLoader.Save();

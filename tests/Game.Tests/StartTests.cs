@@ -49,6 +49,8 @@ public class StartTests : IDisposable
 		GameService.instance.effectManager = null;
 		CamerasManager.instance = null;
 		LoadingScreen.instance = null;
+		typeof(LanguageDispatcher).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		typeof(GoogleGameService).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	[Fact]

@@ -1,0 +1,225 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Towers in a level (issue 8): building on a place, the tower menu, and shooting at enemies, as the player drives them.
+[Collection("Game")]
+public class TowersTests : IDisposable
+{
+	readonly string dataDir;
+
+	public TowersTests()
+	{
+		dataDir = Path.Combine(Path.GetTempPath(), "towers-tests-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+	}
+
+	public void Dispose()
+	{
+		StartTests.Forget();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		if (Directory.Exists(dataDir))
+		{
+			Directory.Delete(dataDir, true);
+		}
+	}
+
+	// The first single-player level (300 money), as the player opens it: the map's first card, then Play in its start
+	// window (the tutorial's tips already seen); it opens paused.
+	static void StartLevel()
+	{
+		StartTests.StartGame();
+		foreach (BaseTutorial tutorial in ProfileService.instance.tutorialData.tutorials.Where(t => t.type != TutorialType.SlotMachine))
+		{
+			tutorial.CloseTip();
+		}
+		Send("ui.main.menu(Clone)", "PlayButtonClick");
+		PlayerLoop.RunFrames(30);
+		Send("levelElementPrefab(Clone)", "Click");
+		PlayerLoop.RunFrames(10);
+		Send("ui.start.level(Clone)", "PlayButtonClick");
+		PlayerLoop.RunFrames(60);
+	}
+
+	static void Send(string name, string method)
+	{
+		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
+	}
+
+	// A click on the place opens its build menu; the type's button, then OK.
+	static TowerTargetPlace Build(int placeIndex, string button)
+	{
+		TowerTargetPlace place = GameService.instance.levelManager.towerPlaces[placeIndex];
+		PlayerLoop.Click(place.cachedTransform.position.x, place.cachedTransform.position.y);
+		PlayerLoop.RunFrames(1);
+		Send(button, "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		PlayerLoop.RunFrames(1);
+		return place;
+	}
+
+	static void OpenTowerMenu(BaseTower tower)
+	{
+		PlayerLoop.Click(tower.cachedTransform.position.x, tower.cachedTransform.position.y);
+		PlayerLoop.RunFrames(1);
+	}
+
+	[Fact]
+	public void PlaceMenuBuildsTheTowerForItsPrice()
+	{
+		StartLevel();
+
+		TowerTargetPlace place = Build(0, "BulletsTowerButton");
+
+		Assert.Equal(300 - 70, ProfileService.instance.currentLevelData.money);
+		Assert.Equal("Z_BulletsTower(Clone)", place.tower.name);
+		Assert.IsType<RiflemanTower>(place.tower);
+		Assert.Equal(TowerStates.Live, place.tower.state);
+		Assert.False(place.free);
+		Assert.NotNull(place.tower.cannon);
+		Assert.Contains(place.tower, GameService.instance.levelManager.towers);
+		Assert.Null(PlayerLoop.FindActive("TowerSlotMenuPanelController"));
+	}
+
+	[Fact]
+	public void TooLittleMoneyOffersStarsAndBuildsForThem()
+	{
+		StartLevel();
+		ProfileService.instance.currentLevelData.money = 10;
+		int stars = ProfileService.instance.commonData.stars = 100;
+
+		TowerTargetPlace place = Build(0, "FireTowerButton");
+		Assert.Null(place.tower);
+		Send("ui.dialog(Clone)", "OkClick");
+		PlayerLoop.RunFrames(1);
+
+		Assert.Equal(10, ProfileService.instance.currentLevelData.money);
+		Assert.Equal(stars - 80 / GameService.gold_silverCoef, ProfileService.instance.commonData.stars);
+		Assert.IsType<FlamethrowerTower>(place.tower);
+	}
+
+	[Fact]
+	public void TowerMenuSellsForItsShareByHealth()
+	{
+		StartLevel();
+		TowerTargetPlace place = Build(0, "BulletsTowerButton");
+		BaseTower tower = place.tower;
+		tower.GetDamage(100f);
+
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "SellButtonClick");
+		Send("ui.dialog(Clone)", "OkClick");
+		PlayerLoop.RunFrames(1);
+
+		// floor(70 x 0.6 x 100 / 200)
+		Assert.Equal(230 + 21, ProfileService.instance.currentLevelData.money);
+		Assert.True(place.free);
+		Assert.Null(place.tower);
+		Assert.True(tower == null);
+	}
+
+	[Fact]
+	public void TowerMenuRepairsForTheMissingHealthAndPartlyWhenMoneyIsShort()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+		tower.GetDamage(100f);
+
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "RepairButtonClick");
+		// ceil(100 / 200 x 70 x 0.5)
+		Assert.Equal(230 - 18, ProfileService.instance.currentLevelData.money);
+		Assert.Equal(200f, tower.health, 0.5f);
+
+		tower.GetDamage(100f);
+		ProfileService.instance.currentLevelData.money = 7;
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "RepairButtonClick");
+		Assert.Equal(0, ProfileService.instance.currentLevelData.money);
+		// 200 x 7 / 70 / 0.5 health for the 7 left
+		Assert.Equal(140f, tower.health, 0.5f);
+	}
+
+	[Fact]
+	public void TowerMenuUpgradesOnceTheResearchIsBoughtAndExperienceIsFull()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+		ProfileService.instance.purchasesData.GetPurchaseItem(UpgradeTypes.BulletsTower, UpgradeLevels.Level_2).bought = true;
+		tower.experience = tower.descriptor.experience;
+		PlayerLoop.RunFrames(1);
+
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "UpdateButtonClick");
+		Send("TowerMenuPanelController", "OkButtonClick");
+
+		Assert.Equal(UpgradeLevels.Level_2, tower.level);
+		Assert.Equal(240f, tower.health);
+		Assert.Equal(230 - 50, ProfileService.instance.currentLevelData.money);
+	}
+
+	[Fact]
+	public void TowerMenuRaisesAnExtraParameterForStars()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "PoisonTowerButton").tower;
+		ProfileService.instance.commonData.stars = 100;
+
+		OpenTowerMenu(tower);
+		Send("AttackButton", "Click");
+		Send("TowerMenuPanelController", "OkButtonClick");
+
+		Assert.Equal(1.1f, tower.additParameters[AdditUpgradeParameters.Attack].koef, 3);
+		Assert.Equal(1, tower.additParameters[AdditUpgradeParameters.Attack].count);
+	}
+
+	[Fact]
+	public void DeadTowerIsResurrectedWithTheSupply()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+		ProfileService.instance.purchasesData.GetBonusItem(BonusTypes.Ressurection).count = 1;
+		tower.GetDamage(1000f);
+		Assert.Equal(TowerStates.Died, tower.state);
+
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "RessurectButtonClick");
+
+		Assert.Equal(TowerStates.Live, tower.state);
+		Assert.Equal(200f, tower.health);
+		Assert.Equal(0, ProfileService.instance.purchasesData.GetBonusItem(BonusTypes.Ressurection).count);
+	}
+
+	[Fact]
+	public void TowerMenuAssignsTheChosenCommander()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+
+		OpenTowerMenu(tower);
+		Send("TowerMenuPanelController", "FriendButtonClick");
+		Send("ui.friend.item(Clone)", "OnClickHandler");
+		Send("TowerMenuPanelController", "ConfirmFriendButtonClick");
+
+		Assert.NotNull(tower.commander);
+		Assert.Equal(TournamentServerManager.Instance.GetFriendBotCommander().friend.id, tower.commander.friend.id);
+	}
+
+	[Theory]
+	[InlineData("BulletsTowerButton")]
+	[InlineData("FireTowerButton")]
+	public void TowerShootsTheWaveAndGainsExperienceByItsDamage(string button)
+	{
+		StartLevel();
+		BaseTower tower = Build(0, button).tower;
+
+		Send("ScreenUIController", "PlayButtonClick");
+		PlayerLoop.RunFrames(30 * 15);
+
+		// The damage dealt, up to the level's experience.
+		Assert.Equal(tower.descriptor.experience, tower.experience);
+		Assert.True(tower.reachedExperience >= tower.experience);
+	}
+}
