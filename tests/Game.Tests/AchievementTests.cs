@@ -36,6 +36,7 @@ public class AchievementTests : IDisposable
 			// A new profile's worlds come from MainWorkflow, as the host's StartScene builds it.
 			PlayerLoop.Reset();
 			PlayerLoop.SceneBuilder = Scenes.Build;
+			TournamentServer.Start();
 			PlayerLoop.LoadFirstScene("StartScene");
 		}
 		SaveLoader.Load();

@@ -38,6 +38,7 @@ public class ProfileTests : IDisposable
 			// A new profile's worlds come from MainWorkflow, as the host's StartScene builds it.
 			PlayerLoop.Reset();
 			PlayerLoop.SceneBuilder = Scenes.Build;
+			TournamentServer.Start();
 			PlayerLoop.LoadFirstScene("StartScene");
 		}
 		SaveLoader.Load();

@@ -32,6 +32,8 @@ public class StartTests : IDisposable
 	internal static void StartGame()
 	{
 		Forget();
+		// As the host does: the tournament server stand-in on 127.0.0.1, where the game sends its requests.
+		TournamentServer.Start();
 		PlayerLoop.SceneBuilder = Scenes.Build;
 		PlayerLoop.LoadFirstScene("StartScene");
 		PlayerLoop.RunFrames(30);
