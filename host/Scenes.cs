@@ -22,6 +22,8 @@ static class Scenes
 		public string[][] values = new string[0][];
 		// A root that is an instance of Resources/<prefab>.prefab (a prefab placed in the scene), renamed to its name.
 		public string prefab;
+		// False for a root the scene keeps inactive until the code shows it.
+		public bool active = true;
 	}
 
 	static readonly Dictionary<string, Root[]> scenes = new Dictionary<string, Root[]>
@@ -83,8 +85,13 @@ static class Scenes
 				new Root
 				{
 					name = "ScreenUIController", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenUIController" },
-					values = new[] { new[] { "ScreenUIController", "uiCamera", "@UI Camera" } },
+					values = new[] { new[] { "ScreenUIController", "uiCamera", "@UI Camera" }, new[] { "ScreenUIController", "heroesMovablePanel", "@HeroesPanel" }, new[] { "ScreenUIController", "tournBlock", "@TournBlock" } },
 				},
+				// The tournament's score against the leader (ScreenUIController.tournBlock, shown in a tournament level only).
+				new Root { name = "TournBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "TournCounter" }, active = false },
+				// The hero slots' panel (ScreenUIController.heroesPanel, ui.heroes.panel: the first slot free, the others
+				// bought for stars in order); after a win a tower tapped is kept in the next free slot.
+				new Root { name = "HeroesPanel", position = new Vector3(0f, 2000f, 0f), prefab = "ui.heroes.panel" },
 				// The waves' list of the screen (ScreenUIController.waveAttackersBlock) with its first item, which it copies for
 				// each enemy type of each wave.
 				new Root
@@ -102,9 +109,10 @@ static class Scenes
 				// The commanders' panel (ScreenUIController.friendsPanel): a root, so the friend slots it makes find it as their container.
 				new Root { name = "FriendsPanel", position = new Vector3(0f, 2000f, 0f), components = new[] { "FriendsPanelController", "MovablePanel" } },
 				// The supplies' panel (ScreenUIController.bonusController): an object of its own, which it hides while no supply
-				// is bought, and which slides away as the friends' and heroes' panels slide in.
-				new Root { name = "BonusController", position = new Vector3(0f, 2000f, 0f), components = new[] { "BonusController", "MovablePanel" } },
-				new Root { name = "UINetworkController", position = new Vector3(0f, 2000f, 0f), components = new[] { "UINetworkController" } },
+				// is bought, and which slides away as the friends' and heroes' panels slide in; level.bonus.panel: its icons, one a supply.
+				new Root { name = "BonusController", position = new Vector3(0f, 2000f, 0f), prefab = "level.bonus.panel" },
+				// The network HUD (level.network.panel): UINetworkController with the PvP panel of buy-unit buttons, one per unit type.
+				new Root { name = "UINetworkController", position = new Vector3(0f, 2000f, 0f), prefab = "level.network.panel" },
 				// The tower menu and the build menu of a tower place (ui.tower.menu and ui.tower.slot.menu: the panel with its menu
 				// script, buttons and blocks); each registers itself as its window in Awake.
 				new Root { name = "TowerMenuPanelController", position = new Vector3(0f, 2000f, 0f), prefab = "ui.tower.menu" },
@@ -189,6 +197,7 @@ static class Scenes
 				}
 			}
 			made[root.name] = go;
+			go.SetActive(root.active);
 		}
 		foreach (Root root in roots)
 		{

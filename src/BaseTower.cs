@@ -228,6 +228,11 @@ public class BaseTower : BaseBehaviour
 		{
 			return;
 		}
+		// While the repair supply lasts (BonusController.autoRepair), a damaged tower is repaired again.
+		if (GameService.instance.bonusController != null && GameService.instance.bonusController.autoRepair && health < descriptor.health)
+		{
+			AutoRepair();
+		}
 		// A flamethrower's barrels each pick their own target, turn to it and fire (FlamethrowerCannon).
 		FlamethrowerTower flamethrower = this as FlamethrowerTower;
 		if (flamethrower != null)
@@ -344,9 +349,13 @@ public class BaseTower : BaseBehaviour
 			return;
 		}
 		UpgradeDescriptor reached = reachedDefinition.descriptor;
-		if (reached != null && reached.root.type == descriptor.root.type && reached.generation > descriptor.generation)
+		// A hero keeps its experience on its own level too (a level-1 hero is built at level 1).
+		if (reached != null && reached.root.type == descriptor.root.type && reached.generation >= descriptor.generation)
 		{
-			Upgrade(reached, true);
+			if (reached.generation > descriptor.generation)
+			{
+				Upgrade(reached, true);
+			}
 			experience = Math.Min(reachedDefinition.experience, descriptor.experience);
 			lastExperience = experience;
 			reachedExperience = reachedDefinition.experience;
@@ -497,6 +506,14 @@ public class BaseTower : BaseBehaviour
 		}
 		if (team != NetworkManager.Team)
 		{
+			return;
+		}
+		// After a win, while the heroes panel takes towers (ZombieHeroesPanel.saveTowersTime), a tap keeps the tower in
+		// the next free hero slot.
+		ZombieHeroesPanel heroesPanel = GameService.instance.screenUIController.heroesPanel;
+		if (state == TowerStates.Live && heroesPanel.saveTowersTime)
+		{
+			heroesPanel.SaveTower(this);
 			return;
 		}
 		TowerMenuPanelController towerMenu = WindowManager.instance.OpenWindow(WindowTypes.TowerMenu) as TowerMenuPanelController;

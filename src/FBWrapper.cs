@@ -115,7 +115,8 @@ public class FBWrapper : AbstractFBWrapper
 	}
 
 	/// <summary>
-	/// The Graph answers only the friends who play the game.
+	/// The Graph answers only the friends who play the game, so each is marked as playing (the parser leaves them not
+	/// playing; the commanders' list shows the bonuses only of friends who play).
 	/// </summary>
 	public override void GetFriends(Action<bool, List<IWFacebookUserEntity>> callback) {
 		FB.API("/me/friends?fields=" + userFields, HttpMethod.GET, (FBResult result) => {
@@ -123,7 +124,13 @@ public class FBWrapper : AbstractFBWrapper
 				callback(false, null);
 				return;
 			}
-			callback(true, IWFacebookObjectParser.GetUsersFromJson(result.Text));
+			List<IWFacebookUserEntity> friends = IWFacebookObjectParser.GetUsersFromJson(result.Text);
+			for (int i = 0; i < friends.Count; i++) {
+				IWFacebookUserEntity friend = friends[i];
+				friend.isPlayingGame = true;
+				friends[i] = friend;
+			}
+			callback(true, friends);
 		});
 	}
 

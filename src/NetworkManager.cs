@@ -3,16 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Deadzone.Managers;
+using ExitGames.Client.Photon;
 
 /// <summary>
 /// The network games, PvP and co-op: which one is being played (the static flags), its level and
 /// bet, the opponent (or partner) and their lives and avatar, and the units the player sends.
-/// The player is Team1 and the other side Team2. InitNetworkGame starts the matchmaking; no game
-/// server answers here (Photon's part stays out), so after matchmakingTime the bot takes the other
-/// side: the game becomes a bot game, the opponent is the friend bot, and the level loads. On the
-/// level NewLevelManager calls OnLevelLoaded, which starts the bot: CleverNetworkBot against the
-/// player in PvP, NetworkCoopBot beside the player in co-op. Made once at start by Initialize and
-/// kept across scenes.
+/// The player is Team1 and the other side Team2 (on each player's own level). InitNetworkGame
+/// starts the matchmaking: the player joins the game server's room of the game type, level and bet
+/// (RoomServer, in memory in this process). A player met there within matchmakingTime is the
+/// opponent: the game becomes a network game, and the two send each other what happens (towers,
+/// units, lives, the bastion's fall, rematch). Else the bot takes the other side: the game becomes
+/// a bot game, the opponent is the friend bot, and the level loads. On the level NewLevelManager
+/// calls OnLevelLoaded, which starts the bot: CleverNetworkBot against the player in PvP,
+/// NetworkCoopBot beside the player in co-op. Made once at start by Initialize and kept across
+/// scenes.
 /// </summary>
 internal class NetworkManager : MonoBehaviour
 {
@@ -26,8 +30,7 @@ internal class NetworkManager : MonoBehaviour
 	public static bool IsCoop;
 
 	/// <summary>
-	/// Playing against a remote player through the game server; never the case here, where no
-	/// server answers.
+	/// Playing against (or beside) a player met in the game server's room.
 	/// </summary>
 	public static bool NetworkGame;
 
@@ -38,7 +41,7 @@ internal class NetworkManager : MonoBehaviour
 
 	/// <summary>
 	/// This side decides the shared things (the deaths of the co-op units): the only side of a bot
-	/// game.
+	/// game, the one who opened the room of a network game.
 	/// </summary>
 	public static bool IsMaster = true;
 
@@ -72,6 +75,13 @@ internal class NetworkManager : MonoBehaviour
 	public List<EnemyUnit> battleUnits = new List<EnemyUnit>();
 
 	private System.Random random = new System.Random();
+
+	/// <summary>
+	/// The connection to the game server's room of the match (null in a bot game).
+	/// </summary>
+	private RoomClient room;
+	private bool rematchSent;
+	private bool rematchReceived;
 
 	public static void Initialize()
 	{
@@ -140,18 +150,45 @@ internal class NetworkManager : MonoBehaviour
 		battleUnits.Clear();
 		networkWavesManager = new NetworkWavesManager();
 		random = new System.Random((int)level.level * 1000 + level.bet);
+		LeaveRoom();
+		IWFacebookUserEntity user = FBWrapper.Instance.CurrentUser;
+		Dictionary<string, string> properties = new Dictionary<string, string>();
+		properties["name"] = string.IsNullOrEmpty(user.id) ? "Player" : user.nickName;
+		properties["id"] = string.IsNullOrEmpty(user.id) ? "player" : user.id;
+		properties["level"] = GetPlayerLevel().ToString();
+		room = RoomServer.Join(gameType + "." + level.level + "." + level.bet, properties);
 		StartCoroutine(MatchmakingCoroutine());
 	}
 
 	/// <summary>
-	/// No game server answers, so the bot takes the other side: the opponent is found, and after
-	/// the bets are shown the level loads.
+	/// Waits matchmakingTime for a player in the room: met, he is the opponent; else the room is
+	/// left and the bot takes the other side. Then, after the bets are shown, the level loads.
 	/// </summary>
 	private IEnumerator MatchmakingCoroutine()
 	{
-		yield return new WaitForSeconds(matchmakingTime);
-		BotGame = true;
-		Opponent = new TowerCommander(FBWrapper.Instance.FriendBot);
+		// At least a frame: the matchmaking panel opens after InitNetworkGame and then listens.
+		float waited = 0f;
+		do
+		{
+			yield return null;
+			waited += Time.deltaTime;
+		}
+		while (room.Peer == null && waited < matchmakingTime);
+		if (room.Peer != null)
+		{
+			NetworkGame = true;
+			IsMaster = room.IsMaster;
+			Dictionary<string, string> properties = room.Peer.Properties;
+			IWFacebookUserEntity friend = new IWFacebookUserEntity(properties["name"], properties["id"], null, false);
+			friend.level = int.Parse(properties["level"]);
+			Opponent = new TowerCommander(friend);
+		}
+		else
+		{
+			LeaveRoom();
+			BotGame = true;
+			Opponent = new TowerCommander(FBWrapper.Instance.FriendBot);
+		}
 		EventDispatcher.instance.FireEvent(EventTypes.NetworkOpponentDetailsUpdated);
 		EventDispatcher.instance.FireEvent(EventTypes.NetworkOpponentFound);
 		yield return new WaitForSeconds(startLevelDelay);
@@ -176,14 +213,14 @@ internal class NetworkManager : MonoBehaviour
 			if (IsPvP)
 			{
 				CleverNetworkBot bot = botObject.AddComponent<CleverNetworkBot>();
-				bot.Initialize(OpponentTeam, levelData.money, levelData.lives);
 				Bot = bot;
+				bot.Initialize(OpponentTeam, levelData.money, levelData.lives);
 			}
 			else
 			{
 				NetworkCoopBot bot = botObject.AddComponent<NetworkCoopBot>();
-				bot.Initialize(OpponentTeam, levelData.money, levelData.lives);
 				Bot = bot;
+				bot.Initialize(OpponentTeam, levelData.money, levelData.lives);
 			}
 		}
 	}
@@ -194,6 +231,8 @@ internal class NetworkManager : MonoBehaviour
 	/// </summary>
 	public void EndGame()
 	{
+		rematchSent = false;
+		rematchReceived = false;
 		if (Bot != null)
 		{
 			Destroy(((Component)Bot).gameObject);
@@ -208,6 +247,7 @@ internal class NetworkManager : MonoBehaviour
 	{
 		StopAllCoroutines();
 		EndGame();
+		LeaveRoom();
 		MultiplayerMode = false;
 		NetworkGame = false;
 		BotGame = false;
@@ -226,6 +266,7 @@ internal class NetworkManager : MonoBehaviour
 	public void EnqueueUnit(EnemyUnitDescriptor descriptor)
 	{
 		networkWavesManager.Enqueue(descriptor.type);
+		SendToOpponent("unit " + descriptor.type);
 	}
 
 	public void AddBattleUnit(EnemyUnit unit)
@@ -244,11 +285,137 @@ internal class NetworkManager : MonoBehaviour
 		{
 			networkWavesManager.Tick(Time.deltaTime * GameService.instance.timeManager.timeScale);
 		}
+		if (room == null)
+		{
+			return;
+		}
+		string message;
+		while (room != null && room.TryReceive(out message))
+		{
+			Receive(message);
+		}
+		if (room != null && room.PeerLeft)
+		{
+			LeaveRoom();
+			EventDispatcher.instance.FireEvent(EventTypes.NetworkOpponentDisconected);
+		}
 	}
 
-	// What follows tells the other side of a network game what happened on this one. In a bot game
-	// the bot reads the level itself, and no game server is there to carry a message, so nothing
-	// is sent.
+	private void LeaveRoom()
+	{
+		if (room != null)
+		{
+			room.Leave();
+			room = null;
+		}
+	}
+
+	/// <summary>
+	/// What the opponent's side sent: his towers are built and sold on his places of this level,
+	/// his lives shown (his bastion's fall is this side's win), the units he bought sent along his path, and a rematch asked of both sides
+	/// starts the match again.
+	/// </summary>
+	private void Receive(string message)
+	{
+		Debug.Log("NetworkManager: received '" + message + "'");
+		string[] words = message.Split(' ');
+		NewLevelManager levelManager = GameService.instance.levelManager;
+		switch (words[0])
+		{
+			case "lives":
+				SetOpponentLives(int.Parse(words[1]));
+				break;
+			case "bastion":
+				SetOpponentLives(0);
+				break;
+			case "tower":
+				if (levelManager == null || words[1] == "commander")
+				{
+					break;
+				}
+				TowerTargetPlace place = OpponentPlace(int.Parse(words[2]));
+				if (words[1] == "placed")
+				{
+					GameObject tower = Instantiate(Resources.Load("Z_" + words[3])) as GameObject;
+					tower.transform.position = place.cachedTransform.position + new Vector3(0, 0, -0.01f);
+					tower.GetComponent<BaseTower>().Set(place, false);
+				}
+				else if (place.tower != null)
+				{
+					place.tower.Remove();
+				}
+				break;
+			case "unit":
+				if (words[1] == "died")
+				{
+					// His side decided the death of one of this side's units of that name.
+					string name = message.Substring("unit died ".Length);
+					EnemyUnit unit = battleUnits.Where(a => a.name == name).OrderBy(a => a.health > 0).FirstOrDefault();
+					if (unit != null)
+					{
+						unit.isDeadOnServer = true;
+					}
+				}
+				else if (levelManager != null)
+				{
+					networkWavesManager.SendOpponentUnit((EnemyType)System.Enum.Parse(typeof(EnemyType), words[1]));
+				}
+				break;
+			case "rematch":
+				rematchReceived = true;
+				EventDispatcher.instance.FireEvent(EventTypes.NetworkOpponentRequestsRematch);
+				Rematch();
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The opponent's lives; in PvP his last one lost finishes the level, as the bot's does.
+	/// </summary>
+	private void SetOpponentLives(int lives)
+	{
+		bool lost = OpponentLives > 0 && lives <= 0;
+		OpponentLives = lives;
+		if (lost && IsPvP && GameService.instance.levelManager != null)
+		{
+			GameService.instance.mainWorkflow.FinishLevel();
+		}
+	}
+
+	/// <summary>
+	/// The opponent's place matching his place id: the one at the same index among the places of
+	/// the other team.
+	/// </summary>
+	private TowerTargetPlace OpponentPlace(int placeId)
+	{
+		List<TowerTargetPlace> places = GameService.instance.levelManager.towerPlaces;
+		int index = places.Where(a => a.team == Team).ToList().FindIndex(a => a.id == placeId);
+		return places.Where(a => a.team == OpponentTeam).ElementAt(index);
+	}
+
+	/// <summary>
+	/// Both sides asked for a rematch: the same match starts again once the bets are shown.
+	/// </summary>
+	private void Rematch()
+	{
+		if (!rematchSent || !rematchReceived)
+		{
+			return;
+		}
+		rematchSent = false;
+		rematchReceived = false;
+		EventDispatcher.instance.FireEvent(EventTypes.NetworkRematchAccepted);
+		StartCoroutine(RematchCoroutine());
+	}
+
+	private IEnumerator RematchCoroutine()
+	{
+		yield return new WaitForSeconds(startLevelDelay);
+		GameService.instance.mainWorkflow.ToNetworkLevel(Level);
+	}
+
+	// What follows tells the other side of a network game what happened on this one, through the
+	// room. In a bot game the bot reads the level itself, so nothing is sent.
 
 	public void OnTowerPlaced(int placeId, UpgradeTypes type)
 	{
@@ -282,14 +449,17 @@ internal class NetworkManager : MonoBehaviour
 
 	public void SendRematchRequest()
 	{
+		rematchSent = true;
 		SendToOpponent("rematch");
+		Rematch();
 	}
 
 	private void SendToOpponent(string message)
 	{
-		if (NetworkGame)
+		if (NetworkGame && room != null)
 		{
-			Debug.Log("NetworkManager: no game server to send '" + message + "' to");
+			Debug.Log("NetworkManager: sent '" + message + "'");
+			room.Send(message);
 		}
 	}
 }

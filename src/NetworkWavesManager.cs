@@ -75,12 +75,26 @@ namespace Deadzone.Managers
 		/// </summary>
 		private void Send(EnemyType type)
 		{
+			Send(type, NetworkManager.Team);
+		}
+
+		/// <summary>
+		/// A unit the opponent of a network game bought sets off at once along his team's path
+		/// towards the player's bastion.
+		/// </summary>
+		public void SendOpponentUnit(EnemyType type)
+		{
+			Send(type, NetworkManager.OpponentTeam);
+		}
+
+		private void Send(EnemyType type, Teams team)
+		{
 			NewWaveManager waveManager = GameService.instance.levelManager.waveManager;
-			SubWave own = waveManager.waves.SelectMany(a => a.subWaves).FirstOrDefault(a => a.team == NetworkManager.Team);
+			SubWave own = waveManager.waves.SelectMany(a => a.subWaves).FirstOrDefault(a => a.team == team);
 			SubWave subwave = new SubWave();
 			subwave.type = type;
 			subwave.count = 1;
-			subwave.team = NetworkManager.Team;
+			subwave.team = team;
 			subwave.pathId = own != null ? own.pathId : 0;
 			EnemyUnit unit = EnemyUnit.CreateUnit(type, false);
 			unit.Init(subwave, type, waveManager.splines[subwave.pathId], true);

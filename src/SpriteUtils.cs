@@ -10,10 +10,15 @@ static class SpriteUtils
 	/// <summary>
 	/// A coroutine: an address ("http...") is downloaded, any other name is a picture of the game's
 	/// Resources ("default_avatar", the bots' pictures); a failed download leaves the object as it
-	/// is. The user is the one the picture belongs to.
+	/// is. The user is the one the picture belongs to; one with no address (the friend bot) gets
+	/// the picture named after its id.
 	/// </summary>
 	public static IEnumerator LoadAvatar(string avatar, GameObject target, float scale, IWFacebookUserEntity user = default(IWFacebookUserEntity))
 	{
+		if (avatar == null)
+		{
+			avatar = user.id;
+		}
 		if (avatar.StartsWith("http"))
 		{
 			WWW www = new WWW(avatar);

@@ -10,16 +10,16 @@ public class TournamentServerManager : MonoBehaviour
     public const string TAG = "Unity:Deadstand:TournamentServerManager: ";
     private static string host { get { return Environment.GetEnvironmentVariable("TOURNAMENT_SERVER") ?? "http://203.0.113.10:5001/api/"; } }
 
-    private const string aesSalt = "AES_IV_BASE64_PLACEHOLDER";
+    private static string aesSalt { get { return Environment.GetEnvironmentVariable("TOURNAMENT_AES_IV") ?? "AES_IV_BASE64_PLACEHOLDER"; } }
 
-    private const string rsaPublicKey =
+    private static string rsaPublicKey { get { return Environment.GetEnvironmentVariable("TOURNAMENT_RSA_PUBLIC") ??
     @"<RSAKeyValue>
     <Modulus>RSA_PUBLIC_MODULUS_PLACEHOLDER</Modulus>
     <Exponent>AQAB</Exponent>
-</RSAKeyValue>";
+</RSAKeyValue>"; } }
 
-    private const string rsaPrivateKey =
-    @"<RSAKeyValue>   <Modulus>RSA_PRIVATE_MODULUS_PLACEHOLDER</Modulus>	<Exponent>AQAB</Exponent>	<P>RSA_P_PLACEHOLDER</P>	<Q>RSA_Q_PLACEHOLDER</Q>	<DP>RSA_DP_PLACEHOLDER</DP>	<DQ>RSA_DQ_PLACEHOLDER</DQ>	<InverseQ>RSA_INVERSEQ_PLACEHOLDER</InverseQ>	<D>RSA_D_PLACEHOLDER</D></RSAKeyValue>";
+    private static string rsaPrivateKey { get { return Environment.GetEnvironmentVariable("TOURNAMENT_RSA_PRIVATE") ??
+    @"<RSAKeyValue>   <Modulus>RSA_PRIVATE_MODULUS_PLACEHOLDER</Modulus>	<Exponent>AQAB</Exponent>	<P>RSA_P_PLACEHOLDER</P>	<Q>RSA_Q_PLACEHOLDER</Q>	<DP>RSA_DP_PLACEHOLDER</DP>	<DQ>RSA_DQ_PLACEHOLDER</DQ>	<InverseQ>RSA_INVERSEQ_PLACEHOLDER</InverseQ>	<D>RSA_D_PLACEHOLDER</D></RSAKeyValue>"; } }
 
     private static TournamentServerManager instance;
 
