@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Static entry point that always routes unlocks to the Google implementation; progress updates are
-/// ignored.
+/// Static entry point that always routes unlocks and progress updates to the Google implementation.
 /// </summary>
 public class GameServiceHelper
 {
@@ -14,5 +13,6 @@ public class GameServiceHelper
     public static void UpdateAchievementProgress(AchievementDescriptor descriptor, int counter, int count,
         int incrementSteps = 1)
     {
+        GoogleGameService.Instance.UpdateAchievementProgress(descriptor, counter, count, incrementSteps);
     }
 }

@@ -18,5 +18,7 @@ public interface IGameServiceWrapper {
 
 	void UnlockAchievement(AchievementDescriptor descriptor);
 
+	void UpdateAchievementProgress(AchievementDescriptor descriptor, int counter, int count, int incrementSteps = 1);
+
 	void ShowAchievements();
 }

@@ -70,6 +70,8 @@ public class AchievementsTests : IDisposable
 		Assert.Equal("achive_5", PopUp().sprite.CurrentSprite.name);
 		Assert.Equal("Spin the slot machine.", PopUp().description.text);
 		Assert.Contains("achievement CgkIzd7T0e8FEAIQ5 at 100%", PlayGamesPlatform.Calls);
+		// The progress goes too, scaled to the platform's thousand steps.
+		Assert.Contains("achievement CgkIzd7T0e8FEAIQ5 + 1000 steps", PlayGamesPlatform.Calls);
 		Assert.Contains(FB.Posted, p => p.StartsWith("get") && p.Contains("try_slots.html"));
 		// The pop-up slides in, stays two seconds and goes.
 		PlayerLoop.RunFrames(150);
