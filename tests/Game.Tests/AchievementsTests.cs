@@ -7,26 +7,8 @@ using Xunit;
 
 // Issue 12: achievements (counting, award, pop-up, Google Play Games and Facebook, the window) and the tutorial.
 [Collection("Game")]
-public class AchievementsTests : IDisposable
+public class AchievementsTests : GameRun
 {
-	readonly string dataDir;
-
-	public AchievementsTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "achievements-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	static void Send(string objectName, string method)
 	{
 		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);

@@ -7,26 +7,8 @@ using Xunit;
 // Heroes and commanders (issue 11): towers kept in hero slots after a win and offered in the next level; the commanders
 // tab (friends and the bot friend with their bonuses, raised for stars) and a commander's bonuses on a tower's shots.
 [Collection("Game")]
-public class HeroesCommandersTests : IDisposable
+public class HeroesCommandersTests : GameRun
 {
-	readonly string dataDir;
-
-	public HeroesCommandersTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "heroes-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	static void Send(string name, string method)
 	{
 		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);

@@ -7,26 +7,8 @@ using Xunit;
 // Issue 9: supplies in a level, between-wave saves, winning, losing and infinite waves, as the player drives them.
 // The first level (XML/Missions/SimpleMode.1): 20 lives, five waves.
 [Collection("Game")]
-public class LevelEndTests : IDisposable
+public class LevelEndTests : GameRun
 {
-	readonly string dataDir;
-
-	public LevelEndTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "levelend-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	// The map's first level, from its start window, the tutorial's tips already seen; the play button starts it.
 	static void PlayFirstLevel(Action beforeLevel = null)
 	{

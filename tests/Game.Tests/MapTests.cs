@@ -8,26 +8,8 @@ using Xunit;
 
 // Issue 6: the level map, the start-level window, the slot machine and loading a level.
 [Collection("Game")]
-public class MapTests : IDisposable
+public class MapTests : GameRun
 {
-	readonly string dataDir;
-
-	public MapTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "map-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	static void Send(string objectName, string method)
 	{
 		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);

@@ -6,26 +6,8 @@ using Xunit;
 
 // Towers in a level (issue 8): building on a place, the tower menu, and shooting at enemies, as the player drives them.
 [Collection("Game")]
-public class TowersTests : IDisposable
+public class TowersTests : GameRun
 {
-	readonly string dataDir;
-
-	public TowersTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "towers-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	// The first single-player level (300 money), as the player opens it: the map's first card, then Play in its start
 	// window (the tutorial's tips already seen); it opens paused.
 	static void StartLevel()

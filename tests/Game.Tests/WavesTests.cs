@@ -8,26 +8,8 @@ using Xunit;
 // The first level (XML/Missions/SimpleMode.1): 20 lives, 300 money, one path; wave 1 is 6 footmen 2 s apart, wave 2 is
 // 8 + 4 footmen, wave 3 adds 2 doublemen (carriers of 2 troops each) from its sixth second.
 [Collection("Game")]
-public class WavesTests : IDisposable
+public class WavesTests : GameRun
 {
-	readonly string dataDir;
-
-	public WavesTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "waves-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	// The player opens the map, picks the first level and plays it from its start window (at the difficulty given, if one
 	// is), having seen the level's tutorial tips (the slot machine's tip comes before the start window); the level opens
 	// paused and the play button starts it.
