@@ -75,7 +75,7 @@ public abstract class AbstractFBWrapper : MonoBehaviour, IFacebookWrapper
 	public void GetAvatarById(string userId, Action<Texture2D> callback) {
 		// With redirect=false the response is JSON describing the picture, not the image itself,
 		// so the fetch takes two requests.
-		var avatarURL = String.Format("http://graph.facebook.com/{0}/picture?type=square&redirect=false", userId);
+		var avatarURL = String.Format("{1}{0}/picture?type=square&redirect=false", userId, Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/");
 		StartCoroutine(FetchImageAtUrl(avatarURL, callback));
 	}
 

@@ -67,7 +67,7 @@ public class TournamentServerManager : MonoBehaviour
                     up.nickName = IWFacebookObjectParser.GetObjectFromJson("player.name", item).ToString();
                     up.id = IWFacebookObjectParser.GetObjectFromJson("player.facebook_id", item).ToString();
                     up.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score", item).ToString());
-                    up.avatarURL = "http://graph.facebook.com/" + up.id + "/picture?type=square";
+                    up.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + up.id + "/picture?type=square";
 
                     ti.topPlayers.Add(up);
                 }
@@ -176,7 +176,7 @@ public class TournamentServerManager : MonoBehaviour
                 up.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score.score", data).ToString());
                 up.nickName = IWFacebookObjectParser.GetObjectFromJson("score.player.name", data).ToString();
                 up.id = IWFacebookObjectParser.GetObjectFromJson("score.player.facebook_id", data).ToString();
-                up.avatarURL = "http://graph.facebook.com/" + up.id + "/picture?type=square";
+                up.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + up.id + "/picture?type=square";
             }
 
             callback(up);

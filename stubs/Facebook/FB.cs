@@ -42,6 +42,7 @@ public static class FB
 	{
 		FB.onHideUnity = onHideUnity;
 		Load();
+		GraphPictures.Start();
 		IsInitialized = true;
 		Debug.Log("FB: initialised");
 		if (onInitComplete != null)
