@@ -4,45 +4,8 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
-public class AchievementTests : IDisposable
+public class AchievementTests : GameRun
 {
-	readonly string dataDir;
-
-	// Each test starts the game with an empty data folder of its own, as on a first launch.
-	public AchievementTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "achievement-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		EventDispatcher.instance.ClearAll(true);
-		ProfileService.instance = null;
-		ProfileService.created = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Directory.Delete(dataDir, true);
-	}
-
-	// A start of the game: nothing listens yet, then the profile is loaded (a new one, or the
-	// saved one) and its achievements start listening.
-	static ProfileService Start()
-	{
-		EventDispatcher.instance.ClearAll(true);
-		ProfileService.instance = null;
-		ProfileService.created = false;
-		if (GameService.instance.mainWorkflow == null)
-		{
-			// A new profile's worlds come from MainWorkflow, as the host's StartScene builds it.
-			PlayerLoop.Reset();
-			PlayerLoop.SceneBuilder = Scenes.Build;
-			TournamentServer.Start();
-			PlayerLoop.LoadFirstScene("StartScene");
-		}
-		SaveLoader.Load();
-		return ProfileService.instance;
-	}
-
 	// A kill as EnemyUnit.Death reports it.
 	static void Kill()
 	{
@@ -52,7 +15,7 @@ public class AchievementTests : IDisposable
 	[Fact]
 	public void KillAchievementCountsKillsToItsTargetAndPaysItsAwardOnce()
 	{
-		ProfileService profile = Start();
+		ProfileService profile = ProfileTests.Start();
 		BaseAchievement kill50 = profile.achievementsData.GetAchievementData(AchievementTypes.Kill50Zombies);
 		int stars = profile.commonData.stars;
 
@@ -87,7 +50,7 @@ public class AchievementTests : IDisposable
 	[Fact]
 	public void ProgressAndCompletionSurviveTheNextStart()
 	{
-		ProfileService profile = Start();
+		ProfileService profile = ProfileTests.Start();
 		for (int i = 0; i < 50; i++)
 		{
 			Kill();
@@ -95,7 +58,7 @@ public class AchievementTests : IDisposable
 		int stars = profile.commonData.stars;
 		SaveLoader.Save();
 
-		profile = Start();
+		profile = ProfileTests.Start();
 		Assert.True(profile.achievementsData.GetAchievementData(AchievementTypes.Kill50Zombies).completed);
 		Assert.Equal(50, profile.achievementsData.GetAchievementData(AchievementTypes.Kill150Zombies).counter);
 		for (int i = 0; i < 100; i++)
@@ -109,7 +72,7 @@ public class AchievementTests : IDisposable
 	[Fact]
 	public void UpgradeAchievementsCompleteFromTheShopPurchases()
 	{
-		ProfileService profile = Start();
+		ProfileService profile = ProfileTests.Start();
 		int stars = profile.commonData.stars;
 
 		// A supply upgrade bought to its second level, as the shop buys it.
@@ -136,7 +99,7 @@ public class AchievementTests : IDisposable
 	[Fact]
 	public void SlotMachineTutorialIsCompletedWhenItsTipShowsAndStaysCompleted()
 	{
-		ProfileService profile = Start();
+		ProfileService profile = ProfileTests.Start();
 		// NewLevelManager starts the tutorials when a level is loaded.
 		profile.tutorialData.Reinit();
 		Assert.False(profile.tutorialData.CheckTutorial(TutorialType.SlotMachine));
@@ -148,7 +111,7 @@ public class AchievementTests : IDisposable
 		Assert.False(profile.tutorialData.CheckTutorial(TutorialType.SaveTower));
 		SaveLoader.Save();
 
-		profile = Start();
+		profile = ProfileTests.Start();
 		profile.tutorialData.Reinit();
 		Assert.True(profile.tutorialData.CheckTutorial(TutorialType.SlotMachine));
 		Assert.False(profile.tutorialData.CheckTutorial(TutorialType.SaveTower));

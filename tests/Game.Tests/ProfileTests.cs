@@ -5,32 +5,13 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
-public class ProfileTests : IDisposable
+public class ProfileTests : GameRun
 {
-	readonly string dataDir;
-
-	// Each test starts the game with an empty data folder of its own, as on a first launch.
-	public ProfileTests()
+	// As the game starts: nothing listens yet, then the loading screen's callback loads the profile (a new one, or the
+	// saved one) and its achievements start listening.
+	internal static ProfileService Start()
 	{
-		dataDir = Path.Combine(Path.GetTempPath(), "profile-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		ProfileService.instance = null;
-		ProfileService.created = false;
-	}
-
-	public void Dispose()
-	{
-		// The loaded achievements listen to the dispatcher; later tests start without them.
 		EventDispatcher.instance.ClearAll(true);
-		ProfileService.instance = null;
-		ProfileService.created = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Directory.Delete(dataDir, true);
-	}
-
-	// As the game starts: the loading screen's callback loads the profile.
-	static ProfileService Start()
-	{
 		ProfileService.instance = null;
 		ProfileService.created = false;
 		if (GameService.instance.mainWorkflow == null)
