@@ -9,11 +9,6 @@ using Xunit;
 [Collection("Game")]
 public class HeroesCommandersTests : GameRun
 {
-	static void Send(string name, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
-	}
-
 	// The first level from the map's first card (tips already seen); it opens paused.
 	static void StartLevel()
 	{
@@ -21,15 +16,6 @@ public class HeroesCommandersTests : GameRun
 		PlayerLoop.RunFrames(10);
 		Send("ui.start.level(Clone)", "PlayButtonClick");
 		PlayerLoop.RunFrames(60);
-	}
-
-	static void StartGame()
-	{
-		StartTests.StartGame();
-		foreach (BaseTutorial tutorial in ProfileService.instance.tutorialData.tutorials.Where(t => t.type != TutorialType.SlotMachine))
-		{
-			tutorial.CloseTip();
-		}
 	}
 
 	static TowerTargetPlace Place(int index)
@@ -63,7 +49,7 @@ public class HeroesCommandersTests : GameRun
 	[Fact]
 	public void TowersKeptAfterAWinAreOfferedInTheNextLevelAtTheHeroShareOfTheirPrice()
 	{
-		StartGame();
+		StartWithTipsSeen();
 		Send("ui.main.menu(Clone)", "PlayButtonClick");
 		PlayerLoop.RunFrames(30);
 		StartLevel();
@@ -94,7 +80,7 @@ public class HeroesCommandersTests : GameRun
 
 		// Kept with the profile: at the next start, in the next level the slot menu offers it for 70% of its root price,
 		// with its type, level and experience.
-		StartGame();
+		StartWithTipsSeen();
 		Assert.True(ProfileService.instance.purchasesData.boughtSlots[1]);
 		Send("ui.main.menu(Clone)", "PlayButtonClick");
 		PlayerLoop.RunFrames(60);
@@ -145,7 +131,7 @@ public class HeroesCommandersTests : GameRun
 	[Fact]
 	public void CommandersTabListsTheBotAndFriendsAndRaisesABonusForStars()
 	{
-		StartGame();
+		StartWithTipsSeen();
 		FBWrapper.Instance.Login("test", delegate (bool ok) {});
 		PlayerLoop.RunFrames(5);
 		CommandersTabController tab = OpenCommandersTab();
@@ -195,7 +181,7 @@ public class HeroesCommandersTests : GameRun
 	[Fact]
 	public void ACommanderAssignedToATowerAddsItsDamageBonusToTheTowersShots()
 	{
-		StartGame();
+		StartWithTipsSeen();
 		// The bot friend's damage raised twice in the shop: 0.05 + 0.06.
 		ProfileService.instance.friendBotInfo.damageBonusLevel = 2;
 		Send("ui.main.menu(Clone)", "PlayButtonClick");

@@ -12,27 +12,13 @@ public class LevelEndTests : GameRun
 	// The map's first level, from its start window, the tutorial's tips already seen; the play button starts it.
 	static void PlayFirstLevel(Action beforeLevel = null)
 	{
-		StartTests.StartGame();
-		foreach (BaseTutorial tutorial in ProfileService.instance.tutorialData.tutorials.Where(t => t.type != TutorialType.SlotMachine))
-		{
-			tutorial.CloseTip();
-		}
+		StartWithTipsSeen();
 		if (beforeLevel != null)
 		{
 			beforeLevel();
 		}
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		Send("levelElementPrefab(Clone)", "Click");
-		PlayerLoop.RunFrames(10);
-		Send("ui.start.level(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(60);
+		OpenFirstLevel();
 		Send("ScreenUIController", "PlayButtonClick");
-	}
-
-	static void Send(string name, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
 	}
 
 	static NewWaveManager Waves

@@ -12,22 +12,8 @@ public class TowersTests : GameRun
 	// window (the tutorial's tips already seen); it opens paused.
 	static void StartLevel()
 	{
-		StartTests.StartGame();
-		foreach (BaseTutorial tutorial in ProfileService.instance.tutorialData.tutorials.Where(t => t.type != TutorialType.SlotMachine))
-		{
-			tutorial.CloseTip();
-		}
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		Send("levelElementPrefab(Clone)", "Click");
-		PlayerLoop.RunFrames(10);
-		Send("ui.start.level(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(60);
-	}
-
-	static void Send(string name, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
+		StartWithTipsSeen();
+		OpenFirstLevel();
 	}
 
 	// A click on the place opens its build menu; the type's button, then OK.

@@ -15,21 +15,8 @@ public class WavesTests : GameRun
 	// paused and the play button starts it.
 	static void PlayFirstLevel(string difficultyButton = null)
 	{
-		StartTests.StartGame();
-		foreach (BaseTutorial tutorial in ProfileService.instance.tutorialData.tutorials.Where(t => t.type != TutorialType.SlotMachine))
-		{
-			tutorial.CloseTip();
-		}
-		PlayerLoop.Send(PlayerLoop.FindActive("ui.main.menu(Clone)"), "PlayButtonClick", null);
-		PlayerLoop.RunFrames(30);
-		PlayerLoop.Send(PlayerLoop.FindActive("levelElementPrefab(Clone)"), "Click", null);
-		PlayerLoop.RunFrames(10);
-		if (difficultyButton != null)
-		{
-			PlayerLoop.Send(PlayerLoop.FindActive("ui.start.level(Clone)"), difficultyButton, null);
-		}
-		PlayerLoop.Send(PlayerLoop.FindActive("ui.start.level(Clone)"), "PlayButtonClick", null);
-		PlayerLoop.RunFrames(60);
+		StartWithTipsSeen();
+		OpenFirstLevel(difficultyButton);
 		PlayerLoop.Send(PlayerLoop.FindActive("ScreenUIController"), "PlayButtonClick", null);
 	}
 
