@@ -9,11 +9,6 @@ using Xunit;
 [Collection("Game")]
 public class AchievementsTests : GameRun
 {
-	static void Send(string objectName, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);
-	}
-
 	// The item of the achievement pop-up on screen.
 	static AchievementWindowItem PopUp()
 	{

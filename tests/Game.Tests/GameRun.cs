@@ -16,8 +16,10 @@ public abstract class GameRun : IDisposable
 
 	public void Dispose()
 	{
+		IWIAPManager.PaidForTests = false;
 		StartTests.Forget();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
 		if (Directory.Exists(dataDir))
 		{
 			Directory.Delete(dataDir, true);
@@ -28,6 +30,12 @@ public abstract class GameRun : IDisposable
 	protected static void Send(string name, string method)
 	{
 		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
+	}
+
+	// The one component of type T on the active object of that name.
+	protected static T Find<T>(string name) where T : Component
+	{
+		return PlayerLoop.Components(PlayerLoop.FindActive(name)).OfType<T>().Single();
 	}
 
 	// The start, with the tutorial's tips already seen (but the slot machine's, which would make the start window open

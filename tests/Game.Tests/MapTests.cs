@@ -10,16 +10,6 @@ using Xunit;
 [Collection("Game")]
 public class MapTests : GameRun
 {
-	static void Send(string objectName, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);
-	}
-
-	static T Find<T>(string objectName) where T : Component
-	{
-		return PlayerLoop.Components(PlayerLoop.FindActive(objectName)).OfType<T>().Single();
-	}
-
 	static ProfileService Profile
 	{
 		get { return ProfileService.instance; }

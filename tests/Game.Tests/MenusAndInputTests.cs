@@ -6,37 +6,8 @@ using Xunit;
 
 // Issue 5: the main menu, the back key, the options, sounds, the language, input routing and the cheat panel.
 [Collection("Game")]
-public class MenusAndInputTests : IDisposable
+public class MenusAndInputTests : GameRun
 {
-	readonly string dataDir;
-
-	public MenusAndInputTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "menus-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
-	static void Send(string objectName, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);
-	}
-
-	static T Find<T>(string objectName) where T : Component
-	{
-		return PlayerLoop.Components(PlayerLoop.FindActive(objectName)).OfType<T>().Single();
-	}
-
 	// The sounds' source on SoundManager (the other one, looping, plays the music).
 	static AudioSource SoundSource()
 	{
@@ -217,6 +188,10 @@ public class MenusAndInputTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_LANGUAGE", "Russian");
 		StartTests.StartGame();
+		Assert.Equal("Защита башен", Find<tk2dTextMesh>("name").text);
+		Assert.Equal("play_ru", Find<tk2dSprite>("play").CurrentSprite.name);
+		Assert.Equal("Защита башен", Find<tk2dTextMesh>("name").text);
+		Assert.Equal("play_ru", Find<tk2dSprite>("play").CurrentSprite.name);
 
 		Send("ui.main.menu(Clone)", "AchievButtonClick");
 		Assert.Equal("Механик", Find<AchievementWindowItem>("ui.achievement.item.Repair3Towers").title.text);

@@ -8,37 +8,8 @@ using Xunit;
 // Issue 10: the shop (research for stars, supplies, the castle), the bank (store packages, lives and money for stars,
 // the beginner pack) and the free stars with the return bonus, driven as a player would from the host's start.
 [Collection("Game")]
-public class ShopBankTests : IDisposable
+public class ShopBankTests : GameRun
 {
-	readonly string dataDir;
-
-	public ShopBankTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "shop-bank-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		IWIAPManager.PaidForTests = false;
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
-	static void Send(string objectName, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(objectName), method, null);
-	}
-
-	static T Find<T>(string objectName) where T : Component
-	{
-		return PlayerLoop.Components(PlayerLoop.FindActive(objectName)).OfType<T>().Single();
-	}
-
 	static string Text(string objectName, string label)
 	{
 		return PlayerLoop.Components(PlayerLoop.FindActive(objectName).transform.FindChild(label).gameObject).OfType<tk2dTextMesh>().Single().text;
