@@ -56,6 +56,8 @@ class BuyStarsController : MainWindowScript
 			goldText.Count(ProfileService.instance.commonData.stars);
 		if(silverText != null)
 			silverText.Count(ProfileService.instance.currentLevelData.money); 
+		if(specialOfferBlock != null)
+			title.localPosition = specialOfferBlock.Init() ? titlePosWithOffer : titlePos;
 	}
 
 	

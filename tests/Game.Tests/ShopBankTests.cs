@@ -366,6 +366,9 @@ public class ShopBankTests : GameRun
 		Assert.True(Purchases.doublePurchasesTime);
 		Assert.InRange(PurchaseManager.instance.doublePurchasesTimer, 86000, 86400);
 		Send("ui.dialog(Clone)", "OkClick");
+		// The bank's badge counts the sale down.
+		OpenBank();
+		Assert.StartsWith("23:", Find<DoublePurchasesItem>("doublePurchases").timeLabel.text);
 		StartTests.StartGame();
 		Assert.False(IsOpen(WindowTypes.Dialog));
 		Assert.True(Purchases.doublePurchasesTime);
