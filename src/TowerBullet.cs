@@ -95,8 +95,11 @@ public class TowerBullet : BaseBehaviour
         // Hit
         Hit(this);
 
-        // Return to a storage
-        parent.ReturnBullet(this);
+        // Return to a storage: a flame comes from the shared pool, a shell from its cannon
+        if (fireBullet)
+            GameService.instance.oftenTemporaryObjectsManager.ReturnObject(TemporaryObjectTypes.TowerBullet, cachedGameObject);
+        else
+            parent.ReturnBullet(this);
     }
     
     public static void Hit(TowerBullet bullet)

@@ -189,5 +189,7 @@ public class TowersTests : GameRun
 		// The damage dealt, up to the level's experience.
 		Assert.Equal(tower.descriptor.experience, tower.experience);
 		Assert.True(tower.reachedExperience >= tower.experience);
+		// Every shot went back to its store after its hit.
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
