@@ -85,8 +85,11 @@ static class Scenes
 				new Root
 				{
 					name = "ScreenUIController", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenUIController" },
-					values = new[] { new[] { "ScreenUIController", "uiCamera", "@UI Camera" }, new[] { "ScreenUIController", "heroesMovablePanel", "@HeroesPanel" }, new[] { "ScreenUIController", "tournBlock", "@TournBlock" } },
+					values = new[] { new[] { "ScreenUIController", "uiCamera", "@UI Camera" }, new[] { "ScreenUIController", "heroesMovablePanel", "@HeroesPanel" }, new[] { "ScreenUIController", "tournBlock", "@TournBlock" }, new[] { "ScreenUIController", "purchasePanel", "@PurchasePanel" } },
 				},
+				// The towers' purchase panel (level.purchase.panel: a button for each tower type, at the bottom of the screen);
+				// a tower is dragged from its button onto a free place.
+				new Root { name = "PurchasePanel", position = new Vector3(0f, 2000f, 0f), prefab = "level.purchase.panel" },
 				// The tournament's score against the leader (ScreenUIController.tournBlock, shown in a tournament level only).
 				new Root { name = "TournBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "TournCounter" }, active = false },
 				// The hero slots' panel (ScreenUIController.heroesPanel, ui.heroes.panel: the first slot free, the others

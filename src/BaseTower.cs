@@ -112,6 +112,12 @@ public class BaseTower : BaseBehaviour
 			place.Set(this);
 		}
 		place.free = false;
+		// A new tower dropped from the purchase panel (its drag just ended) is paid from the level's money, less the
+		// slot machine's tower-cost bonus, as the place menu charges it.
+		if (state == TowerStates.Pool && draggableTower != null && !draggableTower.enabled && !ProfileService.instance.currentLevelData.finished)
+		{
+			ProfileService.instance.currentLevelData.money -= descriptor.gamePrice - (ProfileService.instance.currentLevelData.curLevelSlotBonuses.towerCost ? 5 : 0);
+		}
 		state = TowerStates.Live;
 		health = descriptor.health;
 		lastExperience = experience;

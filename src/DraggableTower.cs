@@ -344,7 +344,7 @@ public class DraggableTower : BaseBehaviour
                             prefabName = "Z_PoisonTower";
                             break;
                         case UpgradeTypes.ElectricTower:
-                            prefabName = "Z_ElecticTower";
+                            prefabName = "Z_ElectricTower";
                             break;
                         case UpgradeTypes.FireTower:
                             prefabName = "Z_FireTower";

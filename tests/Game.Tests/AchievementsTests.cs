@@ -124,6 +124,20 @@ public class AchievementsTests : GameRun
 	}
 
 	[Fact]
+	public void TheFirstTowerDraggedOntoItsPlaceBringsThePressPlayTip()
+	{
+		StartTests.StartGame();
+		StartLevel();
+		TowerTargetPlace place = GameService.instance.levelManager.towerPlaces[0];
+
+		PlayerLoop.Drag(-300f, 1700f, place.cachedTransform.position.x + 5000f, place.cachedTransform.position.y - 100f);
+		PlayerLoop.RunFrames(1);
+
+		Assert.Equal("Well done! Now press Play to start the battle.", PlayerLoop.FindActive("ui.tutorial(Clone)").GetComponent<TutorialComponent>().commandorWords.text);
+		Assert.True(ProfileService.instance.tutorialData.CheckTutorial(TutorialType.ClickPlay));
+	}
+
+	[Fact]
 	public void StepsComeInTheirOrderAndATipReachedWhileAnotherShowsWaitsForThePress()
 	{
 		StartTests.StartGame();

@@ -52,6 +52,22 @@ public class TowersTests : GameRun
 	}
 
 	[Fact]
+	public void TowerDraggedFromThePurchasePanelIsBuiltOnTheFreePlaceForItsPrice()
+	{
+		StartLevel();
+		TowerTargetPlace place = GameService.instance.levelManager.towerPlaces[0];
+
+		// From the bullets tower's button to the place on the level's scroll plane (x + 5000), the finger 100 below
+		// the tower it holds.
+		PlayerLoop.Drag(-300f, 1700f, place.cachedTransform.position.x + 5000f, place.cachedTransform.position.y - 100f);
+
+		Assert.IsType<RiflemanTower>(place.tower);
+		Assert.Equal(TowerStates.Live, place.tower.state);
+		Assert.Equal(300 - 70, ProfileService.instance.currentLevelData.money);
+		Assert.Equal(1, ProfileService.instance.currentLevelData.built);
+	}
+
+	[Fact]
 	public void TooLittleMoneyOffersStarsAndBuildsForThem()
 	{
 		StartLevel();
