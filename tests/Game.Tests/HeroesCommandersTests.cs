@@ -206,5 +206,7 @@ public class HeroesCommandersTests : GameRun
 		Assert.Equal(0.11f, tower.commander.damageBonus, 4);
 		float koef = tower.additParameters[AdditUpgradeParameters.Attack].koef + 0.11f + ProfileService.instance.playerCommanderSkills.damageBonus;
 		Assert.Equal(tower.descriptor.bulletPower * koef, shot.damage, 3);
+		// Signed out, the panel offered the bot and the login item, and skipped the login item in its update.
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
