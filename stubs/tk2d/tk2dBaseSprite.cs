@@ -39,6 +39,12 @@ public class tk2dBaseSprite : MonoBehaviour
 		get { return tk2dSpriteCollectionData.GetDefinition(_spriteId); }
 	}
 
+	// The sprite as the inspector names it (a prefab file sets it with "spriteName = name").
+	public string spriteName
+	{
+		set { SetSprite(value); }
+	}
+
 	public void SetSprite(int newSpriteId)
 	{
 		_spriteId = newSpriteId;

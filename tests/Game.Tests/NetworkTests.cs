@@ -126,7 +126,7 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
-	public void TheOpponentsBastionFallingWinsTwiceTheBet()
+	public void TheOpponentsBastionFallingWinsTwiceTheBetAndARematchPlaysTheLevelAgain()
 	{
 		RoomClient other = MeetInTheFirstPvPLevel();
 		PlayerLoop.RunFrames(210);
@@ -141,6 +141,19 @@ public class NetworkTests : IDisposable
 
 		Assert.Equal(stars + 2 * NetworkManager.Instance.Level.bet, ProfileService.instance.commonData.stars);
 		Assert.Equal("Victory!", PlayerLoop.FindActive("titleLabel").GetComponent<tk2dTextMesh>().text);
+
+		// Both ask for a rematch: the same level starts again.
+		other.Send("rematch");
+		PlayerLoop.RunFrames(2);
+		Send("ui.matchmaker(Clone)", "OnRematchButtonClick");
+		PlayerLoop.RunFrames(200);
+		Assert.False(ProfileService.instance.currentLevelData.finished);
+		Assert.NotNull(GameService.instance.levelManager);
+		string message;
+		while (other.TryReceive(out message) && message != "rematch")
+		{
+		}
+		Assert.Equal("rematch", message);
 	}
 
 	// The bot's planning over a loaded bot level: three empty places.
