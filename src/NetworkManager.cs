@@ -2,8 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Deadzone.Managers;
 using ExitGames.Client.Photon;
+
+namespace Deadzone.Managers;
 
 /// <summary>
 /// The network games, PvP and co-op: which one is being played (the static flags), its level and

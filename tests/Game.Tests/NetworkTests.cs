@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ExitGames.Client.Photon;
+using Deadzone.Managers;
 using UnityEngine;
 using Xunit;
 
