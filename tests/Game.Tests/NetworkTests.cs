@@ -79,6 +79,16 @@ public class NetworkTests : IDisposable
 		// The bot builds its planned towers on its own places.
 		Assert.Contains(GameService.instance.levelManager.towerPlaces, a => a.team == NetworkManager.OpponentTeam && a.tower != null);
 		Assert.DoesNotContain(GameService.instance.levelManager.towerPlaces, a => a.team == NetworkManager.Team && a.tower != null);
+
+		// Played on, wave after wave, the bot plans, builds and upgrades without a fault until one side falls.
+		Send("ScreenUIController", "PlayButtonClick");
+		Send("ScreenUIController", "SpeedButtonClick");
+		for (int i = 0; i < 40 && !ProfileService.instance.currentLevelData.finished && ProfileService.instance.currentLevelData.lives > 0; i++)
+		{
+			PlayerLoop.RunFrames(300);
+			PlayerLoop.Click(9000f, 9000f);
+		}
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	// The other player waits in the room of the first level; the player chooses that level.
