@@ -200,6 +200,24 @@ public class ShopBankTests : GameRun
 	}
 
 	[Fact]
+	public void TheBankShowsASpecialOfferWhileItLastsAndMovesItsTitleAside()
+	{
+		StartTests.StartGame();
+		Purchases.specialOfferData = new SpecialOfferData { seconds = 3600f, bonusType = SpecialOfferTypes.Bonus50 };
+		OpenBank();
+
+		BuyStarsController page = Find<BuyStarsController>("starsPage");
+		Assert.True(page.specialOfferBlock.gameObject.activeSelf);
+		Assert.Equal("bonus_icon_2", page.specialOfferBlock.bonusSprite.CurrentSprite.name);
+		Assert.Equal(225f, page.title.localPosition.x);
+
+		Purchases.specialOfferData.seconds = 0f;
+		page.Init();
+		Assert.False(page.specialOfferBlock.gameObject.activeSelf);
+		Assert.Equal(0f, page.title.localPosition.x);
+	}
+
+	[Fact]
 	public void PaidPackagesCreditStarsOrCrystalsTwiceInTheDoubleTimeAndAreSaved()
 	{
 		StartTests.StartGame();
