@@ -201,6 +201,9 @@ public class TowersTests : GameRun
 
 		Send("ScreenUIController", "PlayButtonClick");
 		PlayerLoop.RunFrames(30 * 15);
+		// Paused, no shot lands; the tower's next frame caps what the last hits of the running game added.
+		GameService.instance.Pause();
+		PlayerLoop.RunFrame();
 
 		// The damage dealt, up to the level's experience.
 		Assert.Equal(tower.descriptor.experience, tower.experience);
