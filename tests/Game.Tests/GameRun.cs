@@ -14,7 +14,7 @@ public abstract class GameRun : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		IWIAPManager.PaidForTests = false;
 		StartTests.Forget();

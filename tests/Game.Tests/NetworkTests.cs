@@ -10,34 +10,16 @@ using Xunit;
 // PvP and co-op games (issue 14): the network map, matchmaking against a player met in a room or the bot, the level, and
 // the bot's choice of layout.
 [Collection("Game")]
-public class NetworkTests : IDisposable
+public class NetworkTests : GameRun
 {
-	readonly string dataDir;
-
-	public NetworkTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "network-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		if (NetworkManager.Instance != null)
 		{
 			NetworkManager.Instance.Disconnect();
 		}
 		RoomServer.Reset();
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
-	static void Send(string name, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
+		base.Dispose();
 	}
 
 	// The main menu's PvP button with 1000 stars (the tips seen): the network map.

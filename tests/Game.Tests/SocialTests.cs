@@ -9,28 +9,19 @@ using Xunit;
 // Issue 15: the social sign-ins, friends' progress and scores, analytics, the rate prompt, local notifications, ads
 // and e-mail, from the host's start.
 [Collection("Game")]
-public class SocialTests : IDisposable
+public class SocialTests : GameRun
 {
-	readonly string dataDir;
-
 	public SocialTests()
 	{
-		dataDir = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		TournamentServer.Start();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		// The Facebook session is kept by the SDK between runs; each test starts signed out.
 		FB.Logout();
 		UniRate.Instance.answer = null;
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
+		base.Dispose();
 	}
 
 	static GameObject Menu

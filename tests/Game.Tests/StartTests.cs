@@ -6,27 +6,8 @@ using Xunit;
 
 // The start as the host runs it: StartScene's root objects (host/Scenes.cs), then the player loop.
 [Collection("Game")]
-public class StartTests : IDisposable
+public class StartTests : GameRun
 {
-	readonly string dataDir;
-
-	// Each test starts the game with an empty data folder of its own, as on a first launch.
-	public StartTests()
-	{
-		dataDir = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
 	// A fresh start of the program: no objects, no profile, no registered managers; the host builds StartScene
 	// (Awake), then one second of frames runs Start and the loading screen's coroutine.
 	internal static void StartGame()

@@ -9,34 +9,20 @@ using Xunit;
 // (Alex) was second of three in the finished bronze tournament 1; the silver tournament 2 runs now on level 1, led by
 // Maria with 2500.
 [Collection("Game")]
-public class TournamentTests : IDisposable
+public class TournamentTests : GameRun
 {
-	readonly string dataDir;
-
 	public TournamentTests()
 	{
-		dataDir = Path.Combine(Path.GetTempPath(), "tournament-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		TournamentServer.Start();
 		TournamentServer.Reset();
 		IWFlurryWrapper.Calls.Clear();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		FB.Logout();
 		TournamentServer.Reset();
-		StartTests.Forget();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		if (Directory.Exists(dataDir))
-		{
-			Directory.Delete(dataDir, true);
-		}
-	}
-
-	static void Send(string name, string method)
-	{
-		PlayerLoop.Send(PlayerLoop.FindActive(name), method, null);
+		base.Dispose();
 	}
 
 	// From the main menu: the tournament window, signed in to Facebook there.
