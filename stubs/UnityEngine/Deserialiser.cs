@@ -7,8 +7,9 @@
 //   [Serializable] class with a new instance (whose own fields are filled the same way, 7 levels deep as in Unity).
 // - A script from a scene the host builds, a prefab or a placeholder also has each null UnityEngine.Object field filled:
 //   a GameObject or Transform field with a blank placeholder child named after the field; a component field with one
-//   of that type on the script's own object or its parents, else on an active root object of the scene, else on a
-//   new blank placeholder child named after the field (placeholders made this way go at most PlaceholderDepth deep);
+//   of that type on the script's own object or its parents, else (for a script of the scene the host builds, never a
+//   prefab's or a placeholder's: a prefab can't refer to a scene object) on an active root object of the scene, else on
+//   a new blank placeholder child named after the field (placeholders made this way go at most PlaceholderDepth deep);
 //   another asset type (texture, clip, ...) with a blank one named after the field. Abstract types stay null.
 // - Instantiate copies the object, its children and components: a script's serialised fields are copied (lists,
 //   arrays and [Serializable] objects deeply), other fields keep what the script's constructor gives, as in Unity;
@@ -114,7 +115,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void FillObjectFields(MonoBehaviour script)
+		internal static void FillObjectFields(MonoBehaviour script, bool inScene = false)
 		{
 			foreach (FieldInfo f in SerialisedFields(script.GetType()))
 			{
@@ -123,7 +124,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				Object value = Resolve(script, f.Name, type);
+				Object value = Resolve(script, f.Name, type, inScene);
 				if ((object)value != null)
 				{
 					f.SetValue(script, value);
@@ -131,7 +132,7 @@ namespace UnityEngine
 			}
 		}
 
-		private static Object Resolve(MonoBehaviour script, string fieldName, Type type)
+		private static Object Resolve(MonoBehaviour script, string fieldName, Type type, bool inScene)
 		{
 			GameObject owner = script.gameObjectValue;
 			if (type == typeof(GameObject) || type == typeof(Transform))
@@ -155,7 +156,7 @@ namespace UnityEngine
 						}
 					}
 				}
-				foreach (GameObject root in PlayerLoop.RootObjects())
+				foreach (GameObject root in inScene ? PlayerLoop.RootObjects() : new GameObject[0])
 				{
 					if (!root.activeSelfValue)
 					{

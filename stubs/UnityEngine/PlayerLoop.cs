@@ -411,7 +411,7 @@ namespace UnityEngine
 						MonoBehaviour b = c as MonoBehaviour;
 						if (b != null)
 						{
-							Deserialiser.FillObjectFields(b);
+							Deserialiser.FillObjectFields(b, true);
 						}
 					}
 				}
