@@ -36,11 +36,14 @@ static class Scenes
 				new Root
 				{
 					name = "MainWorkflow",
-					components = new[] { "MainWorkflow", "PurchaseManager", "SoundManager", "EffectManager", "CamerasManager", "DeviceKeysDispatcher", "FullScreenController" },
+					components = new[] { "MainWorkflow", "PurchaseManager", "SoundManager", "EffectManager", "CamerasManager", "FullScreenController" },
 					values = new[] { new[] { "CamerasManager", "uiCamera", "@UI Camera" } },
 				},
 				// The menus are placed at y = 2000, where the UI camera looks.
 				new Root { name = "UI Camera", position = new Vector3(0f, 2000f, -10f), components = new[] { "UnityEngine.Camera", "CameraInitializator" } },
+				// The back key's dispatcher, one in each scene: the MainWorkflow root that a reload of StartScene builds again
+				// stays beside the kept one, so a dispatcher on it would act twice for one press.
+				new Root { name = "DeviceKeysDispatcher", components = new[] { "DeviceKeysDispatcher" } },
 				// The debug panel of the menus and the map (its handlers are on ZombieMap); it shows itself only in a build with cheats.
 				new Root { name = "CheatBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "CheatBlock" } },
 			}
@@ -120,6 +123,7 @@ static class Scenes
 				// script, buttons and blocks); each registers itself as its window in Awake.
 				new Root { name = "TowerMenuPanelController", position = new Vector3(0f, 2000f, 0f), prefab = "ui.tower.menu" },
 				new Root { name = "TowerSlotMenuPanelController", position = new Vector3(0f, 2000f, 0f), prefab = "ui.tower.slot.menu" },
+				new Root { name = "DeviceKeysDispatcher", components = new[] { "DeviceKeysDispatcher" } },
 				// The level's debug panel (its handlers are on NewWaveManager); it shows itself only in a build with cheats.
 				new Root { name = "CheatBlock", position = new Vector3(0f, 2000f, 0f), components = new[] { "CheatBlock" } },
 			}
