@@ -5,6 +5,7 @@
 //   send OBJECT METHOD [ARG] SendMessage to the active object of that name (ARG is converted to the method's parameter type)
 //   click X Y                a mouse click at the world point (X, Y), then one frame
 //   drag X1 Y1 X2 Y2         the mouse pressed at (X1, Y1), held while it moves to (X2, Y2), then released (PlayerLoop.Drag's frames)
+//   pinch X Y K              two fingers about (X, Y) spread to K times their distance (below 1: pinched together), then lift
 //   key NAME                 the key (a KeyCode name, e.g. Escape: the back key) pressed for one frame
 //   show                     the active objects, indented by hierarchy, with their position, components, sprite names and texts
 //   quit                     ends (so does the end of the input, or the game calling Application.Quit)
@@ -82,6 +83,13 @@ class Program
 					return "error: usage: drag X1 Y1 X2 Y2";
 				}
 				PlayerLoop.Drag(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), float.Parse(words[4], CultureInfo.InvariantCulture));
+				return "ok";
+			case "pinch":
+				if (words.Length != 4)
+				{
+					return "error: usage: pinch X Y K";
+				}
+				PlayerLoop.Pinch(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
 				return "ok";
 			case "key":
 				if (words.Length != 2)

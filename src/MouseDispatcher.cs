@@ -19,8 +19,7 @@ class MouseDispatcher : BaseBehaviour
 
 	public MouseEvent onMouseDown;
 	public event MouseEvent onMouseDoubleClick;
-	// Two-finger pinch scaling (koef above 1 zooms in); the mouse has no second finger, so nothing
-	// raises it here.
+	// Two-finger pinch scaling (koef above 1 zooms in): the fingers' distance now over the last frame's.
 	public event Action<float> onScaling;
 
 	// Whether a pinch may scale; a drag switches it off until the button is released.
@@ -63,6 +62,18 @@ class MouseDispatcher : BaseBehaviour
 	{
 		if (_instance != this)
 		{
+			return;
+		}
+		if (Input.touchCount == 2 && enableMultitouch)
+		{
+			Touch first = Input.GetTouch(0);
+			Touch second = Input.GetTouch(1);
+			float before = Vector3.Distance(first.position - first.deltaPosition, second.position - second.deltaPosition);
+			float now = Vector3.Distance(first.position, second.position);
+			if (before > 0f && now != before && onScaling != null)
+			{
+				onScaling(now / before);
+			}
 			return;
 		}
 		Vector3 mousePosition = Input.mousePosition;

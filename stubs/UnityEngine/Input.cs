@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: the mouse as the host's `click X Y` (button down for that one frame) and `drag` (held while it moves) set it, and the key the host's `key NAME` presses (down for one frame).
+// Stand-in for UnityEngine's Input: the mouse as the host's `click X Y` (button down for that one frame) and `drag` (held while it moves) set it, the two fingers of its `pinch` (touches), and the key the host's `key NAME` presses (down for one frame).
 namespace UnityEngine
 {
 	public static class Input
@@ -12,6 +12,19 @@ namespace UnityEngine
 		internal static int keyDownFrame = -1;
 
 		public static Vector3 mousePosition { get; internal set; }
+
+		// The fingers on the screen this frame (PlayerLoop.Pinch).
+		internal static Touch[] touches = new Touch[0];
+
+		public static int touchCount
+		{
+			get { return touches.Length; }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			return touches[index];
+		}
 
 		public static DeviceOrientation deviceOrientation
 		{
@@ -37,5 +50,12 @@ namespace UnityEngine
 		{
 			return key == keyDown && keyDownFrame == Time.frameCount;
 		}
+	}
+
+	// A finger on the screen: where it is and how far it moved since the last frame.
+	public struct Touch
+	{
+		public Vector2 position { get; internal set; }
+		public Vector2 deltaPosition { get; internal set; }
 	}
 }

@@ -9,6 +9,7 @@
 //   PlayerLoop.Click(x, y)          puts the mouse at the world point (x, y) with the button down, and runs one frame.
 //   PlayerLoop.Drag(x1, y1, x2, y2) presses at (x1, y1), moves the held mouse to (x2, y2) over DragFrames frames, and releases
 //                                   it in the frame after (DragFrames + 2 frames in all).
+//   PlayerLoop.Pinch(x, y, k)        two fingers about (x, y) move apart to k times their distance over DragFrames frames, then lift.
 //   PlayerLoop.PressKey(key)        the key goes down for one frame, and that frame runs.
 //   PlayerLoop.Send(go, method, arg)  SendMessage with an optional argument given as text (converted to the method's parameter type).
 //   PlayerLoop.SendToAll(message, arg)  a message to every script of the active objects (OnApplicationPause, ...).
@@ -122,6 +123,23 @@ namespace UnityEngine
 				Input.mousePosition = new Vector3(x1 + (x2 - x1) * k, y1 + (y2 - y1) * k, 0f);
 				RunFrame();
 			}
+			RunFrame();
+		}
+
+		// Two fingers about (x, y), 200 apart at first, moving apart (or together) to k times that over DragFrames frames.
+		public static void Pinch(float x, float y, float k)
+		{
+			for (int i = 1; i <= DragFrames; i++)
+			{
+				float before = 100f * (1f + (k - 1f) * (i - 1) / DragFrames), after = 100f * (1f + (k - 1f) * i / DragFrames);
+				Input.touches = new[]
+				{
+					new Touch { position = new Vector2(x - after, y), deltaPosition = new Vector2(before - after, 0f) },
+					new Touch { position = new Vector2(x + after, y), deltaPosition = new Vector2(after - before, 0f) },
+				};
+				RunFrame();
+			}
+			Input.touches = new Touch[0];
 			RunFrame();
 		}
 

@@ -293,7 +293,7 @@ public class MenusAndInputTests : GameRun
 	}
 
 	[Fact]
-	public void DraggingTheLevelViewStopsAtItsBordersAndADoubleClickZoomsToItsLimits()
+	public void DraggingTheLevelViewStopsAtItsBordersAndADoubleClickOrAPinchZooms()
 	{
 		StartTests.StartGame();
 		StartLevel();
@@ -315,6 +315,9 @@ public class MenusAndInputTests : GameRun
 
 		Assert.Equal(1f, view.curScale);
 		Assert.Equal(384f, view.scaleCamera.orthographicSize);
+		// Two fingers spread to 1.6 times their distance zoom in by as much.
+		PlayerLoop.Pinch(5000f, 0f, 1.6f);
+		Assert.Equal(0.625f, view.curScale, 3);
 	}
 
 	[Fact]
