@@ -109,8 +109,8 @@ static class Scenes
 					name = "ScreenHeart", position = new Vector3(0f, 2000f, 0f), components = new[] { "ScreenHeart" },
 					values = new[] { new[] { "ScreenHeart", "levelStars", "@ScreenHeart/star1, @ScreenHeart/star2, @ScreenHeart/star3" } },
 				},
-				// The commanders' panel (ScreenUIController.friendsPanel): a root, so the friend slots it makes find it as their container.
-				new Root { name = "FriendsPanel", position = new Vector3(0f, 2000f, 0f), components = new[] { "FriendsPanelController", "MovablePanel" } },
+				// The commanders' panel (ScreenUIController.friendsPanel, level.friends.panel: its scroll panel of friend slots).
+				new Root { name = "FriendsPanel", position = new Vector3(0f, 2000f, 0f), prefab = "level.friends.panel" },
 				// The supplies' panel (ScreenUIController.bonusController): an object of its own, which it hides while no supply
 				// is bought, and which slides away as the friends' and heroes' panels slide in; level.bonus.panel: its icons, one a supply.
 				new Root { name = "BonusController", position = new Vector3(0f, 2000f, 0f), prefab = "level.bonus.panel" },

@@ -541,7 +541,7 @@ public class BaseTower : BaseBehaviour
 
 	/// <summary>
 	/// A press somewhere while the menu is open (the tower's place forwards it): a press outside the
-	/// menu closes it, unless the menu waits for a dialog.
+	/// menu and the commanders' panel it opens closes it, unless the menu waits for a dialog.
 	/// </summary>
 	public void MissclickHandler(int button, Vector3 pos, MouseEventReceiver mer)
 	{
@@ -554,7 +554,7 @@ public class BaseTower : BaseBehaviour
 		{
 			return;
 		}
-		if (mer != null && IsUnder(mer.cachedTransform, towerMenu.cachedTransform))
+		if (mer != null && (IsUnder(mer.cachedTransform, towerMenu.cachedTransform) || IsUnder(mer.cachedTransform, GameService.instance.screenUIController.friendsPanel.transform)))
 		{
 			return;
 		}
