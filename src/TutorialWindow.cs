@@ -40,6 +40,7 @@ internal class AttackMarker : BaseBehaviour
     private void Start()
     {
         button.viewCamera = GameService.instance.worldScaling.scaleCamera;
+        button.targetObject = GameService.instance.levelManager.waveManager.attackMarkerManager.cachedGameObject;
     }
 
     public void Init(BSpline _spline, EnemyType _enemyType)

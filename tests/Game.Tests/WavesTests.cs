@@ -230,7 +230,8 @@ public class WavesTests : GameRun
 		float timeLeft = Waves.lastUnitTime - Waves.currentWaveTime;
 		NewSubwaveManager firstWave = Waves.subwaveManagers.Single();
 
-		PlayerLoop.Send(PlayerLoop.FindActive("NewWaveManager"), "NextWaveClick", null);
+		// The player taps the marker.
+		PlayerLoop.Click(marker.transform.position.x, marker.transform.position.y);
 
 		Assert.Equal(1, Waves.waveIndex);
 		Assert.Equal(300 + (int)(timeLeft / 10f * 10f), Level.money);
