@@ -230,7 +230,8 @@ public class BaseTower : BaseBehaviour
 		}
 		UpdateExperience();
 
-		if (GameService.instance.mode != GameModes.Play)
+		// Like the enemies, the towers stop once the level is left (no current level).
+		if (GameService.instance.mode != GameModes.Play || ProfileService.instance.currentLevelData == null)
 		{
 			return;
 		}
@@ -257,7 +258,11 @@ public class BaseTower : BaseBehaviour
 		}
 
 		Vector3 thisPos = cachedTransform.position;
-		float range = descriptor.attackRadius * AdditKoef(AdditUpgradeParameters.Range, commander != null ? commander.rangeBonus : 0f, GetCommanderSkills().rangeBonus);
+		// The slot machine's penalties: the bullet and poison towers reach 0.9 as far (as the place
+		// menu draws them), and every tower shoots at badShootSpeed.
+		LevelSlotBonusesData slotBonuses = ProfileService.instance.currentLevelData.curLevelSlotBonuses;
+		float range = descriptor.attackRadius * AdditKoef(AdditUpgradeParameters.Range, commander != null ? commander.rangeBonus : 0f, GetCommanderSkills().rangeBonus)
+			* (descriptor.root.type == UpgradeTypes.PoisonTower && slotBonuses.badPoisonRadius || descriptor.root.type == UpgradeTypes.BulletsTower && slotBonuses.badBulletsRadius ? 0.9f : 1f);
 		List<EnemyUnit> attackers = GameService.instance.levelManager.waveManager.attackers;
 		for (int i = 0; i < attackers.Count; i++)
 		{
@@ -270,7 +275,7 @@ public class BaseTower : BaseBehaviour
 			float distance = (float)Math.Sqrt(Math.Pow(unitPos.x - thisPos.x, 2) + Math.Pow(unitPos.y - thisPos.y, 2));
 			if (distance < range + eu.GetSelfRadius)
 			{
-				float speed = descriptor.attackSpeed * AdditKoef(AdditUpgradeParameters.AttackSpeed, commander != null ? commander.fireRateBonus : 0f, GetCommanderSkills().fireRateBonus);
+				float speed = descriptor.attackSpeed * AdditKoef(AdditUpgradeParameters.AttackSpeed, commander != null ? commander.fireRateBonus : 0f, GetCommanderSkills().fireRateBonus) * slotBonuses.badShootSpeed;
 				shootTimer = 1f / speed;
 				Shoot(eu, distance);
 				break;

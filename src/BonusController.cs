@@ -56,9 +56,11 @@ class BonusController : BaseBehaviour
 
 		EventDispatcher.instance.Subscribe(EventTypes.BonusItemCountChanged, BonusItemCountChangedHandler);
 
-		// With no bought bonus the panel is hidden until a BonusItemCountChanged event shows it
-		// again.
-		if (ProfileService.instance.purchasesData.bonuses.AsEnumerable().Count(a => a.bought) == 0)
+		// With no bonus bought or held (a gift, a pack) and none granted for this level the panel is
+		// hidden until a BonusItemCountChanged event shows it again.
+		LevelSlotBonusesData slotBonuses = ProfileService.instance.currentLevelData.curLevelSlotBonuses;
+		if (ProfileService.instance.purchasesData.bonuses.AsEnumerable().Count(a => a.bought || a.count > 0) == 0
+			&& slotBonuses.additionalEpidemic + slotBonuses.additionalFreezy + slotBonuses.additionalFireStorm + slotBonuses.additionalRepair == 0)
 		{
 			gameObject.SetActive(false);
 			hide = true;

@@ -73,11 +73,13 @@ public class FBWrapper : AbstractFBWrapper
 	}
 
 	/// <summary>
-	/// The login counts once the player's own profile is loaded: CurrentUser is set first.
+	/// The login counts once the player's own profile is loaded: CurrentUser is set first, as
+	/// playing the game (as the friends are), so the player's own commander skills show.
 	/// </summary>
 	void LoadCurrentUser(string calledFromStr, Action<bool> callback) {
 		LoadUserProfile("me", (bool status, IWFacebookUserEntity user) => {
 			if (status) {
+				user.isPlayingGame = true;
 				_currentUser = user;
 			}
 			FireLoginEvent(status, calledFromStr);

@@ -170,9 +170,9 @@ class GameService
 	private GameModes _mode = GameModes.Play;
 
 	/// <summary>
-	/// The mode a Pause or WindowPause left, which Play goes back to.
+	/// The modes each Pause or WindowPause left, the latest on top; Play goes back to it.
 	/// </summary>
-	private GameModes modeBeforePause = GameModes.Play;
+	private Stack<GameModes> modesBeforePause = new Stack<GameModes>();
 
 	/// <summary>
 	/// Play: the level runs (the time manager ticks, units and bullets move); Pause: paused by the
@@ -207,21 +207,17 @@ class GameService
 
 	private void PauseAs(GameModes pauseMode)
 	{
-		if (mode != pauseMode)
-		{
-			modeBeforePause = mode;
-			mode = pauseMode;
-		}
+		modesBeforePause.Push(mode);
+		mode = pauseMode;
 	}
 
 	/// <summary>
-	/// Goes back to the mode the last pause left: a window closed over a game the player had paused
-	/// leaves it paused.
+	/// Goes back to the mode the last pause left, however pauses nest: a window or tip closed over a
+	/// game the player (or the level's start) had paused leaves it paused.
 	/// </summary>
 	public void Play()
 	{
-		mode = modeBeforePause;
-		modeBeforePause = GameModes.Play;
+		mode = modesBeforePause.Count > 0 ? modesBeforePause.Pop() : GameModes.Play;
 	}
 
 	/// <summary>
@@ -229,7 +225,7 @@ class GameService
 	/// </summary>
 	public void ForcePlay()
 	{
-		modeBeforePause = GameModes.Play;
+		modesBeforePause.Clear();
 		mode = GameModes.Play;
 	}
 }

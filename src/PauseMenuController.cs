@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level's pause menu (the game waits under it): go on, restart, leave for the main menu, or go
-/// back to one of the level's between-waves saves through its wave buttons (the three latest).
+/// back to one of the level's between-waves saves through its wave buttons (the three latest). Each
+/// but going on closes the menu with the level still paused, so it does not run on while it loads.
 /// </summary>
 class PauseMenuController : MainWindowScript
 {
@@ -43,6 +44,7 @@ class PauseMenuController : MainWindowScript
 
 	public void LoadWave(BeetweenWavesSave save)
 	{
+		GameService.instance.Pause();
 		windowController.Close();
 		GameService.instance.mainWorkflow.LoadWave(save);
 	}
@@ -54,12 +56,14 @@ class PauseMenuController : MainWindowScript
 
 	public void RestartButtonClick()
 	{
+		GameService.instance.Pause();
 		windowController.Close();
 		GameService.instance.mainWorkflow.RestartLevel();
 	}
 
 	public void MainMenuButtonClick()
 	{
+		GameService.instance.Pause();
 		windowController.Close();
 		GameService.instance.mainWorkflow.FromLevelToMainMenu();
 	}

@@ -143,11 +143,13 @@ public class PurchasesData : ISerializable
 	}
 
     /// <summary>
-    /// Throws if the profile has no BonusItem of that type.
+    /// Throws if the profile has no BonusItem of that type. A supply given (a gift, a pack) is the
+    /// player's as one bought is.
     /// </summary>
     public void AddBonus(BonusTypes type, int _count)
     {       
             GetBonusItem(type).count += _count;
+            GetBonusItem(type).bought = true;
         SaveLoader.Save();
     }
 

@@ -179,6 +179,39 @@ public class HeroesCommandersTests : GameRun
 	}
 
 	[Fact]
+	public void ThePlayersOwnSkillsOpenAndEachIsRaisedForStarsAndKept()
+	{
+		StartWithTipsSeen();
+		FBWrapper.Instance.Login("test", delegate (bool ok) {});
+		PlayerLoop.RunFrames(5);
+		CommandersTabController tab = OpenCommandersTab();
+		PlayerLoop.RunFrames(20);
+		try
+		{
+			Send("mySkills", "OnClick");
+			CommanderDetailsPanelController details = tab.detailsPanel;
+			Assert.True(details.gameObject.activeSelf);
+			Assert.Equal("Alex", details.nickname.text);
+
+			// Fire rate 1 to 2 (its first raise also earns the commander achievement), then damage 0 to 1 for 15 stars.
+			details.OnFireRateUpgradeButtonClick();
+			WaitForServer(() => details.fireRateBonus.text == "9%");
+			int stars = ProfileService.instance.commonData.stars;
+			details.OnDamageUpgradeButtonClick();
+			WaitForServer(() => details.damageBonus.text == "8%");
+			Assert.Equal(stars - 15, ProfileService.instance.commonData.stars);
+			TowerCommander kept = null;
+			TournamentServerManager.Instance.LoadTowerCommanders(new System.Collections.Generic.List<IWFacebookUserEntity> { FBWrapper.Instance.CurrentUser }, list => kept = list[0]);
+			WaitForServer(() => kept != null);
+			Assert.Equal(new[] { 2, 1 }, new[] { kept.fireRateBonusLevel, kept.damageBonusLevel });
+		}
+		finally
+		{
+			TournamentServer.Reset();
+		}
+	}
+
+	[Fact]
 	public void ACommanderAssignedToATowerAddsItsDamageBonusToTheTowersShots()
 	{
 		StartWithTipsSeen();

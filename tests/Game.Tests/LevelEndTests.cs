@@ -130,6 +130,29 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void SuppliesWonForTheLevelOrGivenAreUsedThoughNoneWasBought()
+	{
+		// Nothing bought or held: the slot machine's three Epidemics for the level (a restart keeps them).
+		PlayFirstLevel();
+		for (int i = 0; i < 3; i++)
+		{
+			Level.curLevelSlotBonuses.Add(SlotMachineItemTypes.Epidemic_1);
+		}
+		GameService.instance.mainWorkflow.RestartLevel();
+		PlayerLoop.RunFrames(90);
+		Send("Epidemic", "Click");
+		Assert.Equal(2, Level.curLevelSlotBonuses.additionalEpidemic);
+
+		// The return gift's Freezing (as a bonus pack or the beginner pack credits it): open, and spent on a tap.
+		ProfileService.instance.purchasesData.AddBonus(BonusTypes.Freezing, 1);
+		GameService.instance.mainWorkflow.RestartLevel();
+		PlayerLoop.RunFrames(90);
+		Assert.False(GameService.instance.bonusController.buttons.Single(b => b.bonusType == BonusTypes.Freezing).lockObject.activeSelf);
+		Send("Freezing", "Click");
+		Assert.True(GameService.instance.bonusController.freezing);
+	}
+
+	[Fact]
 	public void WithNoSupplyTheBankOpensOnTheSuppliesPage()
 	{
 		PlayFirstLevel(() => Own(BonusTypes.Freezing, 0));
@@ -247,6 +270,22 @@ public class LevelEndTests : GameRun
 		Assert.NotNull(GameService.instance.levelManager.towerPlaces[0].tower);
 		Assert.Null(GameService.instance.levelManager.towerPlaces[1].tower);
 		Assert.Equal(save.currentLevelData.money, Level.money);
+	}
+
+	[Fact]
+	public void ThePauseMenuLoadsAWaveWithoutRunningTheLevelAgain()
+	{
+		PlayFirstLevel();
+		Send("NewWaveManager", "NextWaveClick");
+		RunUntil(() => Waves.attackers.Count == 1, 150);
+		EnemyUnit footman = Waves.attackers[0];
+		Send("ScreenUIController", "MenuButtonClick");
+		Send("ui.wave.button.2", "Click");
+		Vector3 at = footman.cachedTransform.position;
+
+		PlayerLoop.RunFrames(10);
+
+		Assert.Equal(at, footman.cachedTransform.position);
 	}
 
 	[Fact]

@@ -114,4 +114,24 @@ public class ShopTests
 			EventDispatcher.instance.Unsubscribe(EventTypes.GameModeChanged, handler);
 		}
 	}
+
+	[Fact]
+	public void NestedPausesEachGiveBackTheModeFromBeforeThem()
+	{
+		GameService game = GameService.instance;
+		game.ForcePlay();
+		// A level starts paused; a tip over it pauses it again and closes.
+		game.Pause();
+		game.Pause();
+		game.Play();
+		Assert.Equal(GameModes.Pause, game.mode);
+		// A window, a tip over it: the tip's close gives back the window's pause, the window's the level's.
+		game.WindowPause();
+		game.Pause();
+		game.Play();
+		Assert.Equal(GameModes.WindowPause, game.mode);
+		game.Play();
+		Assert.Equal(GameModes.Pause, game.mode);
+		game.ForcePlay();
+	}
 }

@@ -211,4 +211,54 @@ public class TowersTests : GameRun
 		// Every shot went back to its store after its hit.
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void ATowerStopsFiringOnceTheLevelIsLeft()
+	{
+		StartLevel();
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+		Send("ScreenUIController", "PlayButtonClick");
+		for (int i = 0; i < 600 && tower.experience == 0f; i++)
+		{
+			PlayerLoop.RunFrame();
+		}
+		Assert.True(tower.experience > 0f);
+
+		// Leaving (the main menu, a PvP defeat's Continue) drops the current level while the scene runs on until it goes.
+		ProfileService.instance.currentLevelData = null;
+		PlayerLoop.RunFrames(60);
+
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	static float ShootTimer(BaseTower tower)
+	{
+		return (float)typeof(BaseTower).GetField("shootTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tower);
+	}
+
+	[Fact]
+	public void TheSlotMachinesPenaltiesShortenTheRocketTowersReachAndSlowItsShots()
+	{
+		StartLevel();
+		ProfileService.instance.currentLevelData.curLevelSlotBonuses.Add(SlotMachineItemTypes.BadBulletsRadius_10);
+		ProfileService.instance.currentLevelData.curLevelSlotBonuses.Add(SlotMachineItemTypes.BadShootSpeed_10);
+		BaseTower tower = Build(0, "BulletsTowerButton").tower;
+		PlayerCommanderSkills skills = ProfileService.instance.playerCommanderSkills;
+		float reach = tower.descriptor.attackRadius * (tower.additParameters[AdditUpgradeParameters.Range].koef + skills.rangeBonus);
+		float speed = tower.descriptor.attackSpeed * (tower.additParameters[AdditUpgradeParameters.AttackSpeed].koef + skills.fireRateBonus);
+		Send("ScreenUIController", "PlayButtonClick");
+		for (int i = 0; i < 300 && GameService.instance.levelManager.waveManager.attackers.Count == 0; i++)
+		{
+			PlayerLoop.RunFrame();
+		}
+		EnemyUnit footman = GameService.instance.levelManager.waveManager.attackers[0];
+
+		// At 0.95 of its reach the tower does not shoot (0.9 of it is left); at 0.85 it does, at 0.9 of its speed.
+		footman.cachedTransform.position = tower.cachedTransform.position + new Vector3(0.95f * reach + footman.GetSelfRadius, 0f, 0f);
+		PlayerLoop.RunFrame();
+		Assert.True(ShootTimer(tower) <= 0f);
+		footman.cachedTransform.position = tower.cachedTransform.position + new Vector3(0.85f * reach + footman.GetSelfRadius, 0f, 0f);
+		PlayerLoop.RunFrame();
+		Assert.Equal(1f / (speed * 0.9f), ShootTimer(tower), 3);
+	}
 }
