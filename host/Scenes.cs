@@ -131,13 +131,13 @@ static class Scenes
 	static void SetMainWorkflowValues(Component mainWorkflow)
 	{
 		MainWorkflow workflow = (MainWorkflow)mainWorkflow;
-		// The single-player world: its levels are XML/Missions/SimpleMode.1-5, each paying up to three stars (medals);
-		// no world follows it. A new profile gets a WorldData of five levels from it.
+		// The single-player world: its levels are XML/Missions/SimpleMode.1-20, each paying up to three stars (medals);
+		// no world follows it. A new profile gets a WorldData of twenty levels from it.
 		workflow.worlds = new List<WorldDefinition>
 		{
 			new WorldDefinition
 			{
-				worldType = WorldTypes.SimpleMode, worldName = "SimpleMode", levelCount = 5, starsPerLevel = 3,
+				worldType = WorldTypes.SimpleMode, worldName = "SimpleMode", levelCount = 20, starsPerLevel = 3,
 				spriteName = "world_1", levelSpritePrefix = "level_", nextWorld = WorldTypes.None, weatherName = "weather_world_0",
 			},
 		};

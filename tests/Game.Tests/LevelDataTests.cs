@@ -54,7 +54,7 @@ public class LevelDataTests
 		MissionDescriptor map = LevelXMLReader.Read(WorldTypes.Map, LevelTypes.Level_1);
 		var cards = map.bastions.Where(a => a.spriteName.Contains("elements")).ToList();
 
-		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, cards.Select(a => a.minLevel));
+		Assert.Equal(Enumerable.Range(1, 20), cards.Select(a => a.minLevel));
 		foreach (var card in cards)
 		{
 			// ZombieMap opens level minLevel - 1 of SimpleMode.

@@ -94,7 +94,7 @@ public class MapTests : GameRun
 		OpenMap();
 
 		List<ZombieLevelCard> cards = Cards();
-		Assert.Equal(new[] { LevelTypes.Level_1, LevelTypes.Level_2, LevelTypes.Level_3, LevelTypes.Level_4, LevelTypes.Level_5 }, cards.Select(a => a.levelType));
+		Assert.Equal(Enumerable.Range(0, 20).Select(a => (LevelTypes)a), cards.Select(a => a.levelType));
 		// Silver on Easy: two of the three Easy stars are lit.
 		Assert.All(cards[0].stars, a => Assert.Equal("star_3", a.CurrentSprite.name));
 		Assert.Equal(new[] { 1f, 1f, 0.5f }, cards[0].stars.Select(a => a.color.a));
@@ -172,13 +172,13 @@ public class MapTests : GameRun
 		PlayerLoop.RunFrames(30);
 
 		WorldCard world = Find<WorldCard>("ui.map.world.panel.element(Clone)");
-		// Stars earned (WorldData.GetStars) over the world's five levels of three stars.
-		Assert.EndsWith("/15©", world.starsStat.text);
+		// Stars earned (WorldData.GetStars) over the world's twenty levels of three stars.
+		Assert.EndsWith("/60©", world.starsStat.text);
 		Send("ui.map.world.panel.element(Clone)", "OnWorldSelect");
 		Transform page = GameService.instance.mainWorkflow.map.GetComponent<Map>().levelPanel.elements[0];
 		LevelCard[] cards = Enumerable.Range(0, page.childCount).Select(i => page.GetChild(i).GetComponent<LevelCard>()).ToArray();
 		// Gold, not played yet, locked.
-		Assert.Equal(new[] { "level_5", "level_2", "level_1", "level_1", "level_1" }, cards.Select(a => a.sprite.CurrentSprite.name));
+		Assert.Equal(new[] { "level_5", "level_2", "level_1", "level_1", "level_1" }, cards.Take(5).Select(a => a.sprite.CurrentSprite.name));
 		Assert.False(cards[2].button.collider.enabled);
 		PlayerLoop.Click(cards[1].transform.position.x, cards[1].transform.position.y);
 		Assert.Equal("Level 2", Find<StartLevelWindow>("ui.start.level(Clone)").title.text);

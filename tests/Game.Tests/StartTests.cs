@@ -42,8 +42,8 @@ public class StartTests : GameRun
 		StartGame();
 
 		Assert.True(ProfileService.created);
-		// The new profile has the host's single-player world with its five levels.
-		Assert.Equal(5, ProfileService.instance.worlds[WorldTypes.SimpleMode].levels.Count);
+		// The new profile has the host's single-player world with its twenty levels.
+		Assert.Equal(20, ProfileService.instance.worlds[WorldTypes.SimpleMode].levels.Count);
 		Assert.False(LoadingScreen.instance.gameObject.activeSelf);
 		GameObject menu = PlayerLoop.FindActive("ui.main.menu(Clone)");
 		Assert.NotNull(menu);
