@@ -108,30 +108,24 @@ public class ShopTests
 			game.ForcePlay();
 			Assert.Equal(GameModes.Play, game.mode);
 			Assert.Equal(6, changes);
+
+			// However pauses nest, each close gives back the mode from before its pause: a tip over the level's
+			// start pause; a window, then a tip over it.
+			game.Pause();
+			game.Pause();
+			game.Play();
+			Assert.Equal(GameModes.Pause, game.mode);
+			game.WindowPause();
+			game.Pause();
+			game.Play();
+			Assert.Equal(GameModes.WindowPause, game.mode);
+			game.Play();
+			Assert.Equal(GameModes.Pause, game.mode);
+			game.ForcePlay();
 		}
 		finally
 		{
 			EventDispatcher.instance.Unsubscribe(EventTypes.GameModeChanged, handler);
 		}
-	}
-
-	[Fact]
-	public void NestedPausesEachGiveBackTheModeFromBeforeThem()
-	{
-		GameService game = GameService.instance;
-		game.ForcePlay();
-		// A level starts paused; a tip over it pauses it again and closes.
-		game.Pause();
-		game.Pause();
-		game.Play();
-		Assert.Equal(GameModes.Pause, game.mode);
-		// A window, a tip over it: the tip's close gives back the window's pause, the window's the level's.
-		game.WindowPause();
-		game.Pause();
-		game.Play();
-		Assert.Equal(GameModes.WindowPause, game.mode);
-		game.Play();
-		Assert.Equal(GameModes.Pause, game.mode);
-		game.ForcePlay();
 	}
 }
