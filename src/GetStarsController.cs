@@ -50,9 +50,6 @@ class GetStarsController : MainWindowScript
 	
 	public void TwitterButtonClick()
 	{
-        WindowPanelController inputDialogWindow = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new Vector3(0, 2000, -10));
-        (inputDialogWindow.mainWindowScript as InputDialog).Init(InputDialog.InputType.Twitter, LanguageDispatcher.instance.GetString(twitterMessage), TwitMessage);
-
         EventsService.Instance.LogEvent("tap_twitter_post_in_getstars");
 
         ConnectChecker.CheckAndDo(delegate(bool res1)
@@ -79,8 +76,10 @@ class GetStarsController : MainWindowScript
 	void TwitMessage(string s)
 	{
         IWTwitterApiManager.Instance.PostUpdate(s, delegate(bool a) {
-        	if(a)
+        	// The tweet pays once, as the Facebook like does.
+        	if(a && !ProfileService.instance.freeStarsData.byTwitter)
         	{
+           		ProfileService.instance.freeStarsData.byTwitter = true;
            		ProfileService.instance.commonData.stars += 150;
         
           		EventsService.Instance.LogEvent(FlurryLogs.ReceiveStars, new System.Collections.Generic.Dictionary<string, object>{{"summ", "150"}, {"target", "twit_in_getstars"}});
@@ -131,6 +130,10 @@ class GetStarsController : MainWindowScript
         {
             MyEmail.SendFriendMessage();
 
+            // Paid once, as the Facebook like is.
+            if (ProfileService.instance.freeStarsData.byFriend)
+                return;
+            ProfileService.instance.freeStarsData.byFriend = true;
             ProfileService.instance.commonData.stars += 150;
 
             EventsService.Instance.LogEvent(FlurryLogs.ReceiveStars, new System.Collections.Generic.Dictionary<string, object> { { "summ", "150" }, { "target", "tellafriend_in_getstars" } });
@@ -148,6 +151,10 @@ class GetStarsController : MainWindowScript
         {
             MyEmail.SendNewsMessage();
 
+            // Paid once, as the Facebook like is.
+            if (ProfileService.instance.freeStarsData.bySubscribe)
+                return;
+            ProfileService.instance.freeStarsData.bySubscribe = true;
             ProfileService.instance.commonData.stars += 150;
 
             EventsService.Instance.LogEvent(FlurryLogs.ReceiveStars, new System.Collections.Generic.Dictionary<string, object> { { "summ", "150" }, { "target", "subscribe_in_getstars" } });

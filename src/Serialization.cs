@@ -247,6 +247,10 @@ public class FreeStarsData : ISerializable
 	public bool byFacebook;
 	public long lastSilverVideoTime;
 	public long lastLivesVideoTime;
+	// The bank's once-only rewards for a tweet, a tell-a-friend mail and a news subscription.
+	public bool byTwitter;
+	public bool byFriend;
+	public bool bySubscribe;
 	
 	public FreeStarsData() {
 	}
@@ -265,6 +269,12 @@ public class FreeStarsData : ISerializable
 						byFacebook = info.GetBoolean("bf");
 						lastSilverVideoTime = info.GetInt64("lsvt");
 						lastLivesVideoTime = info.GetInt64("llvt");
+						// Saves from before the once-only rewards lack these keys.
+						if (info.Contains("btw")) {
+							byTwitter = info.GetBoolean("btw");
+							byFriend = info.GetBoolean("bfr");
+							bySubscribe = info.GetBoolean("bsu");
+						}
 				}
 		
     }
@@ -274,6 +284,9 @@ public class FreeStarsData : ISerializable
 		info.AddValue ("bf", byFacebook);
 		info.AddValue ("lsvt", lastSilverVideoTime);
 		info.AddValue ("llvt", lastLivesVideoTime);
+		info.AddValue ("btw", byTwitter);
+		info.AddValue ("bfr", byFriend);
+		info.AddValue ("bsu", bySubscribe);
 		
 	}
 	

@@ -346,6 +346,34 @@ public class ShopBankTests : GameRun
 	}
 
 	[Fact]
+	public void TheStarsPagesTweetMailAndSubscriptionPayOnceAndATweetOpensOneDialog()
+	{
+		StartTests.StartGame();
+		OpenBank();
+		int dialogs = 0;
+		EventDispatcher.ParamEventDelegate counter = type => dialogs += (WindowTypes)type == WindowTypes.InputDialog ? 1 : 0;
+		EventDispatcher.instance.Subscribe(EventTypes.OpenWindow, counter);
+
+		// Signed out, then signed in: one tweet dialog each time.
+		for (int i = 1; i <= 2; i++)
+		{
+			Send("getStars", "TwitterButtonClick");
+			Assert.Equal(i, dialogs);
+			Send("ui.input.dialog(Clone)", "OkClick");
+			PlayerLoop.RunFrames(30);
+		}
+		Send("getStars", "FriendButtonClick");
+		Send("getStars", "FriendButtonClick");
+		Send("getStars", "SubscribeButtonClick");
+		Send("getStars", "SubscribeButtonClick");
+		EventDispatcher.instance.Unsubscribe(EventTypes.OpenWindow, counter);
+
+		Assert.Equal(450, Common.stars);
+		StartTests.StartGame();
+		Assert.True(ProfileService.instance.freeStarsData.byTwitter && ProfileService.instance.freeStarsData.byFriend && ProfileService.instance.freeStarsData.bySubscribe);
+	}
+
+	[Fact]
 	public void AfterThreeOrSixDaysAwayTheReturnPackIsOfferedAndGiven()
 	{
 		StartTests.StartGame();
