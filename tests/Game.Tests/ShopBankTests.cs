@@ -374,6 +374,19 @@ public class ShopBankTests : GameRun
 	}
 
 	[Fact]
+	public void ABankTabShowsItsPageAndTheOneBeforeFadesOut()
+	{
+		StartTests.StartGame();
+		OpenBank();
+
+		Send("crystalls", "Click");
+		PlayerLoop.RunFrames(30);
+
+		Assert.True(PlayerLoop.FindActive("crystallsPage") != null);
+		Assert.True(PlayerLoop.FindActive("starsPage") == null);
+	}
+
+	[Fact]
 	public void AfterThreeOrSixDaysAwayTheReturnPackIsOfferedAndGiven()
 	{
 		StartTests.StartGame();
