@@ -49,7 +49,7 @@ class PurchaseManager : BaseBehaviour
 			towerTimer = towerDescriptor.buyUpgrTime - shift/10000000;
 		}
 		
-		StartCoroutine(TowerCoroutine());
+		StartCoroutine("TowerCoroutine");
 		
         return true;
 	}
@@ -72,7 +72,7 @@ class PurchaseManager : BaseBehaviour
 			bonusTimer = t - shift / 10000000;
 		}
 		
-		StartCoroutine(BonusCoroutine());
+		StartCoroutine("BonusCoroutine");
 
 		return true;
 	}
@@ -188,6 +188,9 @@ class PurchaseManager : BaseBehaviour
 	}
 
     public void Reset() {
+        // The running countdowns end with their upgrades.
+        StopCoroutine("TowerCoroutine");
+        StopCoroutine("BonusCoroutine");
         towerDescriptor = null;
         bonusDescriptor = null;
     }

@@ -387,6 +387,23 @@ public class ShopBankTests : GameRun
 	}
 
 	[Fact]
+	public void AResetEndsTheRunningResearchCountdownAndANewResearchRunsAlone()
+	{
+		StartTests.StartGame();
+		UpgradeDescriptor research = GameService.instance.shopDescriptorCollection.GetUpgradeDescriptor(UpgradeTypes.BulletsTower, UpgradeLevels.Level_2);
+		PurchaseManager.instance.Init(research);
+
+		PurchaseManager.instance.Reset();
+		PurchaseManager.instance.Init(research);
+		PlayerLoop.RunFrames(30);
+		Assert.InRange(PurchaseManager.instance.towerTimer, 58.5f, 59.5f);
+		PlayerLoop.RunFrames(30 * 60);
+
+		Assert.True(Purchases.GetPurchaseItem(UpgradeTypes.BulletsTower, UpgradeLevels.Level_2).bought);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AfterThreeOrSixDaysAwayTheReturnPackIsOfferedAndGiven()
 	{
 		StartTests.StartGame();
