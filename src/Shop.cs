@@ -11,13 +11,24 @@ class Shop : MainWindowScript
 
     public GameObject buyStarsButtonEffect;
 
+    // The close button's own message, which InitAfterFinish replaces.
+    private string closeMessage;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        closeMessage = closeButton.messageName;
+    }
+
     /// <summary>
-    /// Plain opening from the game; the next button stays hidden and the buy-stars highlight is on.
+    /// Plain opening from the game; the next button stays hidden, the close button just closes and
+    /// the buy-stars highlight is on.
     /// </summary>
     public override void Init()
     {
         tabsController.Init();
         nextButton.SetActive(false);
+        closeButton.messageName = closeMessage;
 
         buyStarsButtonEffect.SetActive(true);
         tabsController.shopElementInfo.buyUpgradeButton.GetComponent<tk2dSprite>().StopLight();
@@ -27,7 +38,7 @@ class Shop : MainWindowScript
 
     /// <summary>
     /// Opening after a finished level: closing the shop now calls NextLevelButtonClick instead of
-    /// merely closing it.
+    /// merely closing it, until a plain Init.
     /// </summary>
     public void InitAfterFinish()
     {
