@@ -52,20 +52,21 @@ public class IWFacebookObjectParser{
             string[] pathArr = path.Split(new char[]{'.'} );
             object tmpO = objectData;
             
-            // A missing key leaves tmpO unchanged and the walk goes on, so a partly missing path
-            // returns an enclosing object rather than null.
+            // A missing key gives null.
             foreach(string key in pathArr) {
                 if(tmpO is Dictionary<string, object>) {
                     Dictionary<string, object> tmpD = tmpO as Dictionary<string, object>;
-                    if(tmpD.ContainsKey(key)) {
-                        tmpO = tmpD[key];
+                    if(!tmpD.ContainsKey(key)) {
+                        return null;
                     }
+                    tmpO = tmpD[key];
                 }
                 else if(tmpO is Hashtable) {
                     Hashtable tmpD = tmpO as Hashtable;
-                    if(tmpD.ContainsKey(key)) {
-                        tmpO = tmpD[key];
+                    if(!tmpD.ContainsKey(key)) {
+                        return null;
                     }
+                    tmpO = tmpD[key];
                 }
                 else {
                     Debug.LogWarning("error in json path");
@@ -114,9 +115,9 @@ public class IWFacebookObjectParser{
             user.avatarURL = Convert.ToString(GetObjectFromJson("picture.data.url", users_arr[i]));
             // Every parsed record is marked installed, whatever the reply holds.
             user.installed = true;
-            // Convert.ToBoolean parses the text form, so only "True" or "False", in any letter
-            // case, is accepted.
-            user.isAvatarSilhouette = Convert.ToBoolean( GetObjectFromJson("picture.data.is_silhouette", users_arr[i]).ToString() );
+            // Convert.ToBoolean takes a bool, or parses the text form "True" or "False" in any letter
+            // case; a missing value is false.
+            user.isAvatarSilhouette = Convert.ToBoolean( GetObjectFromJson("picture.data.is_silhouette", users_arr[i]) );
             users.Add(user);
         }
         return users;
@@ -126,8 +127,10 @@ public class IWFacebookObjectParser{
         IWFacebookUserEntity user;
         user = new IWFacebookUserEntity();
         object dict = Json.Deserialize(json);
-        object t = GetObjectFromJson("data", dict);
-        // The cast needs "data" to be a Dictionary<string,object>; a Hashtable there throws
+        // The user is the reply's "data" where it has one, else the reply itself (as a Graph user
+        // lookup answers).
+        object t = GetObjectFromJson("data", dict) ?? dict;
+        // The cast needs the user to be a Dictionary<string,object>; a Hashtable there throws
         // InvalidCastException.
         Dictionary<string,object> user_dict = (Dictionary<string,object>)t;
         
@@ -138,7 +141,7 @@ public class IWFacebookObjectParser{
         user.avatarURL = Convert.ToString(GetObjectFromJson("picture.data.url", user_dict));
         user.installed = true;
         object t_1 = GetObjectFromJson("picture.data.is_silhouette", user_dict);
-        user.isAvatarSilhouette = Convert.ToBoolean( GetObjectFromJson("picture.data.is_silhouette", user_dict).ToString() );
+        user.isAvatarSilhouette = Convert.ToBoolean( GetObjectFromJson("picture.data.is_silhouette", user_dict) );
         
         
         return user;

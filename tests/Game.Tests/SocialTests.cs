@@ -119,6 +119,19 @@ public class SocialTests : GameRun
 	}
 
 	[Fact]
+	public void AFriendRecordLackingANameOrAPictureIsReadWithThoseEmpty()
+	{
+		List<IWFacebookUserEntity> users = IWFacebookObjectParser.GetUsersFromJson("{\"data\": [{\"id\": \"1\", \"first_name\": \"Ann\"}, {\"id\": \"2\", \"name\": \"Bob Smith\", \"first_name\": \"Bob\", \"picture\": {\"data\": {\"url\": \"http://127.0.0.1/b.png\", \"is_silhouette\": true}}}]}");
+
+		Assert.Equal(2, users.Count);
+		Assert.Equal("Ann", users[0].nickName);
+		Assert.Equal("", users[0].fullName);
+		Assert.Equal("", users[0].avatarURL);
+		Assert.Equal("Bob Smith", users[1].fullName);
+		Assert.True(users[1].isAvatarSilhouette);
+	}
+
+	[Fact]
 	public void ALoggedEventReachesEveryAnalyticsBackEndWithItsParameters()
 	{
 		StartTests.StartGame();
