@@ -109,14 +109,28 @@ class HighscoresWindow : MainWindowScript
         }
         else 
         {
-            // Rebuilds the list with the same level type once scores arrive.
-            FBWrapper.Instance.ScoresWasGotEvent += (result) => { Init(levelType); };
+            // Rebuilds the list with the same level type once scores arrive; one handler however
+            // often Init runs, released when the window closes.
+            FBWrapper.Instance.ScoresWasGotEvent -= ScoresWasGotHandler;
+            FBWrapper.Instance.ScoresWasGotEvent += ScoresWasGotHandler;
 
             foreach (HighscoreItem item in items)
             {
                 item.Init(null, 0);
             }
         }
+    }
+
+    void ScoresWasGotHandler(bool result)
+    {
+        Init(levelType);
+    }
+
+    protected override void OnChangeStateHandler(bool _isOpened, bool _isShown)
+    {
+        // A closed window waits for no scores; the next Init subscribes again.
+        if (!_isOpened)
+            FBWrapper.Instance.ScoresWasGotEvent -= ScoresWasGotHandler;
     }
 
     #region Кнопки

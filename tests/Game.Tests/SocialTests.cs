@@ -119,6 +119,25 @@ public class SocialTests : GameRun
 	}
 
 	[Fact]
+	public void TheHighscoresWindowWaitsForTheScoresWithOneHandlerWhileOpen()
+	{
+		StartTests.StartGame();
+		System.Reflection.FieldInfo scoresEvent = typeof(AbstractFBWrapper).GetField("ScoresWasGotEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		Func<int> handlers = () => scoresEvent.GetValue(FBWrapper.Instance) == null ? 0 : ((Delegate)scoresEvent.GetValue(FBWrapper.Instance)).GetInvocationList().Length;
+		int before = handlers();
+		WindowPanelController wpc = WindowManager.instance.OpenWindow(WindowTypes.HighscoresWindow);
+		HighscoresWindow window = (HighscoresWindow)wpc.mainWindowScript;
+
+		window.Init(LevelTypes.Level_1);
+		window.Init(LevelTypes.Level_2);
+		window.Init(LevelTypes.Level_3);
+		Assert.Equal(before + 1, handlers());
+
+		wpc.Close();
+		Assert.Equal(before, handlers());
+	}
+
+	[Fact]
 	public void AFriendRecordLackingANameOrAPictureIsReadWithThoseEmpty()
 	{
 		List<IWFacebookUserEntity> users = IWFacebookObjectParser.GetUsersFromJson("{\"data\": [{\"id\": \"1\", \"first_name\": \"Ann\"}, {\"id\": \"2\", \"name\": \"Bob Smith\", \"first_name\": \"Bob\", \"picture\": {\"data\": {\"url\": \"http://127.0.0.1/b.png\", \"is_silhouette\": true}}}]}");
