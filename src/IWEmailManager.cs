@@ -40,7 +40,8 @@ public class IWEmailManager : MonoBehaviour {
 	public static void ShowSendMailDialog(string mailAddress, string mailSubject, string mailBody) {
 		
 		Debug.Log("show email dialog");
-		string strEmaiLink = "mailto:"+mailAddress+"?subject="+mailSubject+"&body="+mailBody+"&attachment="+SaveLoader.GetFilePath(); 
+		// Subject and body are escaped, so spaces, '&', '?' and line breaks reach the mail as written.
+		string strEmaiLink = "mailto:"+mailAddress+"?subject="+System.Uri.EscapeDataString(mailSubject)+"&body="+System.Uri.EscapeDataString(mailBody)+"&attachment="+SaveLoader.GetFilePath(); 
 		Debug.Log(strEmaiLink);
 		
 		Application.OpenURL(strEmaiLink);

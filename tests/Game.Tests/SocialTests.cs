@@ -248,14 +248,15 @@ public class SocialTests : GameRun
 		StartTests.StartGame();
 		string save = SaveLoader.GetFilePath();
 
+		// Subject and body are escaped for the link: a space is %20.
 		PlayerLoop.Send(Menu, "RSSButtonClick", null);
-		Assert.Equal("mailto:support@lordano.com?subject=Subscribe me to the news&body=Hello! Please send me news about the game's updates and events.&attachment=" + save, Application.OpenedURLs.Last());
+		Assert.Equal("mailto:support@lordano.com?subject=Subscribe%20me%20to%20the%20news&body=Hello%21%20Please%20send%20me%20news%20about%20the%20game%27s%20updates%20and%20events.&attachment=" + save, Application.OpenedURLs.Last());
 
 		MyEmail.SendSupportMessage();
-		Assert.Equal("mailto:support@lordano.com?subject=Support request&body=Hello! I need help with the game. My save file is attached.&attachment=" + save, Application.OpenedURLs.Last());
+		Assert.Equal("mailto:support@lordano.com?subject=Support%20request&body=Hello%21%20I%20need%20help%20with%20the%20game.%20My%20save%20file%20is%20attached.&attachment=" + save, Application.OpenedURLs.Last());
 
 		MyEmail.SendFriendMessage();
-		Assert.StartsWith("mailto:?subject=A tower defence game you should try&body=Hi! I'm defending", Application.OpenedURLs.Last());
+		Assert.StartsWith("mailto:?subject=A%20tower%20defence%20game%20you%20should%20try&body=Hi%21%20I%27m%20defending", Application.OpenedURLs.Last());
 		Assert.EndsWith("&attachment=" + save, Application.OpenedURLs.Last());
 	}
 
