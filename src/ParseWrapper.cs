@@ -240,19 +240,30 @@ public class ParseWrapper : BaseBehaviour
         byte[] bytesBuffer = Encoding.UTF8.GetBytes(dataToSave);
 
         // The file is uploaded before the record is saved, since the record refers to the uploaded
-        // file.
+        // file; a failed upload saves no record, and a failure of either fails the returned task.
         var file = new ParseFile("save.txt", bytesBuffer);
 
 
         return file.SaveAsync(new Progress<ParseUploadProgressEventArgs>(e => Debug.Log("Progress:"+ e.Progress))).ContinueWith(t => 
             {
+            if(t.Exception != null)
+            {
+                return t;
+            }
             obj[clientField] = GetClientId(cliendId);
             obj[dataField] = (dataToSave == string.Empty)?"empty": dataToSave;
             obj[dataFileField] = file;
 
                 return obj.SaveAsync();
 
-        }).Unwrap().ContinueWith(t1 => Debug.Log("Saved data-file successfully"));
+        }).Unwrap().ContinueWith(t1 =>
+            {
+                if(t1.Exception != null)
+                {
+                    throw t1.Exception;
+                }
+                Debug.Log("Saved data-file successfully");
+            });
     }
 
     public Task SaveAsNewUser(string cliendId, string dataToSave = null)

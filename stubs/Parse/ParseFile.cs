@@ -1,4 +1,5 @@
-// Stand-in for the Parse SDK's ParseFile: SaveAsync writes the bytes to a file under Application.persistentDataPath/parse and Url then points at it.
+// Stand-in for the Parse SDK's ParseFile: SaveAsync writes the bytes to a file under Application.persistentDataPath/parse and Url then points at it
+// (a file that can't be written fails the task).
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -23,9 +24,17 @@ namespace Parse
 		public Task SaveAsync(IProgress<ParseUploadProgressEventArgs> progress)
 		{
 			string folder = Path.Combine(Application.persistentDataPath, "parse");
-			Directory.CreateDirectory(folder);
 			string file = Path.Combine(folder, Guid.NewGuid().ToString("N") + "-" + name);
-			File.WriteAllBytes(file, data);
+			try
+			{
+				Directory.CreateDirectory(folder);
+				File.WriteAllBytes(file, data);
+			}
+			catch (IOException e)
+			{
+				// A failed upload fails the task, as Parse's does.
+				return Task.FromException(e);
+			}
 			Url = new Uri(file);
 			if (progress != null)
 			{

@@ -84,4 +84,18 @@ public class ProfileTests : GameRun
 		profile.commonData.crystalls = 12;
 		Assert.True(File.Exists(SaveLoader.GetFilePath()));
 	}
+
+	[Fact]
+	public void ACloudSaveWhoseFileFailsToUploadSavesNoRecordAndFails()
+	{
+		Start();
+		// A file where the uploads' folder goes: the upload can't be written.
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "parse"), "");
+		string id = Guid.NewGuid().ToString("N");
+		ParseWrapper.Instance.SetSocialPrefix(SocialPlatform.Facebook);
+
+		Assert.ThrowsAny<AggregateException>(() => ParseWrapper.Instance.SaveAsNewUser(id, "progress").Wait());
+		ParseWrapper.Instance.Load(id).Wait();
+		Assert.Equal(LoadingStatus.IsNewUser, ParseWrapper.Instance.loadingStatus);
+	}
 }
