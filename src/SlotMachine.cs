@@ -224,18 +224,11 @@ class SlotMachine : MainWindowScript
 						ProfileService.instance.currentLevelData.InitLevelBonus(SlotMachineItemTypes.AutoRepair_1);
 					}
 					break;
-				// Grants three FreeSpins_1 level bonuses, and FreeSpins_3 grants five.
+				// Free spins went into the profile as the slots stopped (CompleteThis), not into the
+				// level bonuses.
+				case SlotMachineItemTypes.FreeSpins_1:
 				case SlotMachineItemTypes.FreeSpins_2:
-					for(int i = 0; i < 3; i++)
-					{
-						ProfileService.instance.currentLevelData.InitLevelBonus(SlotMachineItemTypes.FreeSpins_1);
-					}
-					break;
 				case SlotMachineItemTypes.FreeSpins_3:
-					for(int i = 0; i < 5; i++)
-					{
-						ProfileService.instance.currentLevelData.InitLevelBonus(SlotMachineItemTypes.FreeSpins_1);
-					}
 					break;
 				default:
 					ProfileService.instance.currentLevelData.InitLevelBonus((SlotMachineItemTypes)index);

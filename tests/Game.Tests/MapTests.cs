@@ -271,6 +271,31 @@ public class MapTests : GameRun
 	}
 
 	[Fact]
+	public void FreeSpinsWonGoToTheProfileOnceAndNotIntoTheLevel()
+	{
+		StartTests.StartGame();
+		WinLevels(2);
+		Profile.commonData.stars = 1000;
+		OpenMap();
+		ClickCard(Cards()[2]);
+		Send("ui.start.level(Clone)", "PlayButtonClick");
+		Send("ui.slot.machine(Clone)", "SpinButtonClick");
+		// The reels land two free spins.
+		List<int> drawn = Drawn();
+		drawn.RemoveAll(a => a >= 20 && a <= 22);
+		drawn[0] = (int)SlotMachineItemTypes.FreeSpins_2;
+		PlayerLoop.RunFrames(600);
+		Assert.Equal(2, Profile.commonData.freeSpins);
+
+		Send("ui.slot.machine(Clone)", "StartButtonClick");
+		PlayerLoop.RunFrames(60);
+
+		Assert.Equal("Level", Application.loadedLevelName);
+		Assert.Equal(2, Profile.commonData.freeSpins);
+		Assert.Equal(0, Profile.currentLevelData.curLevelSlotBonuses.freeSpins);
+	}
+
+	[Fact]
 	public void SpinCostsStarsAndTheItemsDrawnAreInForceInTheNextLevel()
 	{
 		StartTests.StartGame();
