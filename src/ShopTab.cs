@@ -112,13 +112,13 @@ internal class ShopTab : BaseBehaviour
     {
         float counter = this.controller.showHideTime;
         float step = 1f / this.controller.showHideTime;
-        // deltaTime is read once before the loop, so every step uses the first frame's delta and
-        // the fade length follows that frame rate.
+        // Each step takes its own frame's delta, so the fade lasts showHideTime.
         float deltaTime = UnityEngine.Time.deltaTime;
         this.content.SetActive(true);
         // alpha can go past 1 on the last step and is not clamped.
         while (this.alpha < 1f)
         {
+            deltaTime = UnityEngine.Time.deltaTime;
             this.alpha += step * deltaTime;
             foreach (tk2dBaseSprite current in this.sprites)
             {
@@ -161,6 +161,7 @@ internal class ShopTab : BaseBehaviour
         float deltaTime = UnityEngine.Time.deltaTime;
         while (this.alpha > 0f)
         {
+            deltaTime = UnityEngine.Time.deltaTime;
             foreach (tk2dBaseSprite current in this.sprites)
             {
                 if (!(current == null))

@@ -57,13 +57,14 @@ class ZombieBankTab : BaseBehaviour {
 	private IEnumerator ShowProcess() {
 		float counter = controller.showHideTime;
 		float step = 1f / controller.showHideTime;
-		// deltaTime is captured once, so every frame of the fade uses the first frame's step.
+		// Each step takes its own frame's delta, so the fade lasts showHideTime.
 		float deltaTime = Time.deltaTime;
 
 		content.SetActive(true);
 
 		// With alpha starting at 1 this loop does nothing until a hide has lowered it.
 		while(alpha < 1.0f) {
+			deltaTime = Time.deltaTime;
 			alpha += step * deltaTime;
 			foreach(tk2dBaseSprite sprite in sprites) {
 				if(sprite == null) continue;
@@ -90,6 +91,7 @@ class ZombieBankTab : BaseBehaviour {
 		// Component alphas are decremented instead of set, so they track alpha only if they
 		// started equal to it.
 		while(alpha > 0.0f) {
+			deltaTime = Time.deltaTime;
 			foreach(tk2dBaseSprite sprite in sprites) {
 				if(sprite == null) continue;
                 Color c = sprite.color;
