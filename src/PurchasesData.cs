@@ -181,7 +181,7 @@ public class PurchasesData : ISerializable
 
     /// <summary>
     /// addit adds pack2_count, unlock adds unlockBonus, otherwise pack1_count; the spend event
-    /// always reports pack2_price.
+    /// reports pack1_price for the first pack, else pack2_price.
     /// </summary>
     public bool BuyBonus(BonusDescriptor descriptor, bool addit, bool unlock)
     {
@@ -209,7 +209,7 @@ public class PurchasesData : ISerializable
             {
 				EventsService.Instance.LogEvent(FlurryLogs.BuySupply, new Dictionary<string, object> { { "supply", descriptor.name }, { "from", Application.loadedLevelName == "StartScene" ? "mission" : "game" } });
 
-				EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", descriptor.pack2_price.ToString() }, { "target", "supply_" + descriptor.name } });
+				EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", descriptor.pack1_price.ToString() }, { "target", "supply_" + descriptor.name } });
 
 				item.count += descriptor.pack1_count;
             }
