@@ -165,7 +165,11 @@ class CleverNetworkBot : BaseBehaviour
     {
         float sec = Random.Range(1.0f, 2.0f);
         yield return new WaitForSeconds(sec);
-        RepairTower(tower);
+        // A tower sold while waiting is no longer the bot's to repair.
+        if (towers.ContainsValue(tower))
+        {
+            RepairTower(tower);
+        }
 
         
     }
@@ -204,14 +208,15 @@ class CleverNetworkBot : BaseBehaviour
     }
 
     /// <summary>
-    /// Checked again after the delay because money or experience may have changed while waiting.
+    /// Checked again after the delay because money, experience or the level (a duplicate coroutine
+    /// may find the last level, with no price) may have changed while waiting.
     /// </summary>
     void UpgradeTower(BaseTower tower)
     {
-        int upgradePrice = tower.descriptor.next[0].gamePrice + GetRepairPrice(tower);
+        int? upgradePrice = GetUpgradePrice(tower);
         if (Money >= upgradePrice && tower.experience >= tower.descriptor.experience)
         {
-                Money -= upgradePrice;
+                Money -= upgradePrice.Value;
 
                 tower.descriptor = tower.descriptor.next[0];
                 tower.type = tower.descriptor.type;
@@ -300,12 +305,12 @@ class CleverNetworkBot : BaseBehaviour
     {
         yield return new WaitForSeconds(Random.Range(1, 2));
         TowerTargetPlace ttp = tower.thisPlace;
-        // Sell refund is sellCoef times the full price, minus the cost of the damage the tower has
-        // taken.
-        Money += (int)(tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef) - GetRepairPrice(tower);
         // The key is found from the tower's place before Remove, because removing the tower may
         // clear it.
         towers.Remove(towerBases.First(a => a.Value == ttp).Key);
+        // Sell refund is sellCoef times the full price, minus the cost of the damage the tower has
+        // taken; paid once the tower is out of towers, so the money change queues no repair for it.
+        Money += (int)(tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef) - GetRepairPrice(tower);
         tower.Remove();
         if (ud != null)
         {

@@ -20,7 +20,8 @@ class NetworkLevelCard : BaseBehaviour
 		sprite.SetSprite("pvp." + ((int)level.level + 1));
 		betLabel.text = "©" + level.bet;
 		priseLabel.text = "©" + (level.bet * 2);
-		// Each Init adds another click subscription, so calling it twice runs the selection twice.
+		// The map reuses its cards, so the subscription of an earlier Init is taken off first.
+		mouseEventReceiver.onClick -= ClickHandler;
 		mouseEventReceiver.onClick += ClickHandler;
 	}
 	

@@ -73,6 +73,66 @@ public class NetworkTests : GameRun
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void OneTapOnACardOfTheMapOpenedAgainActsOnce()
+	{
+		OpenPvPMap();
+		Send("ui.network.map(Clone)", "FromMapToMainMenu");
+		Send("ui.main.menu(Clone)", "PvPButtonClick");
+		PlayerLoop.RunFrames(5);
+		ProfileService.instance.commonData.stars = 0;
+		IWFlurryWrapper.Calls.Clear();
+
+		// Too few stars for the bet: the bank opens to buy them, once.
+		Find<NetworkLevelCard>("ui.network.map.level.element(Clone)").mouseEventReceiver.ClickReceive(Vector3.zero);
+		PlayerLoop.RunFrames(5);
+
+		Assert.Single(IWFlurryWrapper.Calls, "show_bank tab=stars");
+	}
+
+	// The bot's first tower on a loaded bot level.
+	static BaseTower BotTower()
+	{
+		ChooseFirstPvPLevel();
+		PlayerLoop.RunFrames(400);
+		return GameService.instance.levelManager.towerPlaces.First(a => a.team == NetworkManager.OpponentTeam && a.tower != null).tower;
+	}
+
+	[Fact]
+	public void TheBotsUpgradeToTheLastLevelIsPaidOnce()
+	{
+		BaseTower tower = BotTower();
+		while (tower.descriptor.next[0].next.Count > 0)
+		{
+			tower.descriptor = tower.descriptor.next[0];
+		}
+		tower.experience = tower.descriptor.experience;
+		tower.health = tower.descriptor.health;
+		CleverNetworkBot bot = NetworkManager.Instance.Bot;
+		int price = tower.descriptor.next[0].gamePrice;
+
+		bot.Money = 1000;
+		PlayerLoop.RunFrames(150);
+
+		Assert.Empty(tower.descriptor.next);
+		Assert.Equal(1000 - price, bot.Money);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ADamagedTowerSoldByTheBotIsNotRepairedAfterwards()
+	{
+		BaseTower tower = BotTower();
+		tower.health = tower.descriptor.health / 2;
+		CleverNetworkBot bot = NetworkManager.Instance.Bot;
+		int money = bot.Money + (int)(tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef) - (int)Math.Ceiling(tower.descriptor.fullGamePrice * UpgradeDescriptor.repairCoef / 2);
+
+		typeof(CleverNetworkBot).GetMethod("SellTower", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(bot, new object[] { tower, null });
+		PlayerLoop.RunFrames(150);
+
+		Assert.Equal(money, bot.Money);
+	}
+
 	// The other player waits in the room of the first level; the player chooses that level.
 	static RoomClient MeetInTheFirstPvPLevel()
 	{
