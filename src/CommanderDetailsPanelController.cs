@@ -73,6 +73,8 @@ class CommanderDetailsPanelController : BaseBehaviour {
 	// -------------------
 	
 	public void OnFireRateUpgradeButtonClick() {
+		// The server's answer is for this row, even if another commander is selected meanwhile.
+		CommanderShopItem commanderItem = this.commanderItem;
 		TowerCommander commander = commanderItem.commander;
 		// Stars are taken before the server call and handed back in the failure branch if the
 		// server refuses.
@@ -127,6 +129,7 @@ class CommanderDetailsPanelController : BaseBehaviour {
 	// -------------------
 	
 	public void OnDamageUpgradeButtonClick() {
+		CommanderShopItem commanderItem = this.commanderItem;
 		TowerCommander commander = commanderItem.commander;
 		if (!ProfileService.instance.commonData.TrySpendStars(commander.upgradeDamagePrice, true))
 			return;
@@ -170,6 +173,7 @@ class CommanderDetailsPanelController : BaseBehaviour {
 	// --------------------
 	
 	public void OnRangeUpgradeButtonClick() {
+		CommanderShopItem commanderItem = this.commanderItem;
 		TowerCommander commander = commanderItem.commander;
 		if (!ProfileService.instance.commonData.TrySpendStars(commander.upgradeRangePrice, true))
 			return;

@@ -179,6 +179,32 @@ public class HeroesCommandersTests : GameRun
 	}
 
 	[Fact]
+	public void AnUpgradeAnsweredAfterAnotherCommanderIsSelectedRaisesTheRowItWasBoughtFor()
+	{
+		StartWithTipsSeen();
+		FBWrapper.Instance.Login("test", delegate (bool ok) {});
+		PlayerLoop.RunFrames(5);
+		CommandersTabController tab = OpenCommandersTab();
+		PlayerLoop.RunFrames(20);
+		CommanderShopItem maria = (CommanderShopItem)tab.commandersContainer.items[1];
+		CommanderShopItem john = (CommanderShopItem)tab.commandersContainer.items[2];
+		try
+		{
+			maria.OnClick();
+			tab.detailsPanel.OnDamageUpgradeButtonClick();
+			john.OnClick();
+			WaitForServer(() => Row(maria) == "Maria 5% 8% 3%");
+
+			Assert.Equal("Maria 5% 8% 3%", Row(maria));
+			Assert.Equal("John 5% 5% 3%", Row(john));
+		}
+		finally
+		{
+			TournamentServer.Reset();
+		}
+	}
+
+	[Fact]
 	public void ThePlayersOwnSkillsOpenAndEachIsRaisedForStarsAndKept()
 	{
 		StartWithTipsSeen();
