@@ -455,7 +455,8 @@ public class TournamentServerManager : MonoBehaviour
         string timestampStr = content.Substring(timestampIndex + 13, pattern.Length);
         DateTime timestamp = DateTime.ParseExact(timestampStr, pattern, null);
         double delta = (DateTime.UtcNow - timestamp).TotalMinutes;
-        if (delta < 0 || delta > 10)
+        // Within 10 minutes either way: the device clock may be a little behind the server's.
+        if (Math.Abs(delta) > 10)
         {
             Debug.Log(TAG + "Invalid timestamp");
             completionHandler(false, "Invalid timestamp");

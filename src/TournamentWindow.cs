@@ -157,13 +157,12 @@ internal class TournamentWindow : MainWindowScript
 			league.text = tournament.league + " LEAGUE";
 			tournamentEndTime =
 				System.DateTime.UtcNow + new System.TimeSpan(0, 0, tournament.secondsToFinish);
+			// Missing or invalid data leaves battle disabled.
+			ShowEnteredTab();
+			battleLabel.color = new UnityEngine.Color(1f,  1f,  1f,  1f);
+			battleButton.collider.enabled = true;
+			StartCoroutine(TimeToEndCoroutine());
 		}
-		// Runs even when the data is missing or invalid, so battle is enabled with the previous
-		// level and end time.
-		ShowEnteredTab();
-		battleLabel.color = new UnityEngine.Color(1f,  1f,  1f,  1f);
-		battleButton.collider.enabled = true;
-		StartCoroutine(TimeToEndCoroutine());
 	}
 
 	private void SetAvatar(string userId, int current)

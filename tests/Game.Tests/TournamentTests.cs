@@ -115,6 +115,29 @@ public class TournamentTests : GameRun
 	}
 
 	[Fact]
+	public void AnAnswerFromAServerClockAMinuteAheadIsAccepted()
+	{
+		TournamentServer.TimestampShift = TimeSpan.FromMinutes(1);
+		StartTests.StartGame();
+
+		OpenTournament();
+
+		Assert.NotNull(PlayerLoop.FindActive("ui.tourn.completed(Clone)"));
+	}
+
+	[Fact]
+	public void AnInvalidTournamentAfterRegistrationLeavesTheBattleDisabled()
+	{
+		// The current tournament comes back without a valid id.
+		Tournament(2)["id"] = 0;
+		StartTests.StartGame();
+
+		TournamentWindow window = OpenTournament();
+
+		Assert.False(window.battleButton.collider.enabled);
+	}
+
+	[Fact]
 	public void AnErrorStatusLeavesTheWindowCountingToTheNextTournament()
 	{
 		// No tournament runs now: registration answers an error; the next one starts in a day.
