@@ -90,9 +90,8 @@ internal class TournLeadWindow : MainWindowScript
             if (!FBWrapper.Instance.IsLoggedIn)
             {
                 FBWrapper.Instance.Login(GetType().Name, delegate(bool status) {
-                    // Here the dialog opens only on a failed login and a successful one opens
-                    // nothing, unlike TwitterClick which opens it on success.
-                    if (!status)
+                    // As in TwitterClick, the dialog opens once the login succeeds.
+                    if (status)
                     {
                         WindowPanelController dialog = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new Vector3(0f, 2000f, -10f));
                         (dialog.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(twitterMessage), friend.nickName), SendFacebookMessage);
