@@ -144,7 +144,7 @@ public abstract class NetworkBot : MonoBehaviour
         Dictionary<int, float> towerDists = new Dictionary<int, float>();
         foreach (TowerTargetPlace place in towerBases.Values)
         {
-            // Occupied bases get MaxValue so they are never chosen unless every base is occupied.
+            // Occupied bases get MaxValue so they are never chosen.
             if (place.tower != null) 
             {
                 towerDists[place.id] = float.MaxValue;
@@ -168,10 +168,10 @@ public abstract class NetworkBot : MonoBehaviour
                 towerDists[place.id] = distToColide;
             }
         }
-        // With no bases, FirstOrDefault's key comes back as 0 and no exception is thrown.
+        // With no free base, First finds nothing and throws, so null is returned.
         try
         {
-            return towerDists.FirstOrDefault(a => a.Value == towerDists.Min(b => b.Value)).Key;
+            return towerDists.First(a => a.Value < float.MaxValue && a.Value == towerDists.Min(b => b.Value)).Key;
         }
         catch
         {
