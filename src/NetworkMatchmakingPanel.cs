@@ -532,15 +532,16 @@ class NetworkMatchmakingPanel : MainWindowScript
 			{
 				Debug.Log(visible + ", " + hided);
 
-				// Index visible + hided - 1 is the newest coin in the window; it is enabled here,
-				// after the window was widened by the previous release.
+				// The cap stops the window from running past the end of the array once every coin
+				// has been released.
+				visible = Mathf.Min(visible + 1, myAnimatedCoins.Length - hided);
+
+				// Index visible + hided - 1 is the newest coin in the window, the one just released;
+				// it is enabled before it first moves.
 				myAnimatedCoins[visible + hided - 1].gameObject.SetActive(true);
 				opponentAnimatedCoins[visible + hided - 1].gameObject.SetActive(true);
 
 				timer = Time.time;
-				// The cap stops the window from running past the end of the array once every coin
-				// has been released.
-				visible = Mathf.Min(visible + 1, myAnimatedCoins.Length - hided);
 			}
 
 			yield return null;
@@ -566,6 +567,9 @@ class NetworkMatchmakingPanel : MainWindowScript
 		}
 
 		yield return new WaitForSeconds(0.5f);
+
+		// As in the bet animation, the first coin is shown as it starts; the loop shows the rest.
+		coins[0].gameObject.SetActive(true);
 
 		int[] movingSteps = new int[coins.Length];
 
@@ -596,6 +600,9 @@ class NetworkMatchmakingPanel : MainWindowScript
 
 			if(!lastCoinAnimated && (Time.time - timer) >= timeBetweenCoins)
 			{
+				// This caps by myAnimatedCoins.Length, even when animating the opponent's coins.
+				visible = Mathf.Min(visible + 1, myAnimatedCoins.Length - hided);
+
 				// The bank shows what remains: the per-coin share times the coins not yet launched
 				// or landed.
 				int currentNumber = ((GetPrise() / coins.Length) * (coins.Length - visible - hided));
@@ -603,8 +610,6 @@ class NetworkMatchmakingPanel : MainWindowScript
 
 				coins[visible + hided - 1].gameObject.SetActive(true);
 				timer = Time.time;
-				// This caps by myAnimatedCoins.Length, even when animating the opponent's coins.
-				visible = Mathf.Min(visible + 1, myAnimatedCoins.Length - hided);
 			}
 
 			yield return null;

@@ -44,6 +44,8 @@ internal class TournCounter : BaseBehaviour
             }
 
             maxResult = player.score;
+            // Passing the 1000 placeholder does not count against the real leader.
+            moreThanMax = false;
             StartCoroutine(SpriteUtils.LoadAvatar(player.avatarURL, avatar, 1f, player));
 
             UpdateScore();
