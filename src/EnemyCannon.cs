@@ -62,13 +62,15 @@ public class EnemyCannon : BaseBehaviour {
     } else if(_angle >= -67.5f && _angle <= -22.5f) {
       parent.PlayClip("attack.135", true, 0f);
       bulletStartPos = bulletStartPoses[3];
+      // A clip on the mirrored side also mirrors its muzzle point.
+      bulletStartPos.x *= -1;
     } else if(_angle >= -112.5f && _angle <= -67.5f) {
       parent.PlayClip("attack.90", true, 0f);
       bulletStartPos = bulletStartPoses[2];
+      bulletStartPos.x *= -1;
     } else if(_angle >= -157.5f && _angle <= -112.5f) {
       parent.PlayClip("attack.45", true, 0f);
       bulletStartPos = bulletStartPoses[1];
-      // The 45 clip on the mirrored side also mirrors its muzzle point.
       bulletStartPos.x *= -1;
     } else if(_angle <= -157.5f || _angle >= 157.5f) {
       parent.PlayClip("attack.0", false, 0f);

@@ -276,4 +276,30 @@ public class WavesTests : GameRun
 		Assert.True(footman.distance > stoppedAt);
 		Assert.DoesNotContain(PlayerLoop.Exceptions, e => e.StackTrace.Contains("EnemyUnit") || e.StackTrace.Contains("EnemyBullet"));
 	}
+
+	[Fact]
+	public void AnEnemyFacingRightFiresFromItsMuzzleMirroredToThatSide()
+	{
+		PlayFirstLevel();
+		// A rifleman tower on the place right of the path's first stretch: the armed footman turns right to it, the
+		// attack.90 clip mirrored.
+		PlayerLoop.Click(-500f, 295f);
+		PlayerLoop.RunFrames(2);
+		PlayerLoop.Send(PlayerLoop.FindActive("BulletsTowerButton"), "Click", null);
+		PlayerLoop.Send(PlayerLoop.FindActive("TowerSlotMenuPanelController"), "OkButtonClick", null);
+		RunUntil(() => Waves.attackers.Count == 1, 150);
+		EnemyUnit footman = Waves.attackers[0];
+		// Muzzle points as the unmirrored art draws them, facing left: 60 in front of the cannon.
+		EnemyCannon cannon = footman.cannons[0];
+		for (int i = 0; i < cannon.bulletStartPoses.Count; i++)
+		{
+			cannon.bulletStartPoses[i] = new Vector3(-60f, 0f, 0f);
+		}
+
+		RunUntil(() => PlayerLoop.FindActive("EnemyBullet(Clone)") != null, 900);
+		Assert.Equal("attack.90", footman.spriteAnimator.CurrentClip.name);
+		Assert.Equal(1f, footman.spriteTransform.rotation.y);
+		// The shell leaves on the tower's side (give or take its spread about the tower).
+		Assert.True(PlayerLoop.FindActive("EnemyBullet(Clone)").transform.position.x - cannon.cachedTransform.position.x > 20f);
+	}
 }
