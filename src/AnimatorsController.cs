@@ -14,10 +14,10 @@ public class AnimatorsController : MonoBehaviour
 	public List<GameModes> enableGameModes = new List<GameModes>(){GameModes.Play};
 	
 	/// <summary>
-	/// Starts at -1, so the first FreezeAnim call is always applied; it is ignored until
+	/// Starts at 1 (no freeze), which SetDefaultFPS applies; FreezeAnim calls are ignored until
 	/// SetDefaultFPS has run.
 	/// </summary>
-	private float freezeCoef = -1.0f;
+	private float freezeCoef = 1.0f;
 	private bool[] isAnimatorsPlaying;
 	private List<float> defaultFPS;
 	
@@ -135,5 +135,6 @@ public class AnimatorsController : MonoBehaviour
     public void OnDestroy()
     {
         EventDispatcher.instance.Unsubscribe(EventTypes.SpeedChanged, SpeedChangedHandler);
+        EventDispatcher.instance.Unsubscribe(EventTypes.GameModeChanged, GameModeChangedHandler);
     }
 }

@@ -302,4 +302,28 @@ public class WavesTests : GameRun
 		// The shell leaves on the tower's side (give or take its spread about the tower).
 		Assert.True(PlayerLoop.FindActive("EnemyBullet(Clone)").transform.position.x - cannon.cachedTransform.position.x > 20f);
 	}
+
+	[Fact]
+	public void AnEnemysAnimationRunsForwardAtItsPaceAndAGoneEnemyNoLongerFollowsThePause()
+	{
+		PlayFirstLevel();
+		RunUntil(() => Waves.attackers.Count == 1, 150);
+		EnemyUnit footman = Waves.attackers[0];
+		// Its controller drives its sprite's animator, as the enemy's prefab lists it.
+		tk2dSpriteAnimator animator = footman.spriteAnimator;
+		footman.animController.animators.Add(animator);
+
+		PlayerLoop.RunFrame();
+		Assert.Equal(15f, animator.ClipFps, 3);
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(15f, animator.ClipFps, 3);
+
+		Kill(footman);
+		PlayerLoop.RunFrames(30);
+		Assert.True(footman == null);
+		// The player pauses the game: only the enemies still there stop.
+		PlayerLoop.Send(PlayerLoop.FindActive("ScreenUIController"), "PlayButtonClick", null);
+		Assert.Equal(GameModes.Pause, GameService.instance.mode);
+		Assert.False(animator.Paused);
+	}
 }
