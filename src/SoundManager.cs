@@ -113,7 +113,8 @@ class SoundManager : BaseBehaviour
         // timer for the same name meanwhile, the wrong entry gets the real length.
         st.timers[st.timers.Count - 1] = ac.length + sd.timeout;
 
-        currentTimers.Add(st);
+        if (!currentTimers.Contains(st))
+            currentTimers.Add(st);
         soundSource.PlayOneShot(ac);
     }
     public void PlaySoundLoop(string _soundName)
@@ -163,7 +164,8 @@ class SoundManager : BaseBehaviour
             // Unlike PlaySound, this does not wait for the clip to be ready or check for null. A
             // missing resource throws here.
             st.Add(ac.length + sd.timeout);
-            currentTimers.Add(st);
+            if (!currentTimers.Contains(st))
+                currentTimers.Add(st);
             soundSource.PlayOneShot(ac);
         }
     }

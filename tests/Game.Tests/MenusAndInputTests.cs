@@ -175,6 +175,29 @@ public class MenusAndInputTests : GameRun
 	}
 
 	[Fact]
+	public void OverlappingPlaysOfASoundHoldItsPlacesForTheirWholeClipAndTimeout()
+	{
+		StartTests.StartGame();
+		// zombie_sound_0: max_count="3" timeout="0.2"; a blank clip lasts one second, so each play holds a place 1.2 s.
+		for (int i = 0; i < 3; i++)
+		{
+			GameService.instance.soundManager.PlaySound(SoundNames.ZombieDeadSmall);
+		}
+		// A fire tower's shot (fire_tower_b_fast, else fire_tower_b): max_count="4" timeout="0.1", 1.1 s a play.
+		for (int i = 0; i < 4; i++)
+		{
+			GameService.instance.soundManager.PlaySoundOr("fire_tower_b_fast", "fire_tower_b");
+		}
+
+		PlayerLoop.RunFrames(20);
+		GameService.instance.soundManager.PlaySound(SoundNames.ZombieDeadSmall);
+		GameService.instance.soundManager.PlaySoundOr("fire_tower_b_fast", "fire_tower_b");
+
+		Assert.Equal(3, SoundSource().Played.Count(a => a.StartsWith("zombie_sound_0")));
+		Assert.Equal(4, SoundSource().Played.Count(a => a == "fire_tower_b"));
+	}
+
+	[Fact]
 	public void AnUnknownSoundPlaysNothing()
 	{
 		StartTests.StartGame();
