@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -42,15 +43,14 @@ public class InfiniteWavesParamsXMLReader : MonoBehaviour
 				switch (child.Name)
 				{
 					case "healthMultiplier":
-						// float.Parse follows the current culture, so a decimal point may be
-						// rejected under a locale that uses commas.
-						data.healthMultiplier = float.Parse(child.Attributes["value"].InnerText);
+						// The file writes a decimal point whatever the device's locale.
+						data.healthMultiplier = float.Parse(child.Attributes["value"].InnerText, CultureInfo.InvariantCulture);
 						break;
 					case "speedMultiplier":
-						data.speedMultiplier = float.Parse(child.Attributes["value"].InnerText);
+						data.speedMultiplier = float.Parse(child.Attributes["value"].InnerText, CultureInfo.InvariantCulture);
 						break;
 					case "maxSpeedMultiplier":
-						data.maxSpeedMultiplier = float.Parse(child.Attributes["value"].InnerText);
+						data.maxSpeedMultiplier = float.Parse(child.Attributes["value"].InnerText, CultureInfo.InvariantCulture);
 						break;
 					default:
 						break;

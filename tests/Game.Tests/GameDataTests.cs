@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 public class GameDataTests
@@ -42,6 +43,26 @@ public class GameDataTests
 		Assert.Equal(0.04f, data.singlePlayer.speedMultiplier);
 		Assert.Equal(0.4f, data.singlePlayer.maxSpeedMultiplier);
 		Assert.Equal(0.15f, data.pvp.healthMultiplier);
+		Assert.Equal(0.5f, data.tournament.maxSpeedMultiplier);
+	}
+
+	[Fact]
+	public void InfiniteWavesMultipliersReadTheSameOnADeviceWithADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		InfiniteWavesData data;
+		try
+		{
+			data = InfiniteWavesParamsXMLReader.Read();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		Assert.Equal(0.2f, data.singlePlayer.healthMultiplier);
+		Assert.Equal(0.03f, data.pvp.speedMultiplier);
 		Assert.Equal(0.5f, data.tournament.maxSpeedMultiplier);
 	}
 
