@@ -77,9 +77,7 @@ class EnemyUnitsParser
                         unit.price = int.Parse(attribute.Value);
                         break;
                     case "construct_time":
-                        // Parsed with float.Parse instead of FloatParser, so the result depends on
-                        // the current culture's decimal separator.
-                        unit.constructTime = float.Parse(attribute.Value);
+                        unit.constructTime = FloatParser.Parse(attribute.Value);
                         break;
                     default:
                         // Unknown attributes are only logged and otherwise ignored.

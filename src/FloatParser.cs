@@ -11,7 +11,7 @@ class FloatParser
     {
         // Values may be written with either '.' or ','; the other character is changed to the
         // separator used by the current culture.
-        separator = System.Globalization.NumberFormatInfo.CurrentInfo.CurrencyDecimalSeparator;
+        separator = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
         noSeparator = separator == "." ? "," : ".";
     }
     
