@@ -73,10 +73,8 @@ internal class BaseEnemyBullet : BaseBehaviour
                         tower.GetDamage(damage * damageFactor);
                     }
                 }
-                // Runs once per tower in the list, not once per explosion; with no towers no sound
-                // plays.
-                PlaySound();
             }
+            PlaySound();
             Destroy(this.gameObject);
         }
     }

@@ -39,10 +39,8 @@ internal class VirtualEnemyBullet : BaseEnemyBullet
 						tower.GetDamage(this.damage * getDmgCoef);
 					}
 				}
-
-				// The sound plays once per tower in the list, whether or not that tower was hit.
-				PlaySound();
 			}
+			PlaySound();
 			Destroy(gameObject);
 		}
 	}
