@@ -191,6 +191,7 @@ public class CurrentLevelData : ISerializable
 		info.AddValue("_f", _finished);
 		info.AddValue("_a", _award);
 		info.AddValue("ct", (int)complexityType);
+		info.AddValue("lr", (int)levelResult);
 		info.AddValue("lhc", levelHeroes.Count);
 		for (int i = 0; i < levelHeroes.Count; i++)
 		{
@@ -246,6 +247,9 @@ public class CurrentLevelData : ISerializable
 			_finished = info.GetBoolean("_f");
 			_award = info.GetInt32("_a");
 			complexityType = (ComplexityLevelTypes)info.GetInt32("ct");
+			// Saves made before the result was written have none.
+			if (info.Contains("lr"))
+				levelResult = (LevelResult)info.GetInt32("lr");
 			int lhc = info.GetInt32("lhc");
 			levelHeroes = new List<BaseTowerDefinition>();
 			for (int i = 0; i < lhc; i++)
