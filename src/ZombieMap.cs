@@ -570,6 +570,7 @@ internal class ZombieMap : BaseBehaviour
 					{
 						mapElementSprite.SetSprite (lbo.spriteName);
 						var go = Instantiate (mapElementPrefab) as GameObject;
+						go.transform.parent = elementsParent;
 						
 						if (showFirstTime)
 						{
@@ -581,8 +582,6 @@ internal class ZombieMap : BaseBehaviour
 							go.transform.localPosition = new Vector3 (gridInst.GetPointX (xCounter) - 0.5f,
 								gridInst.GetPointY (yCounter), grass [0].pos.z);
 						}
-
-						go.transform.parent = elementsParent;
 
 						if (showFirstTime)
 						{
