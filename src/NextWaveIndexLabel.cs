@@ -13,8 +13,8 @@ internal class NextWaveIndexLabel : BaseBehaviour
     public void Init(int index)
     {
         counterLabel.text = ((int)index).ToString();
-        // Moved to y 2000, out of the camera's view; the label only lives for the two-second
-        // countdown.
+        // Moved to y 2000, the middle of the UI camera's view, where the label shows for its two
+        // seconds.
         this.cachedTransform.position = new Vector3(0f, 2000f, 0f);
         base.StartCoroutine("Dissolve");
     }
