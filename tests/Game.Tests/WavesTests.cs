@@ -276,4 +276,54 @@ public class WavesTests : GameRun
 		Assert.True(footman.distance > stoppedAt);
 		Assert.DoesNotContain(PlayerLoop.Exceptions, e => e.StackTrace.Contains("EnemyUnit") || e.StackTrace.Contains("EnemyBullet"));
 	}
+
+	[Fact]
+	public void AnEnemyFacingRightFiresFromItsMuzzleMirroredToThatSide()
+	{
+		PlayFirstLevel();
+		// A rifleman tower on the place right of the path's first stretch: the armed footman turns right to it, the
+		// attack.90 clip mirrored.
+		PlayerLoop.Click(-500f, 295f);
+		PlayerLoop.RunFrames(2);
+		PlayerLoop.Send(PlayerLoop.FindActive("BulletsTowerButton"), "Click", null);
+		PlayerLoop.Send(PlayerLoop.FindActive("TowerSlotMenuPanelController"), "OkButtonClick", null);
+		RunUntil(() => Waves.attackers.Count == 1, 150);
+		EnemyUnit footman = Waves.attackers[0];
+		// Muzzle points as the unmirrored art draws them, facing left: 60 in front of the cannon.
+		EnemyCannon cannon = footman.cannons[0];
+		for (int i = 0; i < cannon.bulletStartPoses.Count; i++)
+		{
+			cannon.bulletStartPoses[i] = new Vector3(-60f, 0f, 0f);
+		}
+
+		RunUntil(() => PlayerLoop.FindActive("EnemyBullet(Clone)") != null, 900);
+		Assert.Equal("attack.90", footman.spriteAnimator.CurrentClip.name);
+		Assert.Equal(1f, footman.spriteTransform.rotation.y);
+		// The shell leaves on the tower's side (give or take its spread about the tower).
+		Assert.True(PlayerLoop.FindActive("EnemyBullet(Clone)").transform.position.x - cannon.cachedTransform.position.x > 20f);
+	}
+
+	[Fact]
+	public void AnEnemysAnimationRunsForwardAtItsPaceAndAGoneEnemyNoLongerFollowsThePause()
+	{
+		PlayFirstLevel();
+		RunUntil(() => Waves.attackers.Count == 1, 150);
+		EnemyUnit footman = Waves.attackers[0];
+		// Its controller drives its sprite's animator, as the enemy's prefab lists it.
+		tk2dSpriteAnimator animator = footman.spriteAnimator;
+		footman.animController.animators.Add(animator);
+
+		PlayerLoop.RunFrame();
+		Assert.Equal(15f, animator.ClipFps, 3);
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(15f, animator.ClipFps, 3);
+
+		Kill(footman);
+		PlayerLoop.RunFrames(30);
+		Assert.True(footman == null);
+		// The player pauses the game: only the enemies still there stop.
+		PlayerLoop.Send(PlayerLoop.FindActive("ScreenUIController"), "PlayButtonClick", null);
+		Assert.Equal(GameModes.Pause, GameService.instance.mode);
+		Assert.False(animator.Paused);
+	}
 }
