@@ -65,4 +65,22 @@ public class StartTests : GameRun
 		Assert.Equal(1234, ProfileService.instance.commonData.stars);
 		Assert.NotNull(PlayerLoop.FindActive("ui.main.menu(Clone)"));
 	}
+
+	[Fact]
+	public void BackFromALevelTheMainMenuOpensOnceAndTheProfileIsNotLoadedAgain()
+	{
+		StartGame();
+		GameService.instance.mainWorkflow.ToLevel(WorldTypes.SimpleMode, LevelTypes.Level_1);
+		PlayerLoop.RunFrames(2);
+		Send("ui.start.level(Clone)", "PlayButtonClick");
+		PlayerLoop.RunFrames(60);
+		ProfileService instance = ProfileService.instance;
+
+		// StartScene again: its second MainWorkflow is not the game's.
+		GameService.instance.mainWorkflow.FromLevelToMainMenu();
+		PlayerLoop.RunFrames(90);
+
+		Assert.Single(PlayerLoop.RootObjects(), o => o.name == "ui.main.menu(Clone)" && o.activeInHierarchy);
+		Assert.Same(instance, ProfileService.instance);
+	}
 }
