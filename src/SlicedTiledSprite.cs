@@ -91,7 +91,7 @@ public class SlicedTiledSprite : tk2dSlicedSprite
 		// Row heights: the bottom edge, then a start and end per inner tile, then the top edge.
 		Vector3[] verticesY = new Vector3[numRows * 2 + 1];
 		verticesY[vertsIndex++] = new Vector3(0, 0.0f, 0);
-		for (int y = 2; y < numRows - 1; ++y)
+		for (int y = 2; y < numRows; ++y)
 		{
 			verticesY[vertsIndex++] = new Vector3(0, slicedBottomBorder + (y - 2) * slicedRealHeight, 0);
 			// When the next tile would reach into the top border, the last tile is clamped to end
@@ -108,7 +108,7 @@ public class SlicedTiledSprite : tk2dSlicedSprite
 		
 		Vector2[] uvY = new Vector2[numRows * 2 + 1];
 		uvY[uvIndex++] = spriteDefUvs[0];
-		for(int y = 2; y < numRows - 1; ++y )
+		for(int y = 2; y < numRows; ++y )
 		{
 			if(slicedBottomBorder + (y - 1) * slicedRealHeight >= targetHeight - slicedTopBorder)
 			{
@@ -131,7 +131,7 @@ public class SlicedTiledSprite : tk2dSlicedSprite
 		uvIndex = 0;
 		
 			// X components
-		for (int y = 0; y < numRows + 1; ++y)
+		for (int y = 0; y < stridey + 1; ++y)
 		{
 			// Left side vertices
 			meshVertices[vertsIndex++] = verticesY[y];

@@ -349,4 +349,30 @@ public class MenusAndInputTests : GameRun
 
 		Assert.True(WindowManager.instance.GetWindowController(WindowTypes.TowerSlotMenu).IsOpened);
 	}
+
+	[Fact]
+	public void ASlicedTiledSpriteTilesItsMiddleRowsUpToItsTopBorder()
+	{
+		GameObject frame = new GameObject("frame");
+		frame.AddComponent<MeshFilter>();
+		SlicedTiledSprite sprite = frame.AddComponent<SlicedTiledSprite>();
+		sprite.SetSprite(frame.AddComponent<tk2dSpriteCollectionData>(), "tiled_frame_10");
+		// A 10 x 10 sprite with borders of 2: inner tiles of 6.
+		tk2dSpriteDefinition def = sprite.CurrentSprite;
+		def.untrimmedBoundsData[1] = new Vector3(10f, 10f, 0f);
+		def.positions = new[] { new Vector3(0f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(0f, 10f, 0f), new Vector3(10f, 10f, 0f) };
+		def.uvs = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+		sprite.borderLeft = sprite.borderRight = sprite.borderTop = sprite.borderBottom = 0.2f;
+		Func<float, float[]> rows = height =>
+		{
+			sprite.dimensions = new Vector2(9f, height);
+			sprite.Build();
+			Mesh mesh = frame.GetComponent<MeshFilter>().mesh;
+			return mesh.triangles.Select(i => (float)Math.Round(mesh.vertices[i].y, 3)).Distinct().OrderBy(y => y).ToArray();
+		};
+
+		// One inner tile, cut where the top border starts; then two.
+		Assert.Equal(new[] { 0f, 2f, 7f, 9f }, rows(9f));
+		Assert.Equal(new[] { 0f, 2f, 8f, 12f, 14f }, rows(14f));
+	}
 }
