@@ -185,9 +185,8 @@ internal class Table : BaseBehaviour
 				BoundsCalculater calculater = child.GetComponent<BoundsCalculater>();
 				if (calculater != null)
 				{
-					// This adds GetBoundsX once while placement below uses it as a half width, so
-					// such children are counted at half their placed size.
-					fullLength += calculater.GetBoundsX();
+					// GetBoundsX is a half width, as in the placement below.
+					fullLength += calculater.GetBoundsX() * 2;
 				}
 				else
 				{

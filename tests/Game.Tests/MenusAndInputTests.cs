@@ -375,4 +375,23 @@ public class MenusAndInputTests : GameRun
 		Assert.Equal(new[] { 0f, 2f, 7f, 9f }, rows(9f));
 		Assert.Equal(new[] { 0f, 2f, 8f, 12f, 14f }, rows(14f));
 	}
+
+	[Fact]
+	public void AMiddleRowIsCentredWithChildrenSizedByTheirBoundsCalculators()
+	{
+		Table table = new GameObject("table").AddComponent<Table>();
+		table.direction = Table.Direction.HorizMiddle;
+		for (int i = 0; i < 2; i++)
+		{
+			BoundsCalculater bounds = new GameObject("item" + i).AddComponent<BoundsCalculater>();
+			bounds.useDefaultWaidth = true;
+			bounds.defaultWidth = 10f;
+			table.allChildren.Add(bounds.transform);
+		}
+
+		table.Reposition();
+
+		// Two children of half width 10: -20 to 20.
+		Assert.Equal(new[] { -10f, 10f }, table.allChildren.Select(c => c.localPosition.x));
+	}
 }
