@@ -83,7 +83,7 @@ public class UITextEdit : MonoBehaviour
 		
 		// The text is copied each frame while the keyboard is open, because it is written back
 		// only when the keyboard ends with done.
-		while (keyboard.active)
+		while (keyboard != null && keyboard.active)
 		{
 			if (keyboard != null)
 			{
@@ -92,7 +92,7 @@ public class UITextEdit : MonoBehaviour
 			
 			yield return null;
 		}
-		if (keyboard.done)
+		if (keyboard != null && keyboard.done)
 		{
 			outputText.text = inputNickName;
 			outputText.Commit();
@@ -110,13 +110,7 @@ public class UITextEdit : MonoBehaviour
 	{
 		while (true)
 		{
-			if (keyboard == null)
-			{
-				yield return null;
-				continue;
-			}
-			
-			string s = keyboard.text;
+			string s = keyboard != null ? keyboard.text : null;
 			if(s != null && s != string.Empty)
 			{
 				Debug.Log(s);

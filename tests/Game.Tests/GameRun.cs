@@ -17,6 +17,7 @@ public abstract class GameRun : IDisposable
 	public virtual void Dispose()
 	{
 		IWIAPManager.PaidForTests = false;
+		TouchScreenKeyboard.NoKeyboardForTests = false;
 		StartTests.Forget();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);

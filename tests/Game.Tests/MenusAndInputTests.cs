@@ -394,4 +394,25 @@ public class MenusAndInputTests : GameRun
 		// Two children of half width 10: -20 to 20.
 		Assert.Equal(new[] { -10f, 10f }, table.allChildren.Select(c => c.localPosition.x));
 	}
+
+	[Fact]
+	public void ATapOnATextFieldWhereNoTouchKeyboardOpensFocusesItAndKeepsItsText()
+	{
+		TouchScreenKeyboard.NoKeyboardForTests = true;
+		Camera camera = new GameObject("camera").AddComponent<Camera>();
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		GameObject field = new GameObject("field");
+		field.AddComponent<BoxCollider>().size = new Vector3(200f, 40f, 1f);
+		UITextEdit edit = field.AddComponent<UITextEdit>();
+		edit.viewCamera = camera;
+		edit.inputText = new GameObject("text").AddComponent<tk2dTextMesh>();
+		edit.inputText.text = "Hello";
+
+		PlayerLoop.Click(0f, 0f);
+		PlayerLoop.RunFrames(2);
+
+		Assert.Empty(PlayerLoop.Exceptions);
+		Assert.True(edit.isFocused);
+		Assert.Equal("Hello", edit.GetText());
+	}
 }
