@@ -170,9 +170,9 @@ internal class VictoryWindow : MainWindowScript
 
         EventDispatcher.instance.FireEvent(EventTypes.CompleteLevel);
 
-        // This also writes the result into the SimpleMode world at the same level index, whatever
-        // world was played.
-        ProfileService.instance.worlds[WorldTypes.SimpleMode].levels[(int)cld.levelType].Init(cld);
+        // The result also goes to the played world's level at this index (the one lastLevelData
+        // holds), never to another world's.
+        ProfileService.instance.worlds[cld.worldType].levels[(int)cld.levelType].Init(cld);
 
         SaveLoader.Save();
     }

@@ -382,6 +382,21 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void AWinInAnotherWorldIsKeptInThatWorldAlone()
+	{
+		// A profile with a second world, whose first level is played.
+		PlayFirstLevel(() => ProfileService.instance.worlds.Add(WorldTypes.Normal,
+			new WorldData(new WorldDefinition { worldType = WorldTypes.Normal, worldName = "Normal", levelCount = 20, starsPerLevel = 3 })));
+		Level.worldType = WorldTypes.Normal;
+		WinLevel();
+		PlayerLoop.RunFrames(400);
+
+		Assert.Equal(LevelResult.Gold, ProfileService.instance.worlds[WorldTypes.Normal].levels[0].results[0].result);
+		Assert.True(ProfileService.instance.worlds[WorldTypes.Normal].levels[1].opened);
+		Assert.Equal(LevelResult.None, FirstLevelData.results[0].result);
+	}
+
+	[Fact]
 	public void ASuppliesIconUnlocksOnceItsLevelCountIsWonOrItIsBought()
 	{
 		// Two levels won (Freezing's min_levels is 2), and a repair pack bought.
