@@ -178,8 +178,7 @@ internal class VictoryWindow : MainWindowScript
     }
 
     /// <summary>
-    /// Same checks and values as the GetBonusScore coroutine but with no dialogs. Its hero check
-    /// compares the lists with Equals, while the coroutine compares their counts.
+    /// Same checks and values as the GetBonusScore coroutine but with no dialogs.
     /// </summary>
     public static int GetBonusScoreStatic()
     {
@@ -196,7 +195,7 @@ internal class VictoryWindow : MainWindowScript
             }
         }
         if (ProfileService.instance.currentLevelData.curLevelSlotBonuses.withoutHeroes
-            && ProfileService.instance.currentLevelData.levelHeroes.Equals(ProfileService.instance.commonData.heroTowers))
+            && ProfileService.instance.currentLevelData.levelHeroes.Count == ProfileService.instance.commonData.heroTowers.Count)
         {
             bonusScore += 100;
         }
