@@ -186,7 +186,7 @@ class ZombieHeroSlot : BaseBehaviour
 	public void Click()
 	{
 		WindowPanelController tsmWindowPanel = WindowManager.instance.GetWindowController(WindowTypes.TowerSlotMenu);
-		if(tsmWindowPanel.IsOpened)
+		if(tsmWindowPanel.IsOpened && definition != null)
 		{
             UpgradeDescriptor towerInfo = GameService.instance.shopDescriptorCollection.GetUpgradeDescriptor(definition.type, definition.level);
 			(tsmWindowPanel.mainWindowScript as TowerSlotMenu).SetHeroTower(definition);

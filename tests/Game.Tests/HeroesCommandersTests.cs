@@ -99,6 +99,25 @@ public class HeroesCommandersTests : GameRun
 		Assert.Empty(ProfileService.instance.currentLevelData.levelHeroes);
 	}
 
+	[Fact]
+	public void AnEmptyHeroSlotTappedInTheSlotMenuChoosesNothingAndATowerIsStillBuilt()
+	{
+		StartWithTipsSeen();
+		Send("ui.main.menu(Clone)", "PlayButtonClick");
+		PlayerLoop.RunFrames(30);
+		StartLevel();
+		Click(Place(0).cachedTransform.position);
+		Send("TowerSlotMenuPanelController", "HeroesButtonClick");
+
+		Send("slot1", "Click");
+
+		Assert.Empty(PlayerLoop.Exceptions);
+		Send("BulletsTowerButton", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		PlayerLoop.RunFrames(1);
+		Assert.Equal(UpgradeTypes.BulletsTower, Place(0).tower.type);
+	}
+
 	// The shop's commanders tab, from the map.
 	static CommandersTabController OpenCommandersTab()
 	{
