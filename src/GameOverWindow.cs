@@ -137,7 +137,7 @@ internal class GameOverWindow : MainWindowScript
         EventsService.Instance.LogEvent(FlurryLogs.TapPostTwitterResultMission);
         var cd = ProfileService.instance.currentLevelData;
         var lvlNumber = (int)cd.levelType + 1;
-        var message = string.Format(LanguageDispatcher.instance.GetString("twitter_share_inf"), lvlNumber.ToString(), awardCount.ToString());
+        var message = string.Format(LanguageDispatcher.instance.GetString("twitter_share_inf"), lvlNumber.ToString(), wavesLabel.text);
         UnityEngine.Debug.Log(message);
         ConnectChecker.CheckAndDo((ok) =>
         {
