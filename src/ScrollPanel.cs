@@ -163,11 +163,10 @@ internal class ScrollPanel : BaseBehaviour
         if(receivers != null)
         {
 
-            // The getter never returns null, so this always replaces the stored list with the
-            // latest receivers; Clear only unsubscribes that last list.
+            // Every list's receivers are kept, so Clear unsubscribes them all.
             if (additReceivers != null)
             {
-                _additReceivers = receivers;
+                additReceivers.AddRange(receivers);
 
             }
             foreach (MouseEventReceiver rec in receivers)
@@ -201,6 +200,7 @@ internal class ScrollPanel : BaseBehaviour
             rec.onHolding -= HoldingHandler;
             rec.onUp -= MouseUpHandler;
         }
+        additReceivers.Clear();
     }
 
     private void HoldingBeginHandler(Vector3 pos)
@@ -243,15 +243,18 @@ internal class ScrollPanel : BaseBehaviour
             }
         }
 
-        UpdatePoints();
+        if (elements.Count > 0)
+            UpdatePoints();
     }
 
     /// <summary>
-    /// Requires at least one element; an empty list throws on the index below.
+    /// With no elements there is no page to snap to, and nothing is done.
     /// </summary>
     private void MouseUpHandler(Vector3 pos)
     {
         holding = false;
+        if (elements.Count == 0)
+            return;
 
 
         float fDist = float.MaxValue;
