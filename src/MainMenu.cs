@@ -182,12 +182,13 @@ class MainMenu : BaseBehaviour
   }
 
   /// <summary>
-  /// Every three seconds refreshes the Twitter icon, only when the state changed since the last
-  /// poll.
+  /// Sets the Twitter icon from the current state, then every three seconds refreshes it, only
+  /// when the state changed since the last poll.
   /// </summary>
   IEnumerator TwitterLoginCheckCoroutine()
   {
     bool isTwitterLogin = IWTwitterApiManager.Instance.IsLoggedIn;
+    TwitterLoginHandler(isTwitterLogin);
 
     while (true)
     {
