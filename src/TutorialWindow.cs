@@ -681,8 +681,7 @@ internal class BankBonusChooseBlockElement : BaseBehaviour
         var bo = ProfileService.instance.purchasesData.GetBonusItem(bonusType);
         // Border frame index is the bonus level plus one.
         border.SetSprite("Spells_part" + ((int)bo.levelType + 1).ToString());
-        // Subscribes on each Init with no unsubscribe here, so repeated Init calls add repeated
-        // handlers.
+        // Subscribes on each Init; the dispatcher ignores a repeat, so the handler is held once.
         EventDispatcher.instance.Subscribe(EventTypes.BonusItemCountChanged, BonusItemCountChangedHandler);
         BonusItemCountChangedHandler();
     }
