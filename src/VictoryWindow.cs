@@ -170,16 +170,15 @@ internal class VictoryWindow : MainWindowScript
 
         EventDispatcher.instance.FireEvent(EventTypes.CompleteLevel);
 
-        // This also writes the result into the SimpleMode world at the same level index, whatever
-        // world was played.
-        ProfileService.instance.worlds[WorldTypes.SimpleMode].levels[(int)cld.levelType].Init(cld);
+        // The result also goes to the played world's level at this index (the one lastLevelData
+        // holds), never to another world's.
+        ProfileService.instance.worlds[cld.worldType].levels[(int)cld.levelType].Init(cld);
 
         SaveLoader.Save();
     }
 
     /// <summary>
-    /// Same checks and values as the GetBonusScore coroutine but with no dialogs. Its hero check
-    /// compares the lists with Equals, while the coroutine compares their counts.
+    /// Same checks and values as the GetBonusScore coroutine but with no dialogs.
     /// </summary>
     public static int GetBonusScoreStatic()
     {
@@ -196,7 +195,7 @@ internal class VictoryWindow : MainWindowScript
             }
         }
         if (ProfileService.instance.currentLevelData.curLevelSlotBonuses.withoutHeroes
-            && ProfileService.instance.currentLevelData.levelHeroes.Equals(ProfileService.instance.commonData.heroTowers))
+            && ProfileService.instance.currentLevelData.levelHeroes.Count == ProfileService.instance.commonData.heroTowers.Count)
         {
             bonusScore += 100;
         }
