@@ -38,7 +38,7 @@ internal class BastionBonusButton : BaseBehaviour
                 recoveryTime = recoveryTimeL4;
                 // Flags an already-running recovery to shorten to the Level_4 timing on its next
                 // frame.
-                needUpdate = true;
+                needUpdate = recoveryTimer > 0;
                 freezeCoef = 0.5f;
                 break;
         }
@@ -63,9 +63,8 @@ internal class BastionBonusButton : BaseBehaviour
             if (needUpdate)
             {
                 needUpdate = false;
-                // Resets the timer to recoveryTime scaled by L4/L2 rather than scaling what
-                // remains, e.g. 120/300 * 120 = 48 s with the defaults.
-                recoveryTimer = recoveryTime / recoveryTimeL2 * recoveryTimeL4;
+                // Scales what remains by L4/L2, e.g. 270 s left of 300 becomes 108 s of 120.
+                recoveryTimer = recoveryTimer / recoveryTimeL2 * recoveryTimeL4;
             }
 
             // The timer only runs in Play mode, so pauses or other modes stall recovery.

@@ -240,11 +240,30 @@ public class LevelEndTests : GameRun
 		Assert.False(button.cachedCollider.enabled);
 		PlayerLoop.RunFrames(30 * 30);
 		Assert.Equal(0.9f, button.progressBar.Value, 2);
-		// Castle level 4 shortens the recovery: 120 s.
+		// Castle level 4 shortens the recovery to 120 s: what is left keeps its share, 270 s of 300 becomes 108 s.
 		ProfileService.instance.purchasesData.enabledCastleLevel = LevelTypes.Level_4;
-		PlayerLoop.RunFrames(48 * 30 + 2);
+		PlayerLoop.RunFrames(1);
+		Assert.Equal(0.9f, button.progressBar.Value, 2);
+		PlayerLoop.RunFrames(107 * 30);
+		Assert.False(button.cachedCollider.enabled);
+		PlayerLoop.RunFrames(30 + 2);
 		Assert.True(button.cachedCollider.enabled);
 		Assert.Equal(0.5f, button.freezeCoef);
+	}
+
+	[Fact]
+	public void AtCastleLevelFourTheBastionsBarrageRecoversInTwoMinutes()
+	{
+		PlayFirstLevel(() => ProfileService.instance.purchasesData.enabledCastleLevel = LevelTypes.Level_4);
+		BastionBonusButton button = GameService.instance.bastion.bastionBonusButton;
+
+		PlayerLoop.Send(button.gameObject, "Click", null);
+
+		PlayerLoop.RunFrames(60 * 30);
+		Assert.False(button.cachedCollider.enabled);
+		Assert.Equal(0.5f, button.progressBar.Value, 2);
+		PlayerLoop.RunFrames(60 * 30 + 2);
+		Assert.True(button.cachedCollider.enabled);
 	}
 
 	[Fact]
