@@ -127,8 +127,11 @@ class BonusController : BaseBehaviour
 		if (bonus.bonusType == BonusTypes.Freezing)
 		{
 			// freezeEffect is only set by StartFreezingBonus, and GetEffect there may have
-			// returned null.
-			freezeEffect.StopAndReturn();
+			// returned null (no effect is made at a sped-up time scale).
+			if (freezeEffect != null)
+			{
+				freezeEffect.StopAndReturn();
+			}
 		}
 	}
 
@@ -480,7 +483,7 @@ class BonusController : BaseBehaviour
 
 		StartCoroutine(FireStormCoroutine());
 		// Time scale is saved and forced to 1 after the coroutine starts, so the storm plays at
-		// normal speed.
+		// normal speed; the coroutine restores it when the tornadoes end.
 		prevTimeScale = GameService.instance.timeManager.timeScale;
 		GameService.instance.timeManager.timeScale = 1f;
 		GameService.instance.soundManager.PlaySound(SoundNames.SupplyFirestorm);
@@ -588,6 +591,11 @@ class BonusController : BaseBehaviour
 			yield return null;
 		}
 		GameService.instance.soundManager.PlaySound("ras_zaschitny_udar");
+		// As after the barrage, the saved time scale comes back only in Play mode.
+		if (GameService.instance.mode == GameModes.Play)
+		{
+			GameService.instance.timeManager.timeScale = prevTimeScale;
+		}
 	}
 
 	IEnumerator DefferedDamage(EnemyUnit eu, float time, float percent)
@@ -627,9 +635,8 @@ class BonusController : BaseBehaviour
 			List<EnemyUnit> attackers = GameService.instance.levelManager.waveManager.attackers;
 			if (attackers.Count > 0)
 			{
-				// The int overload of Random.Range excludes its max, so the last attacker is never
-				// picked.
-				int index = Random.Range(0, attackers.Count - 1);
+				// The int overload of Random.Range excludes its max, so any attacker can be picked.
+				int index = Random.Range(0, attackers.Count);
 				attackers[index].GetEpidemicDamage();
 			}
 			yield return null;
@@ -640,10 +647,10 @@ class BonusController : BaseBehaviour
 	{
 		while (true)
 		{
-			// The int overload of Random.Range excludes its max, so the last attacker is never
-			// picked here either.
-			int rand = Random.Range(0, GameService.instance.levelManager.waveManager.attackers.Count - 1);
-			EffectController ec = GameService.instance.effectManager.GetEffect("Snow_smoke_trail", false);
+			// The int overload of Random.Range excludes its max, so any attacker can be picked; with
+			// none on the field no trail is placed.
+			int rand = Random.Range(0, GameService.instance.levelManager.waveManager.attackers.Count);
+			EffectController ec = rand < GameService.instance.levelManager.waveManager.attackers.Count ? GameService.instance.effectManager.GetEffect("Snow_smoke_trail", false) : null;
 			if (ec != null)
 			{
 				ec.PlayAndReturn();

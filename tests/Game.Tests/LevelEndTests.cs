@@ -105,6 +105,20 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void FreezingUsedBeforeTheFirstEnemyComesRunsToItsEnd()
+	{
+		PlayFirstLevel(() => Own(BonusTypes.Freezing, 1));
+		Assert.Empty(Waves.attackers);
+
+		Send("Freezing", "Click");
+		PlayerLoop.RunFrames(9 * 30 + 5);
+
+		Assert.False(GameService.instance.bonusController.freezing);
+		Assert.NotEmpty(Waves.attackers);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ASlotMachineSupplyIsSpentFirstAndRepairKeepsTheTowersWholeForItsTime()
 	{
 		PlayFirstLevel(() => Own(BonusTypes.Repair, 1));
