@@ -165,7 +165,7 @@ class TowerSlotMenu : MainWindowScript
         BaseTowerDefinition _btd = GameService.instance.screenUIController.heroesPanel.currentSlot.definition;
         currentHeroDefinition = _btd;
         // The hero price is the root price times heroPriceCoef, truncated before the bonus is
-        // subtracted. CompleteHeroBuild charges the descriptor price instead.
+        // subtracted; CompleteHeroBuild charges the same price in stars.
         float _cost = _btd.descriptor.root.gamePrice * ZombieHeroesPanel.heroPriceCoef;
         int _costReal = (int)_cost - (ProfileService.instance.currentLevelData.curLevelSlotBonuses.towerCost ? 5 : 0);
         if (ProfileService.instance.currentLevelData.money >= _costReal)
@@ -231,11 +231,12 @@ class TowerSlotMenu : MainWindowScript
 	
 	void CompleteBuild()
 	{
-        if (ProfileService.instance.commonData.stars >= currentButton.descriptor.gamePrice / GameService.gold_silverCoef)
+        int _cost = currentButton.descriptor.gamePrice - (ProfileService.instance.currentLevelData.curLevelSlotBonuses.towerCost ? 5 : 0);
+        if (ProfileService.instance.commonData.stars >= _cost / GameService.gold_silverCoef)
 		{
 			EventsService.Instance.LogEvent("tap_up_by_stars_button", new Dictionary<string, object>{{"result", "success"}});
-			ProfileService.instance.commonData.stars -= currentButton.descriptor.gamePrice/GameService.gold_silverCoef;
-			EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object>{{"summ",(currentButton.descriptor.gamePrice/GameService.gold_silverCoef).ToString()},{"target","tower_slot_menu_build"}});
+			ProfileService.instance.commonData.stars -= _cost/GameService.gold_silverCoef;
+			EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object>{{"summ",(_cost/GameService.gold_silverCoef).ToString()},{"target","tower_slot_menu_build"}});
 			Build();
 			towerTargetPlace.CloseMenu();
 		}
@@ -248,11 +249,13 @@ class TowerSlotMenu : MainWindowScript
 
     void CompleteHeroBuild()
     {
-        if (ProfileService.instance.commonData.stars >= currentHeroDefinition.descriptor.gamePrice / GameService.gold_silverCoef)
+        float _cost = currentHeroDefinition.descriptor.root.gamePrice * ZombieHeroesPanel.heroPriceCoef;
+        int _costReal = (int)_cost - (ProfileService.instance.currentLevelData.curLevelSlotBonuses.towerCost ? 5 : 0);
+        if (ProfileService.instance.commonData.stars >= _costReal / GameService.gold_silverCoef)
         {
             EventsService.Instance.LogEvent("tap_up_by_stars_button", new Dictionary<string, object> { { "result", "success" } });
-            ProfileService.instance.commonData.stars -= currentHeroDefinition.descriptor.gamePrice / GameService.gold_silverCoef;
-            EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", (currentHeroDefinition.descriptor.gamePrice / GameService.gold_silverCoef).ToString() }, { "target", "tower_slot_menu_hero_build" } });
+            ProfileService.instance.commonData.stars -= _costReal / GameService.gold_silverCoef;
+            EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new Dictionary<string, object> { { "summ", (_costReal / GameService.gold_silverCoef).ToString() }, { "target", "tower_slot_menu_hero_build" } });
             Build();
 			towerTargetPlace.CloseMenu();
         }

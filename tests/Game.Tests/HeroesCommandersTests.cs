@@ -99,6 +99,40 @@ public class HeroesCommandersTests : GameRun
 		Assert.Empty(ProfileService.instance.currentLevelData.levelHeroes);
 	}
 
+	[Fact]
+	public void AHeroBuiltForStarsCostsTheHeroPriceItsDialogQuotes()
+	{
+		StartWithTipsSeen();
+		Send("ui.main.menu(Clone)", "PlayButtonClick");
+		PlayerLoop.RunFrames(30);
+		StartLevel();
+		Click(Place(0).cachedTransform.position);
+		Send("BulletsTowerButton", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		PlayerLoop.RunFrames(1);
+		Win();
+		Send("ui.victory(Clone)", "NextButtonClick");
+		PlayerLoop.RunFrames(30);
+		Click(Place(0).cachedTransform.position);
+		Send("HeroesPanel", "FinishButtonClick");
+		PlayerLoop.RunFrames(60);
+
+		// Too little money for the hero: the dialog offers it for stars, 70% of the bullets tower's 70 over 10.
+		StartLevel();
+		ProfileService.instance.currentLevelData.money = 10;
+		int stars = ProfileService.instance.commonData.stars = 100;
+		Click(Place(1).cachedTransform.position);
+		Send("TowerSlotMenuPanelController", "HeroesButtonClick");
+		Send("slot1", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		Send("ui.dialog(Clone)", "OkClick");
+		PlayerLoop.RunFrames(1);
+
+		Assert.Equal(UpgradeTypes.BulletsTower, Place(1).tower.type);
+		Assert.Equal(10, ProfileService.instance.currentLevelData.money);
+		Assert.Equal(stars - (int)(70 * ZombieHeroesPanel.heroPriceCoef) / GameService.gold_silverCoef, ProfileService.instance.commonData.stars);
+	}
+
 	// The shop's commanders tab, from the map.
 	static CommandersTabController OpenCommandersTab()
 	{
