@@ -34,8 +34,7 @@ public class DraggableTower : BaseBehaviour
         mouseEventReceiver.onHoldingBegin += HoldingBeginHandler;
         mouseEventReceiver.onUp += UpHandler;
         thisPos = cachedTransform.position;
-        // The OpenWindow subscription is not removed in OnDisable; the handler removes itself on
-        // first call.
+        // The OpenWindow subscription is removed in OnDisable, or by the handler on its first call.
         EventDispatcher.instance.Subscribe(EventTypes.OpenWindow, OpenWindowHandler);
     }
     void OnDisable()
@@ -43,6 +42,7 @@ public class DraggableTower : BaseBehaviour
         mouseEventReceiver.onHolding -= HoldingHandler;
         mouseEventReceiver.onHoldingBegin -= HoldingBeginHandler;
         mouseEventReceiver.onUp -= UpHandler;
+        EventDispatcher.instance.Unsubscribe(EventTypes.OpenWindow, OpenWindowHandler);
     }
 
     void OpenWindowHandler(object windowType)
@@ -95,7 +95,6 @@ public class DraggableTower : BaseBehaviour
 
     void HoldingHandler(Vector3 pos)
     {
-        holding = true;
         // Input positions are shifted into the range used by the screen camera: y below 1000 gains
         // 2000, x above 3000 loses 5000.
         if (pos.y < 1000)
@@ -106,11 +105,11 @@ public class DraggableTower : BaseBehaviour
         {
             pos.x -= 5000;
         }
-        // New or hero towers snap to free build spots of the local team; other states go to the
-        // branch that handles hero slots.
+        // New or hero towers snap to free build spots of the local team; a placed tower follows
+        // only once HoldingBeginHandler lifted it, in the branch that handles hero slots.
         if (tower.state == TowerStates.Pool || tower.state == TowerStates.Hero || tower.state == TowerStates.BuyHero)
         {
-
+            holding = true;
             Vector3 posLocal = pos + new Vector3(0, 100, 0);
             posLocal.z = thisPos.z;
             cachedTransform.position = posLocal;
@@ -162,7 +161,7 @@ public class DraggableTower : BaseBehaviour
                 currentTarget = null;
             }
         }
-        else
+        else if (holding)
         {
             Vector3 posLocal = pos + new Vector3(0, 100, 0);
             posLocal.z = thisPos.z;
