@@ -77,13 +77,14 @@ public class BaseTowerDefinition : ISerializable
     }
 
     /// <summary>
-    /// Only the descriptor is set here, so type and level keep their defaults and are not saved
-    /// correctly by GetObjectData.
+    /// Type and level are taken from the descriptor, so GetObjectData saves them.
     /// </summary>
     public BaseTowerDefinition(UpgradeDescriptor _descr, float _exp)
     {
         this.descriptor = _descr;
         this.experience = _exp;
+        this.type = _descr.type;
+        this.level = _descr.upgradeLevel;
     }
 
     public BaseTowerDefinition(BaseTower _tower)

@@ -306,6 +306,27 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void ATowerLoadedWithItsWaveKeepsTheTypeAndLevelItReached()
+	{
+		PlayFirstLevel();
+		Vector3 place = GameService.instance.levelManager.towerPlaces[0].cachedTransform.position;
+		PlayerLoop.Click(place.x, place.y);
+		PlayerLoop.RunFrames(1);
+		Send("PoisonTowerButton", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		Send("NewWaveManager", "NextWaveClick");
+		Send("ScreenUIController", "MenuButtonClick");
+		PlayerLoop.RunFrames(2);
+		Send("ui.wave.button.2", "Click");
+		PlayerLoop.RunFrames(90);
+
+		// What a kept hero would be saved with.
+		BaseTowerDefinition reached = GameService.instance.levelManager.towerPlaces[0].tower.reachedDefinition;
+		Assert.Equal(UpgradeTypes.PoisonTower, reached.type);
+		Assert.Equal(UpgradeLevels.Level_1, reached.level);
+	}
+
+	[Fact]
 	public void ThePauseMenuLoadsAWaveWithoutRunningTheLevelAgain()
 	{
 		PlayFirstLevel();
