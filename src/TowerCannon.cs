@@ -30,15 +30,15 @@ public class TowerCannon : BaseBehaviour
 		{
 			case BulletType.Flow:
 				this.effectController.Play();
-				// Only one virtual bullet is held, so a new Flow shot replaces the one a pending
-				// coroutine will use.
+				// Only one virtual bullet is held; each pending coroutine keeps the one of its own
+				// shot.
 				this.bullet = new VirtualBullet(tower, eu, tower.descriptor, explName, explSound);
 
 				// Damage is delayed by travel time: for example, 300 units at speed 600 hits after
 				// 0.5 seconds.
 				float distance = Vector3Ext.length(this.bullet.goal.cachedTransform.position - this.bullet.tower.cachedTransform.position);
 				float time = distance / this.bullet.speed;
-				StartCoroutine(this.DefferedHitCoroutine(time));
+				StartCoroutine(this.DefferedHitCoroutine(time, this.bullet));
 
 				break;
 
@@ -87,9 +87,9 @@ public class TowerCannon : BaseBehaviour
 			});
 	}
 
-	private IEnumerator DefferedHitCoroutine(float time)
+	private IEnumerator DefferedHitCoroutine(float time, VirtualBullet bullet)
 	{
 		yield return new WaitForSeconds(time);
-		TowerBullet.Hit(this.bullet);
+		TowerBullet.Hit(bullet);
 	}
 }
