@@ -14,6 +14,8 @@ public class RepairIcon : BaseBehaviour
 	{
 		cachedGameObject.SetActive(true);
 		StopPlay();
+		// A pulse stopped mid-fade leaves the icon see-through; shown still, it is opaque.
+		Color c = sprite.color; c.a = 1; sprite.color = c;
 		isActive = true;
 	}
 
