@@ -151,10 +151,9 @@ public class TowerBullet : BaseBehaviour
                     }
                     else
                     {
-                        // A new System.Random per hit is seeded from the clock, so hits in the
-                        // same moment can roll alike.
-                        var rnd = new System.Random();
-                        double r = rnd.NextDouble();
+                        // One shared generator rolls each hit on its own (a new clock-seeded
+                        // System.Random per hit would roll alike within one clock tick).
+                        double r = UnityEngine.Random.Range(0f, 1f);
                         if (r < bullet.tower.descriptor.slow_probability)
                         {
                             enemyUnit.Slow(bullet.tower, bullet.tower.descriptor.slow, bullet.tower.descriptor.slowTime);
@@ -263,8 +262,7 @@ public class TowerBullet : BaseBehaviour
                     }
                     else
                     {
-                        var rnd = new System.Random();
-                        double r = rnd.NextDouble();
+                        double r = UnityEngine.Random.Range(0f, 1f);
                         if (r < bullet.tower.descriptor.slow_probability)
                         {
                             enemyUnit.Slow(bullet.tower, bullet.tower.descriptor.slow, bullet.tower.descriptor.slowTime);
