@@ -105,6 +105,20 @@ public class LevelEndTests : GameRun
 	}
 
 	[Fact]
+	public void FreezingUsedBeforeTheFirstEnemyComesRunsToItsEnd()
+	{
+		PlayFirstLevel(() => Own(BonusTypes.Freezing, 1));
+		Assert.Empty(Waves.attackers);
+
+		Send("Freezing", "Click");
+		PlayerLoop.RunFrames(9 * 30 + 5);
+
+		Assert.False(GameService.instance.bonusController.freezing);
+		Assert.NotEmpty(Waves.attackers);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ASlotMachineSupplyIsSpentFirstAndRepairKeepsTheTowersWholeForItsTime()
 	{
 		PlayFirstLevel(() => Own(BonusTypes.Repair, 1));
@@ -240,11 +254,30 @@ public class LevelEndTests : GameRun
 		Assert.False(button.cachedCollider.enabled);
 		PlayerLoop.RunFrames(30 * 30);
 		Assert.Equal(0.9f, button.progressBar.Value, 2);
-		// Castle level 4 shortens the recovery: 120 s.
+		// Castle level 4 shortens the recovery to 120 s: what is left keeps its share, 270 s of 300 becomes 108 s.
 		ProfileService.instance.purchasesData.enabledCastleLevel = LevelTypes.Level_4;
-		PlayerLoop.RunFrames(48 * 30 + 2);
+		PlayerLoop.RunFrames(1);
+		Assert.Equal(0.9f, button.progressBar.Value, 2);
+		PlayerLoop.RunFrames(107 * 30);
+		Assert.False(button.cachedCollider.enabled);
+		PlayerLoop.RunFrames(30 + 2);
 		Assert.True(button.cachedCollider.enabled);
 		Assert.Equal(0.5f, button.freezeCoef);
+	}
+
+	[Fact]
+	public void AtCastleLevelFourTheBastionsBarrageRecoversInTwoMinutes()
+	{
+		PlayFirstLevel(() => ProfileService.instance.purchasesData.enabledCastleLevel = LevelTypes.Level_4);
+		BastionBonusButton button = GameService.instance.bastion.bastionBonusButton;
+
+		PlayerLoop.Send(button.gameObject, "Click", null);
+
+		PlayerLoop.RunFrames(60 * 30);
+		Assert.False(button.cachedCollider.enabled);
+		Assert.Equal(0.5f, button.progressBar.Value, 2);
+		PlayerLoop.RunFrames(60 * 30 + 2);
+		Assert.True(button.cachedCollider.enabled);
 	}
 
 	[Fact]
@@ -270,6 +303,27 @@ public class LevelEndTests : GameRun
 		Assert.NotNull(GameService.instance.levelManager.towerPlaces[0].tower);
 		Assert.Null(GameService.instance.levelManager.towerPlaces[1].tower);
 		Assert.Equal(save.currentLevelData.money, Level.money);
+	}
+
+	[Fact]
+	public void ATowerLoadedWithItsWaveKeepsTheTypeAndLevelItReached()
+	{
+		PlayFirstLevel();
+		Vector3 place = GameService.instance.levelManager.towerPlaces[0].cachedTransform.position;
+		PlayerLoop.Click(place.x, place.y);
+		PlayerLoop.RunFrames(1);
+		Send("PoisonTowerButton", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		Send("NewWaveManager", "NextWaveClick");
+		Send("ScreenUIController", "MenuButtonClick");
+		PlayerLoop.RunFrames(2);
+		Send("ui.wave.button.2", "Click");
+		PlayerLoop.RunFrames(90);
+
+		// What a kept hero would be saved with.
+		BaseTowerDefinition reached = GameService.instance.levelManager.towerPlaces[0].tower.reachedDefinition;
+		Assert.Equal(UpgradeTypes.PoisonTower, reached.type);
+		Assert.Equal(UpgradeLevels.Level_1, reached.level);
 	}
 
 	[Fact]
