@@ -29,6 +29,16 @@ public class HeroesCommandersTests : GameRun
 		PlayerLoop.RunFrames(1);
 	}
 
+	// A bullets tower built on a place from its slot menu.
+	static BaseTower BuildBulletsTower(int place)
+	{
+		Click(Place(place).cachedTransform.position);
+		Send("BulletsTowerButton", "Click");
+		Send("TowerSlotMenuPanelController", "OkButtonClick");
+		PlayerLoop.RunFrames(1);
+		return Place(place).tower;
+	}
+
 	// Plays the level to its win, shooting every enemy down as it comes.
 	static void Win()
 	{
@@ -50,14 +60,8 @@ public class HeroesCommandersTests : GameRun
 	public void TowersKeptAfterAWinAreOfferedInTheNextLevelAtTheHeroShareOfTheirPrice()
 	{
 		StartWithTipsSeen();
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		StartLevel();
-		Click(Place(0).cachedTransform.position);
-		Send("BulletsTowerButton", "Click");
-		Send("TowerSlotMenuPanelController", "OkButtonClick");
-		PlayerLoop.RunFrames(1);
-		BaseTower tower = Place(0).tower;
+		OpenFirstLevel();
+		BaseTower tower = BuildBulletsTower(0);
 		Win();
 		tower.experience = 7f;
 		Send("ui.victory(Clone)", "NextButtonClick");
@@ -103,9 +107,7 @@ public class HeroesCommandersTests : GameRun
 	public void AnEmptyHeroSlotTappedInTheSlotMenuChoosesNothingAndATowerIsStillBuilt()
 	{
 		StartWithTipsSeen();
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		StartLevel();
+		OpenFirstLevel();
 		Click(Place(0).cachedTransform.position);
 		Send("TowerSlotMenuPanelController", "HeroesButtonClick");
 
@@ -122,13 +124,8 @@ public class HeroesCommandersTests : GameRun
 	public void AHeroBuiltForStarsCostsTheHeroPriceItsDialogQuotes()
 	{
 		StartWithTipsSeen();
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		StartLevel();
-		Click(Place(0).cachedTransform.position);
-		Send("BulletsTowerButton", "Click");
-		Send("TowerSlotMenuPanelController", "OkButtonClick");
-		PlayerLoop.RunFrames(1);
+		OpenFirstLevel();
+		BuildBulletsTower(0);
 		Win();
 		Send("ui.victory(Clone)", "NextButtonClick");
 		PlayerLoop.RunFrames(30);
@@ -296,14 +293,8 @@ public class HeroesCommandersTests : GameRun
 		StartWithTipsSeen();
 		// The bot friend's damage raised twice in the shop: 0.05 + 0.06.
 		ProfileService.instance.friendBotInfo.damageBonusLevel = 2;
-		Send("ui.main.menu(Clone)", "PlayButtonClick");
-		PlayerLoop.RunFrames(30);
-		StartLevel();
-		Click(Place(0).cachedTransform.position);
-		Send("BulletsTowerButton", "Click");
-		Send("TowerSlotMenuPanelController", "OkButtonClick");
-		PlayerLoop.RunFrames(1);
-		BaseTower tower = Place(0).tower;
+		OpenFirstLevel();
+		BaseTower tower = BuildBulletsTower(0);
 		Click(tower.cachedTransform.position);
 		Send("TowerMenuPanelController", "FriendButtonClick");
 		Send("ui.friend.item(Clone)", "OnClickHandler");

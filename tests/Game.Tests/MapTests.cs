@@ -271,31 +271,6 @@ public class MapTests : GameRun
 	}
 
 	[Fact]
-	public void FreeSpinsWonGoToTheProfileOnceAndNotIntoTheLevel()
-	{
-		StartTests.StartGame();
-		WinLevels(2);
-		Profile.commonData.stars = 1000;
-		OpenMap();
-		ClickCard(Cards()[2]);
-		Send("ui.start.level(Clone)", "PlayButtonClick");
-		Send("ui.slot.machine(Clone)", "SpinButtonClick");
-		// The reels land two free spins.
-		List<int> drawn = Drawn();
-		drawn.RemoveAll(a => a >= 20 && a <= 22);
-		drawn[0] = (int)SlotMachineItemTypes.FreeSpins_2;
-		PlayerLoop.RunFrames(600);
-		Assert.Equal(2, Profile.commonData.freeSpins);
-
-		Send("ui.slot.machine(Clone)", "StartButtonClick");
-		PlayerLoop.RunFrames(60);
-
-		Assert.Equal("Level", Application.loadedLevelName);
-		Assert.Equal(2, Profile.commonData.freeSpins);
-		Assert.Equal(0, Profile.currentLevelData.curLevelSlotBonuses.freeSpins);
-	}
-
-	[Fact]
 	public void SpinCostsStarsAndTheItemsDrawnAreInForceInTheNextLevel()
 	{
 		StartTests.StartGame();
@@ -310,6 +285,8 @@ public class MapTests : GameRun
 		Assert.Equal("Spin (©50)", slotMachine.spinLabel.text);
 		Send("ui.slot.machine(Clone)", "SpinButtonClick");
 		Assert.Equal(1000 - 50 + Awards(), Profile.commonData.stars);
+		// The first reel lands two free spins.
+		Drawn()[0] = (int)SlotMachineItemTypes.FreeSpins_2;
 		PlayerLoop.RunFrames(600);
 		Assert.All(slotMachine.slots, a => Assert.True(a.complete));
 		List<int> drawn = Drawn().ToList();
@@ -322,6 +299,9 @@ public class MapTests : GameRun
 
 		Assert.Equal("Level", Application.loadedLevelName);
 		CurrentLevelData level = Profile.currentLevelData;
+		// Free spins went to the profile once, not into the level's bonuses.
+		Assert.Equal(spins, Profile.commonData.freeSpins);
+		Assert.Equal(0, level.curLevelSlotBonuses.freeSpins);
 		int money = drawn.Sum(a => a == 12 ? 10 : a == 13 ? 100 : a == 14 ? 300 : 0);
 		int fewer = drawn.Sum(a => a == 101 ? 20 : a == 102 ? 40 : 0);
 		Assert.Equal(400 + money, level.money);
