@@ -64,7 +64,7 @@ internal class ShopElementInfo : BaseBehaviour
         this.reposit = true;
         this.price.text = descriptor.shopPrice.ToString();
         PurchaseItem nextPurchaseItem = ProfileService.instance.purchasesData.GetNextPurchaseItem(descriptor.type);
-        UpgradeDescriptor descriptor2 = nextPurchaseItem.GetDescriptor();
+        UpgradeDescriptor nextDescriptor = nextPurchaseItem.GetDescriptor();
         if (nextPurchaseItem.bought)
         {
             this.buyUpgradeButton.SetActive(false);
@@ -73,7 +73,7 @@ internal class ShopElementInfo : BaseBehaviour
             this.timeString.gameObject.SetActive(false);
             this.warning.gameObject.SetActive(false);
         }
-        else if (descriptor2.previous == null || ProfileService.instance.purchasesData.GetPurchaseItem(descriptor2.previous.type, descriptor2.previous.upgradeLevel).bought)
+        else if (nextDescriptor.previous == null || ProfileService.instance.purchasesData.GetPurchaseItem(nextDescriptor.previous.type, nextDescriptor.previous.upgradeLevel).bought)
         {
             // While this same descriptor is being built by PurchaseManager, the buy button and
             // timer give way to the progress block.
@@ -89,25 +89,25 @@ internal class ShopElementInfo : BaseBehaviour
                     this.timeString.gameObject.SetActive(true);
                     // Formats buyUpgrTime seconds as hh:mm:ss with two-digit padding, e.g. 3725
                     // gives 01:02:05. Hours are not wrapped at 24, so 90000 shows 25:00:00.
-                    string str = ((descriptor.buyUpgrTime / 3600 <= 9) ? "0" : string.Empty) + (descriptor.buyUpgrTime / 3600).ToString();
+                    string hoursText = ((descriptor.buyUpgrTime / 3600 <= 9) ? "0" : string.Empty) + (descriptor.buyUpgrTime / 3600).ToString();
                     // Minutes within the hour: total minutes minus whole hours times 60, e.g. 3725
                     // / 60 = 62, minus 60, gives 2.
-                    int num = descriptor.buyUpgrTime / 60 - descriptor.buyUpgrTime / 3600 * 60;
-                    string str2 = ((num <= 9) ? "0" : string.Empty) + num.ToString();
-                    string str3 = ((descriptor.buyUpgrTime % 60 <= 9) ? "0" : string.Empty) + (descriptor.buyUpgrTime % 60).ToString();
-                    this.timeString.text = str + ":" + str2 + ":" + str3;
+                    int minutes = descriptor.buyUpgrTime / 60 - descriptor.buyUpgrTime / 3600 * 60;
+                    string minutesText = ((minutes <= 9) ? "0" : string.Empty) + minutes.ToString();
+                    string secondsText = ((descriptor.buyUpgrTime % 60 <= 9) ? "0" : string.Empty) + (descriptor.buyUpgrTime % 60).ToString();
+                    this.timeString.text = hoursText + ":" + minutesText + ":" + secondsText;
                 }
                 this.paramsLabel.gameObject.SetActive(true);
                 // Stats come from the predecessor level with gains to its first next entry; with
                 // no predecessor the label is empty.
-                this.paramsLabel.text = this.GetParamsText(descriptor2.previous);
+                this.paramsLabel.text = this.GetParamsText(nextDescriptor.previous);
                 this.warning.gameObject.SetActive(false);
                 this.buyUpgradeButton.SetActive(true);
             }
             else
             {
                 this.paramsLabel.gameObject.SetActive(true);
-                this.paramsLabel.text = this.GetParamsText(descriptor2.previous);
+                this.paramsLabel.text = this.GetParamsText(nextDescriptor.previous);
                 // The progress block shows only in the free version, and it is never hidden in
                 // this branch.
                 if (GameService.instance.mainWorkflow.parameters.freeVersion)
@@ -122,7 +122,7 @@ internal class ShopElementInfo : BaseBehaviour
         else
         {
             this.paramsLabel.gameObject.SetActive(true);
-            this.paramsLabel.text = this.GetParamsText(descriptor2.previous);
+            this.paramsLabel.text = this.GetParamsText(nextDescriptor.previous);
             this.upgradeProcessBlock.cachedGameObject.SetActive(false);
             this.timeString.gameObject.SetActive(false);
             this.warning.gameObject.SetActive(true);
@@ -175,11 +175,11 @@ internal class ShopElementInfo : BaseBehaviour
                     this.timeString.gameObject.SetActive(true);
                     // Same hh:mm:ss formatting as the tower timer, applied to upgrTime of the next
                     // level.
-                    string str = ((descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600 <= 9) ? "0" : string.Empty) + (descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600).ToString();
-                    int num = descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 60 - descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600 * 60;
-                    string str2 = ((num <= 9) ? "0" : string.Empty) + num.ToString();
-                    string str3 = ((descriptor.upgrTime[(int)(bonusItem.levelType + 1)] % 60 <= 9) ? "0" : string.Empty) + (descriptor.upgrTime[(int)(bonusItem.levelType + 1)] % 60).ToString();
-                    this.timeString.text = str + ":" + str2 + ":" + str3;
+                    string hoursText = ((descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600 <= 9) ? "0" : string.Empty) + (descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600).ToString();
+                    int minutes = descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 60 - descriptor.upgrTime[(int)(bonusItem.levelType + 1)] / 3600 * 60;
+                    string minutesText = ((minutes <= 9) ? "0" : string.Empty) + minutes.ToString();
+                    string secondsText = ((descriptor.upgrTime[(int)(bonusItem.levelType + 1)] % 60 <= 9) ? "0" : string.Empty) + (descriptor.upgrTime[(int)(bonusItem.levelType + 1)] % 60).ToString();
+                    this.timeString.text = hoursText + ":" + minutesText + ":" + secondsText;
                 }
                 this.warning.gameObject.SetActive(false);
             }
@@ -244,8 +244,7 @@ internal class ShopElementInfo : BaseBehaviour
         {
             return string.Empty;
         }
-        string text = LanguageDispatcher.instance.GetString("range") + ": " + FloatParser.ToString(ud.attackRadius, 1) + " (+" + FloatParser.ToString(ud.next[0].attackRadius - ud.attackRadius, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("att") + ": " + FloatParser.ToString(ud.bulletPower, 1) + " (+" + FloatParser.ToString(ud.next[0].bulletPower - ud.bulletPower, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("att_sp") + ": " + FloatParser.ToString(ud.attackSpeed, 1) + " (+" + FloatParser.ToString(ud.next[0].attackSpeed - ud.attackSpeed, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("health") + ": " + FloatParser.ToString(ud.health, 1) + " (+" + FloatParser.ToString(ud.next[0].health - ud.health, 1) + ")";
-		return text;
+        return LanguageDispatcher.instance.GetString("range") + ": " + FloatParser.ToString(ud.attackRadius, 1) + " (+" + FloatParser.ToString(ud.next[0].attackRadius - ud.attackRadius, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("att") + ": " + FloatParser.ToString(ud.bulletPower, 1) + " (+" + FloatParser.ToString(ud.next[0].bulletPower - ud.bulletPower, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("att_sp") + ": " + FloatParser.ToString(ud.attackSpeed, 1) + " (+" + FloatParser.ToString(ud.next[0].attackSpeed - ud.attackSpeed, 1) + ")\r\n" + LanguageDispatcher.instance.GetString("health") + ": " + FloatParser.ToString(ud.health, 1) + " (+" + FloatParser.ToString(ud.next[0].health - ud.health, 1) + ")";
     }
 
     private System.Collections.IEnumerator RepositionCoroutine()
@@ -290,17 +289,17 @@ internal class ShopElementInfo : BaseBehaviour
     {
         if (PurchaseManager.instance.bonusDescriptor == null)
         {
-            int count = (this.currentDescriptor as BonusDescriptor).upgrPrice[(int)(this.currentElement as ShopUpgradeBonusElement).levelType];
-            if (ProfileService.instance.commonData.stars >= count)
+            int upgradePrice = (this.currentDescriptor as BonusDescriptor).upgrPrice[(int)(this.currentElement as ShopUpgradeBonusElement).levelType];
+            if (ProfileService.instance.commonData.stars >= upgradePrice)
             {
                 PurchaseManager.instance.Init(this.currentDescriptor as BonusDescriptor, -1L);
                 this.currentElement.ReInit();
-                ProfileService.instance.commonData.stars -= count;
+                ProfileService.instance.commonData.stars -= upgradePrice;
                 EventsService.Instance.LogEvent(FlurryLogs.SpendStars, new System.Collections.Generic.Dictionary<string, object>
 			{
 				{
 					"summ",
-					count.ToString()
+					upgradePrice.ToString()
 				},
 				{
 					"target",

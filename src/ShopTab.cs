@@ -67,32 +67,32 @@ internal class ShopTab : BaseBehaviour
     {
         base.StopAllCoroutines();
         this.content.SetActive(false);
-        foreach (tk2dBaseSprite current in this.sprites)
+        foreach (tk2dBaseSprite sprite in this.sprites)
         {
-            if (!(current == null))
+            if (!(sprite == null))
             {
-                current.color = new UnityEngine.Color
+                sprite.color = new UnityEngine.Color
                 {
-                    r = current.color.r,
-                    g = current.color.g,
-                    b = current.color.b,
+                    r = sprite.color.r,
+                    g = sprite.color.g,
+                    b = sprite.color.b,
                     a = 0f
                 };
             }
         }
-        foreach (tk2dTextMesh current2 in this.textMeshes)
+        foreach (tk2dTextMesh textMesh in this.textMeshes)
         {
-            if (!(current2 == null))
+            if (!(textMesh == null))
             {
-                current2.color = new UnityEngine.Color
+                textMesh.color = new UnityEngine.Color
                 {
-                    r = current2.color.r,
-                    g = current2.color.g,
-                    b = current2.color.b,
+                    r = textMesh.color.r,
+                    g = textMesh.color.g,
+                    b = textMesh.color.b,
                     a = 0f
                 };
                 // Text meshes need Commit for a colour change to show; sprites do not.
-                current2.Commit();
+                textMesh.Commit();
             }
         }
         this.alpha = 0f;
@@ -110,7 +110,6 @@ internal class ShopTab : BaseBehaviour
 
     private System.Collections.IEnumerator ShowProcess()
     {
-        float counter = this.controller.showHideTime;
         float step = 1f / this.controller.showHideTime;
         // Each step takes its own frame's delta, so the fade lasts showHideTime.
         float deltaTime = UnityEngine.Time.deltaTime;
@@ -120,31 +119,31 @@ internal class ShopTab : BaseBehaviour
         {
             deltaTime = UnityEngine.Time.deltaTime;
             this.alpha += step * deltaTime;
-            foreach (tk2dBaseSprite current in this.sprites)
+            foreach (tk2dBaseSprite sprite in this.sprites)
             {
-                if (!(current == null))
+                if (!(sprite == null))
                 {
-                    current.color = new UnityEngine.Color
+                    sprite.color = new UnityEngine.Color
                     {
-                        r = current.color.r,
-                        g = current.color.g,
-                        b = current.color.b,
+                        r = sprite.color.r,
+                        g = sprite.color.g,
+                        b = sprite.color.b,
                         a = this.alpha
                     };
                 }
             }
-            foreach (tk2dTextMesh current2 in this.textMeshes)
+            foreach (tk2dTextMesh textMesh in this.textMeshes)
             {
-                if (!(current2 == null))
+                if (!(textMesh == null))
                 {
-                    current2.color = new UnityEngine.Color
+                    textMesh.color = new UnityEngine.Color
                     {
-                        r = current2.color.r,
-                        g = current2.color.g,
-                        b = current2.color.b,
+                        r = textMesh.color.r,
+                        g = textMesh.color.g,
+                        b = textMesh.color.b,
                         a = this.alpha
                     };
-                    current2.Commit();
+                    textMesh.Commit();
                 }
             }
             yield return null;
@@ -154,7 +153,6 @@ internal class ShopTab : BaseBehaviour
 
     private System.Collections.IEnumerator HideProcess()
     {
-        float counter = this.controller.showHideTime;
         float step = 1f / this.controller.showHideTime;
         // Sprites fade by their own alpha, not the shared one, so a sprite starting below alpha 1
         // reaches 0 before the others and then goes negative.
@@ -162,31 +160,31 @@ internal class ShopTab : BaseBehaviour
         while (this.alpha > 0f)
         {
             deltaTime = UnityEngine.Time.deltaTime;
-            foreach (tk2dBaseSprite current in this.sprites)
+            foreach (tk2dBaseSprite sprite in this.sprites)
             {
-                if (!(current == null))
+                if (!(sprite == null))
                 {
-                    current.color = new UnityEngine.Color
+                    sprite.color = new UnityEngine.Color
                     {
-                        r = current.color.r,
-                        g = current.color.g,
-                        b = current.color.b,
-                        a = current.color.a - step * deltaTime
+                        r = sprite.color.r,
+                        g = sprite.color.g,
+                        b = sprite.color.b,
+                        a = sprite.color.a - step * deltaTime
                     };
                 }
             }
-            foreach (tk2dTextMesh current2 in this.textMeshes)
+            foreach (tk2dTextMesh textMesh in this.textMeshes)
             {
-                if (!(current2 == null))
+                if (!(textMesh == null))
                 {
-                    current2.color = new UnityEngine.Color
+                    textMesh.color = new UnityEngine.Color
                     {
-                        r = current2.color.r,
-                        g = current2.color.g,
-                        b = current2.color.b,
-                        a = current2.color.a - step * deltaTime
+                        r = textMesh.color.r,
+                        g = textMesh.color.g,
+                        b = textMesh.color.b,
+                        a = textMesh.color.a - step * deltaTime
                     };
-                    current2.Commit();
+                    textMesh.Commit();
                 }
             }
             this.alpha -= step * deltaTime;
@@ -202,31 +200,31 @@ internal class ShopTab : BaseBehaviour
     {
         this.content.SetActive(true);
         this.alpha = 1f;
-        foreach (tk2dBaseSprite current in this.sprites)
+        foreach (tk2dBaseSprite sprite in this.sprites)
         {
-            if (!(current == null))
+            if (!(sprite == null))
             {
-                current.color = new UnityEngine.Color
+                sprite.color = new UnityEngine.Color
                 {
-                    r = current.color.r,
-                    g = current.color.g,
-                    b = current.color.b,
+                    r = sprite.color.r,
+                    g = sprite.color.g,
+                    b = sprite.color.b,
                     a = 1f
                 };
             }
         }
-        foreach (tk2dTextMesh current2 in this.textMeshes)
+        foreach (tk2dTextMesh textMesh in this.textMeshes)
         {
-            if (!(current2 == null))
+            if (!(textMesh == null))
             {
-                current2.color = new UnityEngine.Color
+                textMesh.color = new UnityEngine.Color
                 {
-                    r = current2.color.r,
-                    g = current2.color.g,
-                    b = current2.color.b,
+                    r = textMesh.color.r,
+                    g = textMesh.color.g,
+                    b = textMesh.color.b,
                     a = 1f
                 };
-                current2.Commit();
+                textMesh.Commit();
             }
         }
     }
@@ -235,31 +233,31 @@ internal class ShopTab : BaseBehaviour
     {
         this.content.SetActive(false);
         this.alpha = 0f;
-        foreach (tk2dBaseSprite current in this.sprites)
+        foreach (tk2dBaseSprite sprite in this.sprites)
         {
-            if (!(current == null))
+            if (!(sprite == null))
             {
-                current.color = new UnityEngine.Color
+                sprite.color = new UnityEngine.Color
                 {
-                    r = current.color.r,
-                    g = current.color.g,
-                    b = current.color.b,
+                    r = sprite.color.r,
+                    g = sprite.color.g,
+                    b = sprite.color.b,
                     a = 0f
                 };
             }
         }
-        foreach (tk2dTextMesh current2 in this.textMeshes)
+        foreach (tk2dTextMesh textMesh in this.textMeshes)
         {
-            if (!(current2 == null))
+            if (!(textMesh == null))
             {
-                current2.color = new UnityEngine.Color
+                textMesh.color = new UnityEngine.Color
                 {
-                    r = current2.color.r,
-                    g = current2.color.g,
-                    b = current2.color.b,
+                    r = textMesh.color.r,
+                    g = textMesh.color.g,
+                    b = textMesh.color.b,
                     a = 0f
                 };
-                current2.Commit();
+                textMesh.Commit();
             }
         }
     }

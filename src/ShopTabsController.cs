@@ -22,9 +22,9 @@ internal class ShopTabsController : BaseBehaviour
             // currentTabIndex starts at 0, so clicking tab 0 is a no-op switch; only tab 0's
             // elements are set up here, the others are closed.
             this.TabClicked(this.tabs[0]);
-            foreach (ShopBuyElement current in this.tabs[0].elements)
+            foreach (ShopBuyElement element in this.tabs[0].elements)
             {
-                current.Init();
+                element.Init();
             }
             for (int i = 1; i < this.tabs.Count; i++)
             {
@@ -98,17 +98,17 @@ internal class ShopTabsController : BaseBehaviour
 
     public void TabClicked(ShopTab clickedTab)
     {
-        int num = this.tabs.IndexOf(clickedTab);
+        int clickedIndex = this.tabs.IndexOf(clickedTab);
         // A click on the current tab does nothing, so no event is logged.
-        if (this.currentTabIndex != num)
+        if (this.currentTabIndex != clickedIndex)
         {
             this.tabs[this.currentTabIndex].Hide();
             clickedTab.Show();
-            this.currentTabIndex = num;
+            this.currentTabIndex = clickedIndex;
             string tabParam;
             // Analytics names cover only the first four tabs; any later index is reported as
             // "Upgrades".
-            switch (num)
+            switch (clickedIndex)
             {
             case 0:
                 tabParam = "Upgrades";

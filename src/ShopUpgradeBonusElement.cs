@@ -22,14 +22,13 @@ internal class ShopUpgradeBonusElement : ShopBuyElement
         // other bonus type keeps its current sprite.
         if (bonusItem.levelType >= this.levelType)
         {
-            BonusTypes bonusType = this.bonusType;
-            if (bonusType != BonusTypes.Epidemic)
+            if (this.bonusType != BonusTypes.Epidemic)
             {
-                if (bonusType != BonusTypes.FireStorm)
+                if (this.bonusType != BonusTypes.FireStorm)
                 {
-                    if (bonusType != BonusTypes.Freezing)
+                    if (this.bonusType != BonusTypes.Freezing)
                     {
-                        if (bonusType == BonusTypes.Repair)
+                        if (this.bonusType == BonusTypes.Repair)
                         {
                             this.icon.SetSprite("Spells_part9");
                         }
@@ -51,14 +50,13 @@ internal class ShopUpgradeBonusElement : ShopBuyElement
         }
         else
         {
-            BonusTypes bonusType2 = this.bonusType;
-            if (bonusType2 != BonusTypes.Epidemic)
+            if (this.bonusType != BonusTypes.Epidemic)
             {
-                if (bonusType2 != BonusTypes.FireStorm)
+                if (this.bonusType != BonusTypes.FireStorm)
                 {
-                    if (bonusType2 != BonusTypes.Freezing)
+                    if (this.bonusType != BonusTypes.Freezing)
                     {
-                        if (bonusType2 == BonusTypes.Repair)
+                        if (this.bonusType == BonusTypes.Repair)
                         {
                             this.icon.SetSprite("Spells_part13");
                         }

@@ -65,32 +65,32 @@ internal class ShopUpgradeElement : ShopBuyElement
     {
         this.Init();
         this.Click();
-        UnityEngine.GameObject gameObject = GameService.instance.effectManager.PlayEffect("shop_stars_effect");
-        if (gameObject != null)
+        UnityEngine.GameObject starsEffect = GameService.instance.effectManager.PlayEffect("shop_stars_effect");
+        if (starsEffect != null)
         {
-            gameObject.layer = 9;
-            for (int i = 0; i < gameObject.transform.childCount; i++)
+            starsEffect.layer = 9;
+            for (int i = 0; i < starsEffect.transform.childCount; i++)
             {
-                gameObject.transform.GetChild(i).gameObject.layer = 9;
+                starsEffect.transform.GetChild(i).gameObject.layer = 9;
             }
             // The stars effect is placed at the bar's last filled slot: 90 units per level, offset
             // by 60, so Value 2 gives x = 120.
-            gameObject.transform.position = this.levelBar.transform.position + new UnityEngine.Vector3((float)(this.levelBar.Value * 90 - 60), 0f, -5f);
+            starsEffect.transform.position = this.levelBar.transform.position + new UnityEngine.Vector3(this.levelBar.Value * 90 - 60, 0f, -5f);
             // Once maxed, every upgrade in this tab whose Level 1 requires this one gets an effect
             // to show it is now available.
             if (this.levelBar.Value == 5)
             {
-                IEnumerable<ShopBuyElement> source = this.tab.elements.AsEnumerable<ShopBuyElement>().Where(delegate(ShopBuyElement a)
+                IEnumerable<ShopBuyElement> dependentElements = this.tab.elements.AsEnumerable<ShopBuyElement>().Where(delegate(ShopBuyElement a)
                 {
                     UpgradeDescriptor upgradeDescriptor = GameService.instance.shopDescriptorCollection.GetUpgradeDescriptor((a as ShopUpgradeElement).upgradeType, UpgradeLevels.Level_1);
                     return upgradeDescriptor.previous != null && upgradeDescriptor.previous.type == this.upgradeType;
                 });
-                foreach (ShopBuyElement current in source)
+                foreach (ShopBuyElement element in dependentElements)
                 {
-                    UnityEngine.GameObject gameObject2 = GameService.instance.effectManager.PlayEffect("shop_icons_effect");
-                    if (gameObject2 != null)
+                    UnityEngine.GameObject iconEffect = GameService.instance.effectManager.PlayEffect("shop_icons_effect");
+                    if (iconEffect != null)
                     {
-                        gameObject2.transform.position = current.cachedTransform.position + new UnityEngine.Vector3(0f, 0f, -0.5f);
+                        iconEffect.transform.position = element.cachedTransform.position + new UnityEngine.Vector3(0f, 0f, -0.5f);
                     }
                 }
             }

@@ -26,11 +26,11 @@ internal class UpgradeBonusIconInShop : UpgradeIconInShop
                 this.iconGO.SetActive(true);
                 this.progressBar.gameObject.SetActive(true);
                 ShopBuyElement shopBuyElement = null;
-                foreach (ShopUpgradesRow current in (this.shopTab.tabController as UpgradesTabsController).rows)
+                foreach (ShopUpgradesRow row in (this.shopTab.tabController as UpgradesTabsController).rows)
                 {
                     // Throws if no row has an element for the running bonus type, since
                     // shopBuyElement is then null.
-                    shopBuyElement = current.elements.FirstOrDefault((ShopBuyElement a) => (a as ShopUpgradeBonusElement).bonusType == PurchaseManager.instance.bonusDescriptor.type);
+                    shopBuyElement = row.elements.FirstOrDefault((ShopBuyElement a) => (a as ShopUpgradeBonusElement).bonusType == PurchaseManager.instance.bonusDescriptor.type);
                     if (shopBuyElement != null)
                     {
                         break;
@@ -41,10 +41,10 @@ internal class UpgradeBonusIconInShop : UpgradeIconInShop
                 // The border sprite is Spells_part plus owned level plus 2.
                 this.border.SetSprite("Spells_part" + ((int)bonusItem.levelType + 2).ToString());
             }
-            BonusItem bonusItem2 = ProfileService.instance.purchasesData.GetBonusItem(PurchaseManager.instance.bonusDescriptor.type);
+            BonusItem runningBonusItem = ProfileService.instance.purchasesData.GetBonusItem(PurchaseManager.instance.bonusDescriptor.type);
             // Fill is the share of time done: 1 − remaining / total for the next level, e.g. 30 s
             // left of 120 gives 0.75.
-            this.progressBar.Value = 1f - PurchaseManager.instance.bonusTimer / PurchaseManager.instance.bonusDescriptor.upgrTime[(int)(bonusItem2.levelType + 1)];
+            this.progressBar.Value = 1f - PurchaseManager.instance.bonusTimer / PurchaseManager.instance.bonusDescriptor.upgrTime[(int)(runningBonusItem.levelType + 1)];
         }
     }
 }

@@ -55,9 +55,9 @@ internal class UpgradeIconInShop : BaseBehaviour
                 if (this.shopTab != null)
                 {
                     ShopBuyElement shopBuyElement = null;
-                    foreach (ShopUpgradesRow current in (this.shopTab.tabController as UpgradesTabsController).rows)
+                    foreach (ShopUpgradesRow row in (this.shopTab.tabController as UpgradesTabsController).rows)
                     {
-                        shopBuyElement = current.elements.FirstOrDefault((ShopBuyElement a) => (a as ShopUpgradeElement).upgradeType == PurchaseManager.instance.towerDescriptor.type);
+                        shopBuyElement = row.elements.FirstOrDefault((ShopBuyElement a) => (a as ShopUpgradeElement).upgradeType == PurchaseManager.instance.towerDescriptor.type);
                         if (shopBuyElement != null)
                         {
                             break;
