@@ -18,8 +18,6 @@ class BonusWindow : MainWindowScript
 	{
 		bonusPack = pack;
 		
-		BonusDescriptor descriptor = GameService.instance.shopDescriptorCollection.GetBonusDescriptor(pack.bonusType);
-
 		bonusSprite.SetSprite(pack.spriteName);
 		bonusCount.text = pack.count.ToString();
 		textMesh.text = LanguageDispatcher.instance.GetString(pack.textTag);

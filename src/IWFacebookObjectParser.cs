@@ -140,7 +140,6 @@ public class IWFacebookObjectParser{
         user.fullName = Convert.ToString(GetObjectFromJson("name", user_dict));
         user.avatarURL = Convert.ToString(GetObjectFromJson("picture.data.url", user_dict));
         user.installed = true;
-        object t_1 = GetObjectFromJson("picture.data.is_silhouette", user_dict);
         user.isAvatarSilhouette = Convert.ToBoolean( GetObjectFromJson("picture.data.is_silhouette", user_dict) );
         
         

@@ -120,7 +120,7 @@ class LocalNotificationWrapper : BaseBehaviour
         foreach( BonusPack bp in BonusWindow.packs )
         {
             // Each bonus pack reminder fires one hour (3600 s) after the pack's own seconds.
-            Create( (float)( bp.seconds + 3600 ), LanguageDispatcher.instance.GetString( "bonus_title" ), LanguageDispatcher.instance.GetString( bp.textTag ) );
+            Create( bp.seconds + 3600, LanguageDispatcher.instance.GetString( "bonus_title" ), LanguageDispatcher.instance.GetString( bp.textTag ) );
         }
         // doublePurchasesStartTime is compared as DateTime ticks, so the reminder is set only
         // while that time is still ahead.

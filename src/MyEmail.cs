@@ -65,10 +65,6 @@ class MyEmail
             body = m.Groups["body"].Value;
         }
 
-        string video_free = (GameService.instance.mainWorkflow.parameters.bundleID.Contains("Free")) ? " Free" : String.Empty;
-
-        string v = GameService.instance.mainWorkflow.parameters.Version;
-
         IWEmailManager.ShowSendMailDialog(addr,
                                           subj,
                                           body);

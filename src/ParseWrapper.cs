@@ -213,7 +213,7 @@ public class ParseWrapper : BaseBehaviour
                     return;
                 }
 
-                    var res = Save(obj, cliendId, dataToSave, dataFileToSave, removeStringSave);
+                    Save(obj, cliendId, dataToSave, dataFileToSave, removeStringSave);
             });
 
     }

@@ -95,8 +95,7 @@ public class PurchasesData : ISerializable
 
     public PurchaseItem GetPurchaseItem(UpgradeTypes type, UpgradeLevels level)
     {
-        var res = items.AsEnumerable().FirstOrDefault(a => a.type == type && a.upgradeLevel==level);
-        return (res == null) ? null : res;
+        return items.AsEnumerable().FirstOrDefault(a => a.type == type && a.upgradeLevel==level);
     }
 
     public List<PurchaseItem> GetPurchaseItems()

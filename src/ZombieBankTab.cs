@@ -55,7 +55,6 @@ class ZombieBankTab : BaseBehaviour {
 	public void UpgradeElementClicked(ShopUpgradeElement clickedElement) { }
 
 	private IEnumerator ShowProcess() {
-		float counter = controller.showHideTime;
 		float step = 1f / controller.showHideTime;
 		// Each step takes its own frame's delta, so the fade lasts showHideTime.
 		float deltaTime = Time.deltaTime;
@@ -84,7 +83,6 @@ class ZombieBankTab : BaseBehaviour {
 	}
 	
 	private IEnumerator HideProcess() {
-		float counter = controller.showHideTime;
 		float step = 1f / controller.showHideTime;
 		float deltaTime = Time.deltaTime;
 		
