@@ -76,21 +76,21 @@ internal class FlamethrowerCannon : BaseBehaviour
 		Vector3 v = eu.cachedTransform.position;
 		// Atan only covers -90..90 degrees, so targets to the left get 180 added to reach the full
 		// circle.
-		float num = (float)(Math.Atan((v.y - thisPos.y) / (v.x - thisPos.x)) * 180.0 / Math.PI);
+		float targetAngle = (float)(Math.Atan((v.y - thisPos.y) / (v.x - thisPos.x)) * 180.0 / Math.PI);
 		if (v.x < thisPos.x)
-			num += 180f;
-		float num2 = num - cachedTransform.rotation.eulerAngles.z;
-		while (num2 < -360f)
-			num2 += 360f;
+			targetAngle += 180f;
+		float angleDelta = targetAngle - cachedTransform.rotation.eulerAngles.z;
+		while (angleDelta < -360f)
+			angleDelta += 360f;
 		Quaternion rotation = cachedTransform.rotation;
 		// Firing happens only once the remaining angle is within one step; until then the barrel
 		// keeps turning.
-		if (Math.Abs(num2) < speed)
+		if (Math.Abs(angleDelta) < speed)
 		{
-			rotation.eulerAngles = new Vector3(0f, 0f, num);
+			rotation.eulerAngles = new Vector3(0f, 0f, targetAngle);
 			Attack(eu, distance);
 		}
-		else if (num2 > 180f || (num2 < 0f && num2 > -180f))
+		else if (angleDelta > 180f || (angleDelta < 0f && angleDelta > -180f))
 		{
 			rotation.eulerAngles -= new Vector3(0f, 0f, speed);
 		}
@@ -115,24 +115,24 @@ internal class FlamethrowerCannon : BaseBehaviour
 	protected void Shoot(EnemyUnit eu, float distance)
 	{
 		GameObject instanceBullet = GameService.instance.oftenTemporaryObjectsManager.GetObject(TemporaryObjectTypes.TowerBullet);
-		GameObject gameObject = GameService.instance.effectManager.PlayEffect(tower.shootEffectName);
-		TowerBullet component = instanceBullet.GetComponent<TowerBullet>();
-		if (gameObject != null)
+		GameObject shootEffect = GameService.instance.effectManager.PlayEffect(tower.shootEffectName);
+		TowerBullet towerBullet = instanceBullet.GetComponent<TowerBullet>();
+		if (shootEffect != null)
 		{
-			gameObject.transform.rotation = cachedTransform.rotation;
-			gameObject.transform.parent = cachedTransform;
-			gameObject.transform.localPosition = tower.bulletPos[0] + new Vector3(-9f, 0f, -20f);
+			shootEffect.transform.rotation = cachedTransform.rotation;
+			shootEffect.transform.parent = cachedTransform;
+			shootEffect.transform.localPosition = tower.bulletPos[0] + new Vector3(-9f, 0f, -20f);
 		}
-		component.fireBullet = true;
-		component.cachedTransform.rotation = cachedTransform.rotation;
+		towerBullet.fireBullet = true;
+		towerBullet.cachedTransform.rotation = cachedTransform.rotation;
 		// The bullet is parented first so bulletPos is applied in the barrel's local space, then
 		// unparented so it flies in world space.
-		component.cachedTransform.parent = cachedTransform;
-		component.cachedTransform.localPosition = tower.bulletPos[0];
-		component.cachedTransform.parent = null;
+		towerBullet.cachedTransform.parent = cachedTransform;
+		towerBullet.cachedTransform.localPosition = tower.bulletPos[0];
+		towerBullet.cachedTransform.parent = null;
 		// Forces the world z to exactly -3, whatever the z was after unparenting.
-		component.cachedTransform.position = component.cachedTransform.position + new Vector3(0f, 0f, -3f - component.cachedTransform.position.z);
-		component.Init(tower, eu, tower.descriptor);
+		towerBullet.cachedTransform.position = towerBullet.cachedTransform.position + new Vector3(0f, 0f, -3f - towerBullet.cachedTransform.position.z);
+		towerBullet.Init(tower, eu, tower.descriptor);
 		if (GameService.instance.timeManager.timeScale > 1f)
 			GameService.instance.soundManager.PlaySoundOr("fire_tower_b_fast", "fire_tower_b");
 		else
