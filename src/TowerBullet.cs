@@ -49,15 +49,15 @@ public class TowerBullet : BaseBehaviour
         // Calculate distance, fullDistance, rotation
         Vector3 startPos = cachedTransform.position;
         // Only the x and y plane counts; z is ignored for the flight length.
-        distance = (float)Math.Sqrt(Math.Pow((double)(targetPos.x - startPos.x), 2.0) + Math.Pow((double)(targetPos.y - startPos.y), 2.0));
+        distance = (float)Math.Sqrt(Math.Pow(targetPos.x - startPos.x, 2.0) + Math.Pow(targetPos.y - startPos.y, 2.0));
         fullDistance = distance;
         // Atan only returns -90 to 90 degrees, so a target to the left needs 180 added. When both
         // points share x the division gives an infinity and Atan returns plus or minus 90.
-        float val = (float)(Math.Atan((double)((targetPos.y - startPos.y) / (targetPos.x - startPos.x))) * 180.0 / Math.PI);
+        float angle = (float)(Math.Atan((targetPos.y - startPos.y) / (targetPos.x - startPos.x)) * 180.0 / Math.PI);
         if (targetPos.x < startPos.x)
-            val += 180;
+            angle += 180;
         Quaternion orient = cachedTransform.rotation;
-        orient.eulerAngles = new Vector3(0f, 0f, val);
+        orient.eulerAngles = new Vector3(0f, 0f, angle);
         cachedTransform.rotation = orient;
         
         // Start coroutine
@@ -104,7 +104,7 @@ public class TowerBullet : BaseBehaviour
     
     public static void Hit(TowerBullet bullet)
     {
-        Vector3 iniPosInverse = bullet.targetPos;
+        Vector3 hitPos = bullet.targetPos;
         // The list is walked backwards, so entries removed from its end during damage are not
         // skipped.
         for (int i = GameService.instance.levelManager.waveManager.attackers.Count - 1; i >= 0; i--)
@@ -186,12 +186,12 @@ public class TowerBullet : BaseBehaviour
                 // Splash reaches anyone whose edge is within bullet range of the impact point.
                 float hitRadius = bullet.range + enemyUnit.GetSelfRadius;
                 
-                float scr1 = Math.Abs(enemyUnit.cachedTransform.position.x - iniPosInverse.x);
-                float scr2 = Math.Abs(enemyUnit.cachedTransform.position.y - iniPosInverse.y);
+                float dx = Math.Abs(enemyUnit.cachedTransform.position.x - hitPos.x);
+                float dy = Math.Abs(enemyUnit.cachedTransform.position.y - hitPos.y);
                 // The cheap per-axis check rejects far enemies before the square root.
-                if (scr1 < hitRadius && scr2 < hitRadius)
+                if (dx < hitRadius && dy < hitRadius)
                 {
-                    float dist = (float)Math.Sqrt((scr1 * scr1) + (scr2 * scr2));
+                    float dist = (float)Math.Sqrt((dx * dx) + (dy * dy));
                     if (dist < hitRadius)
                     {
                         // Splash falls off linearly from full at the centre to zero at the edge.
@@ -223,7 +223,7 @@ public class TowerBullet : BaseBehaviour
     /// </summary>
     public static void Hit(VirtualBullet bullet)
     {
-        Vector3 iniPosInverse = bullet.targetPos;
+        Vector3 hitPos = bullet.targetPos;
         for (int i = GameService.instance.levelManager.waveManager.attackers.Count - 1; i >= 0; i--)
         {
             EnemyUnit enemyUnit = GameService.instance.levelManager.waveManager.attackers[i];
@@ -291,11 +291,11 @@ public class TowerBullet : BaseBehaviour
             {
                 float hitRadius = bullet.range + enemyUnit.GetSelfRadius;
                 
-                float scr1 = Math.Abs(enemyUnit.cachedTransform.position.x - iniPosInverse.x);
-                float scr2 = Math.Abs(enemyUnit.cachedTransform.position.y - iniPosInverse.y);
-                if (scr1 < hitRadius && scr2 < hitRadius)
+                float dx = Math.Abs(enemyUnit.cachedTransform.position.x - hitPos.x);
+                float dy = Math.Abs(enemyUnit.cachedTransform.position.y - hitPos.y);
+                if (dx < hitRadius && dy < hitRadius)
                 {
-                    float dist = (float)Math.Sqrt((scr1 * scr1) + (scr2 * scr2));
+                    float dist = (float)Math.Sqrt((dx * dx) + (dy * dy));
                     if (dist < hitRadius)
                     {
                         float k = 1f - (dist / hitRadius);
