@@ -52,13 +52,12 @@ class TowerMenu : MainWindowScript
         descriptionBlock.Hide();
         additUpdateButtons.gameObject.SetActive(false);
 
-        // Computed but unused here; a dead tower always sells for zero.
-        float _territoryCost = tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef * tower.health / tower.descriptor.health;
+        // A dead tower always sells for zero.
         sellPriceInt = 0;
         sellPrice.text = "0";
-        // A dead tower's repair costs half its full game price, rounded up, e.g. a price of 75
-        // gives 37.5 and then 38.
-        float _price = tower.descriptor.fullGamePrice * 0.5f;
+        // A dead tower's repair costs repairCoef (half) of its full game price, rounded up, e.g. a
+        // price of 75 gives 37.5 and then 38.
+        float _price = tower.descriptor.fullGamePrice * UpgradeDescriptor.repairCoef;
         repairPriceInt = (int)Math.Ceiling(_price);
         repairPrice.text = repairPriceInt.ToString();
         if (ProfileService.instance.currentLevelData.money >= repairPriceInt)
@@ -86,8 +85,8 @@ class TowerMenu : MainWindowScript
         repairPrice.text = repairPriceInt.ToString();
         // The sell price is full price times sellCoef scaled by remaining health, rounded down, so
         // a damaged tower sells for less.
-        float _territoryCost = tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef * tower.health / tower.descriptor.health;
-        sellPriceInt = (int)Math.Floor(_territoryCost);
+        float _sellPrice = tower.descriptor.fullGamePrice * UpgradeDescriptor.sellCoef * tower.health / tower.descriptor.health;
+        sellPriceInt = (int)Math.Floor(_sellPrice);
         sellPrice.text = sellPriceInt.ToString();
 		
 		// With no next upgrade, the menu shows the extra-parameter buttons in place of the upgrade
