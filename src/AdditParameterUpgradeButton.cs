@@ -22,7 +22,7 @@ internal class AdditParameterUpgradeButton : BaseBehaviour
 		// 0.
 		price = towerMenu.tower.descriptor.shopPrice / 10 * (int)UnityEngine.Mathf.Pow(
 			2,
-			(float)towerMenu.tower.additParameters[type].count);
+			towerMenu.tower.additParameters[type].count);
 		this.priceLabel.text = this.price.ToString();
 	}
 

@@ -95,7 +95,7 @@ class BonusController : BaseBehaviour
 			{
 				CurrentBonus cb = currentBonuses[i];
 				cb.BonusUpdate();
-				var curLevel = (float)ProfileService.instance.purchasesData.GetBonusItem(cb.bonusType).levelType;
+				var curLevel = ProfileService.instance.purchasesData.GetBonusItem(cb.bonusType).levelType;
 				// Total duration is commonBonusTime times the level's time multiplier; e.g. a
 				// multiplier of 1.5 gives 90 seconds, so a timer of 45 gives a fill ratio of 0.5.
 				float bonusTotalTime = commonBonusTime * GameService.instance.shopDescriptorCollection.GetBonusDescriptor(cb.bonusType).time[(int)curLevel];

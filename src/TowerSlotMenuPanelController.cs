@@ -27,7 +27,7 @@ internal class TowerSlotMenuPanelController : WindowPanelController
 		Vector3 towerShadowPosition = ((TowerSlotMenu)mainWindowScript).towerShadow.transform.position;
 		// GUI height is always 768 units, so the width follows the aspect ratio: a 1024x768 screen
 		// gives 1024 by 768, and 2048x1536 gives the same.
-		float GUIscaleFactor = 768.0f / (float)Screen.height;
+		float GUIscaleFactor = 768.0f / Screen.height;
 		float curHeight = GUIscaleFactor * Screen.height;
 		float curWidth = GUIscaleFactor * Screen.width;
 		Vector3 newPos = cachedTransform.position;

@@ -14,7 +14,7 @@ public class TowerTargetPlace : BaseBehaviour
 
 	public void Awake()
 	{
-		receiver.onClick += new MouseEventReceiver.MouseEventDelegate(ClickHandler);
+		receiver.onClick += ClickHandler;
 	}
 
 	public void Set(BaseTower _tower)
@@ -25,7 +25,7 @@ public class TowerTargetPlace : BaseBehaviour
 			tower.Remove();
 		}
 		tower = _tower;
-		tower.spriteMouseEventReceiver.onClick += new MouseEventReceiver.MouseEventDelegate(this.ClickHandler);
+		tower.spriteMouseEventReceiver.onClick += this.ClickHandler;
 	}
 
 	public void Reset()
