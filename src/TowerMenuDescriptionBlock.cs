@@ -48,9 +48,6 @@ class TowerMenuDescriptionBlock : BaseBehaviour
 	/// </summary>
 	void SetPosition()
 	{
-		float _pixelRatio = 768 * 1.0f / UnityEngine.Screen.height;
-		float _height = _pixelRatio * UnityEngine.Screen.height;
-		float _width = _pixelRatio * UnityEngine.Screen.width;
 		if (cachedTransform.parent.position.x > 0)
 		{
 			cachedTransform.localPosition = descriptionPositions[1];

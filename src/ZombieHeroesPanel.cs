@@ -188,7 +188,6 @@ class ZombieHeroSlot : BaseBehaviour
 		WindowPanelController tsmWindowPanel = WindowManager.instance.GetWindowController(WindowTypes.TowerSlotMenu);
 		if(tsmWindowPanel.IsOpened && definition != null)
 		{
-            UpgradeDescriptor towerInfo = GameService.instance.shopDescriptorCollection.GetUpgradeDescriptor(definition.type, definition.level);
 			(tsmWindowPanel.mainWindowScript as TowerSlotMenu).SetHeroTower(definition);
 			heroesPanel.ClickThis(this);
 		}
