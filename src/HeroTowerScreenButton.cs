@@ -179,13 +179,13 @@ public class HeroTowerScreenButton : BaseBehaviour
                     break;
             }
 
-            GameObject tower = Instantiate(Resources.Load(prefabName)) as GameObject;
-            tower.transform.position = (pos + new Vector3(0f, 100f, -5f));
-            base.StartCoroutine(this.ChangeReceiver(tower.GetComponent<MouseEventReceiver>()));
+            GameObject towerObject = Instantiate(Resources.Load(prefabName)) as GameObject;
+            towerObject.transform.position = (pos + new Vector3(0f, 100f, -5f));
+            base.StartCoroutine(this.ChangeReceiver(towerObject.GetComponent<MouseEventReceiver>()));
             GameService.instance.screenUIController.purchasePanel.Hide();
             GameService.instance.screenUIController.heroesMovablePanel.Hide();
 
-            BaseTower towerComponent = tower.GetComponent<BaseTower>();
+            BaseTower towerComponent = towerObject.GetComponent<BaseTower>();
             // In a finished level the placed tower is a free hero; otherwise it is a hero that
             // must be paid for.
             if (ProfileService.instance.currentLevelData.finished)

@@ -34,7 +34,7 @@ internal class TowerSlotMenuBuildButton : BaseBehaviour
 			{
 				// Only subscribes while the player cannot afford the tower; the handler
 				// unsubscribes itself once money reaches the price.
-				EventDispatcher.instance.Subscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedaHandler);
+				EventDispatcher.instance.Subscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedHandler);
 			}
 		}
 	}
@@ -44,7 +44,7 @@ internal class TowerSlotMenuBuildButton : BaseBehaviour
 		gameObject.SetActive(false);
 		// Unsubscribing here covers the case where the menu closes before the player could afford
 		// the tower.
-		EventDispatcher.instance.Unsubscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedaHandler);
+		EventDispatcher.instance.Unsubscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedHandler);
 	}
 	
 	public void Click()
@@ -52,12 +52,12 @@ internal class TowerSlotMenuBuildButton : BaseBehaviour
 		parentMenu.ClickButton(this);
 	}
 	
-	private void LevelMoneyCountChangedaHandler()
+	private void LevelMoneyCountChangedHandler()
 	{
 		int price = descriptor.gamePrice - (ProfileService.instance.currentLevelData.curLevelSlotBonuses.towerCost ? 5 : 0);
 		if (ProfileService.instance.currentLevelData.money >= price)
 		{
-			EventDispatcher.instance.Unsubscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedaHandler);
+			EventDispatcher.instance.Unsubscribe(EventTypes.LevelMoneyCountChanged, LevelMoneyCountChangedHandler);
 		}
 	}
 }
