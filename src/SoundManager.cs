@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using FloatTwoDecimalsParser = FloatParser;
 
 /// <summary>
 /// Plays music and named effects. One instance registers itself with GameService; a later copy
@@ -228,7 +227,7 @@ class SoundManager : BaseBehaviour
                                 break;
 
                             case "timeout":
-                                mySound.timeout = FloatTwoDecimalsParser.Parse(attr.Value);
+                                mySound.timeout = FloatParser.Parse(attr.Value);
                                 break;
                         }
                     }
@@ -277,7 +276,7 @@ class SoundManager : BaseBehaviour
                                 break;
 
                             case "timeout":
-                                mySound.timeout = FloatTwoDecimalsParser.Parse(attr.Value);
+                                mySound.timeout = FloatParser.Parse(attr.Value);
                                 break;
                         }
                     }
