@@ -60,26 +60,26 @@ class DoubleUnit: EnemyUnit, ITroopCarrier
 
 	protected override void ExplodeEffect() {
     // The -0.5 z offset sets this effect apart from the unit's own depth.
-    var enemy = GameService.instance.effectManager.PlayEffect("parts_truck");
-    if(enemy != null) {
-      enemy.transform.position = cachedTransform.position + new Vector3(0f, 0f, -.5f);
+    var effect = GameService.instance.effectManager.PlayEffect("parts_truck");
+    if(effect != null) {
+      effect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -.5f);
     }
     // The extra explosion plays only at normal speed.
     if (GameService.instance.timeManager.timeScale == 1) {
       // Range(0, 2) on ints excludes 2, so each variant has an even chance.
-      var name = UnityEngine.Random.Range(0, 2) == 0 ? "exploding_technics_1" : "exploding_technics_2";
-      enemy = GameService.instance.effectManager.PlayEffect(name);
-      if(enemy != null) {
-        enemy.transform.position = cachedTransform.position + new Vector3(0f, 0f, -.5f);
+      var effectName = UnityEngine.Random.Range(0, 2) == 0 ? "exploding_technics_1" : "exploding_technics_2";
+      effect = GameService.instance.effectManager.PlayEffect(effectName);
+      if(effect != null) {
+        effect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -.5f);
       }  
     }
   }
 
   protected override void HitEffect() {
-    var e = GameService.instance.effectManager.PlayEffect("hit_ground");
-    if(e != null) {
+    var hitEffect = GameService.instance.effectManager.PlayEffect("hit_ground");
+    if(hitEffect != null) {
       // The hit effect sits 9 units back on z, far more than the death effects.
-      e.transform.position = cachedTransform.position + new Vector3(0f, 0f, -9f);
+      hitEffect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -9f);
     }
   } 
 	

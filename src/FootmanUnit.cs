@@ -48,8 +48,8 @@ internal class FootmanUnit : EnemyUnit
 
     protected override void HitEffect()
     {
-        GameObject disputeEffect = GameService.instance.effectManager.PlayEffect("hit_soldier");
-        if (disputeEffect != null)
-            disputeEffect.transform.position = cachedTransform.position + new Vector3(0, 0, -9);
+        GameObject hitEffect = GameService.instance.effectManager.PlayEffect("hit_soldier");
+        if (hitEffect != null)
+            hitEffect.transform.position = cachedTransform.position + new Vector3(0, 0, -9);
     }
 }

@@ -56,8 +56,8 @@ internal class LazyUnit : EnemyUnit
 
     protected override void HitEffect()
     {
-        GameObject disputeEffect = GameService.instance.effectManager.PlayEffect("hit_ground");
-        if (disputeEffect != null)
-            disputeEffect.transform.position = cachedTransform.position + new Vector3(0, 0, -9);
+        GameObject hitEffect = GameService.instance.effectManager.PlayEffect("hit_ground");
+        if (hitEffect != null)
+            hitEffect.transform.position = cachedTransform.position + new Vector3(0, 0, -9);
     }
 }

@@ -95,13 +95,13 @@ internal class NewWaveManager : MonoBehaviour
             GameService.instance.screenUIController.waveAttackersBlock.Init(waves, beetweenWavesSave.nextWaveIndex, nextInfiniteWavesBlock);
         else
             GameService.instance.screenUIController.waveAttackersBlock.Init(waveIndex);
-        var ss = InfiniteWavesParamsXMLReader.Read();
+        var infiniteWavesData = InfiniteWavesParamsXMLReader.Read();
         if (NetworkManager.MultiplayerMode && NetworkManager.IsPvP)
-            infWavesParams = ss.pvp;
+            infWavesParams = infiniteWavesData.pvp;
         else if (tournament)
-            infWavesParams = ss.tournament;
+            infWavesParams = infiniteWavesData.tournament;
         else
-            infWavesParams = ss.singlePlayer;
+            infWavesParams = infiniteWavesData.singlePlayer;
     }
 
     public void FinishGame()

@@ -46,13 +46,13 @@ class RiderUnit : EnemyUnit
 
     protected override void ExplodeEffect()
     {
-        GameObject link;
+        GameObject effect;
 
-        link = GameService.instance.effectManager.PlayEffect("parts_fighter");
-        if (link != null)
+        effect = GameService.instance.effectManager.PlayEffect("parts_fighter");
+        if (effect != null)
         {
             // Effects are placed 0.5 nearer the camera on z so they draw over the unit.
-            link.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
+            effect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
         }
 
 		// The extra explosion only plays at normal speed; at any other time scale only the debris
@@ -61,21 +61,21 @@ class RiderUnit : EnemyUnit
 		{
 	        // Random.Range with int bounds excludes the upper bound, so this picks either variant
 	        // with equal chance.
-	        string name = Random.Range(0, 2) == 0 ? "exploding_technics_1" : "exploding_technics_2";
-	        link = GameService.instance.effectManager.PlayEffect(name);
-	        if (link != null)
+	        string effectName = Random.Range(0, 2) == 0 ? "exploding_technics_1" : "exploding_technics_2";
+	        effect = GameService.instance.effectManager.PlayEffect(effectName);
+	        if (effect != null)
 	        {
-	            link.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
+	            effect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
 	        }
 		}
     }
 
     protected override void HitEffect()
     {
-        GameObject link = GameService.instance.effectManager.PlayEffect("hit_air");
-        if (link != null)
+        GameObject hitEffect = GameService.instance.effectManager.PlayEffect("hit_air");
+        if (hitEffect != null)
         {
-            link.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
+            hitEffect.transform.position = cachedTransform.position + new Vector3(0f, 0f, -0.5f);
         }
     }
 }
