@@ -18,7 +18,7 @@ public class BSpline
     pts = new Vector3[_pts.Length];
     for (int i = 0; i < _pts.Length; i++)
     {
-      pts[i] = (Vector2)(_pts[i]);
+      pts[i] = _pts[i];
     }
     Vector3 prevP = Interpolate(0, 0);
     allPts.Add(prevP);

@@ -69,7 +69,7 @@ internal class BaseEnemyBullet : BaseBehaviour
                     {
                         // Damage falls off linearly: at half of distR the tower takes half damage,
                         // at the edge almost none.
-                        var damageFactor = 1f - (float)dist / distR;
+                        var damageFactor = 1f - dist / distR;
                         tower.GetDamage(damage * damageFactor);
                     }
                 }

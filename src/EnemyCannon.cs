@@ -132,8 +132,7 @@ public class EnemyCannon : BaseBehaviour {
     var startPos = cachedTransform.position + bulletStartPos + new Vector3(0f, 0f, -3f);
 
     var bullet = Instantiate(Resources.Load(descriptor.bulletName), startPos, Quaternion.identity) as GameObject;
-    Transform _transform = bullet.transform;
-    _transform.rotation = new Quaternion { eulerAngles = new Vector3 { x = 0f, y = 0f, z = angle} };
+    bullet.transform.rotation = new Quaternion { eulerAngles = new Vector3 { x = 0f, y = 0f, z = angle} };
 
     var ebullet = bullet.GetComponent<BaseEnemyBullet>();
     ebullet.Init(goal, parent, distance, descriptor, hitFactor);

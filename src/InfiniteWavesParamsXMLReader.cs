@@ -17,7 +17,7 @@ public class InfiniteWavesParamsXMLReader : MonoBehaviour
 		StringReader stringReader = new StringReader(textAsset.text);
 		string xmlStr = stringReader.ReadToEnd();
 		XmlDocument xmlDoc = new XmlDocument();
-		xmlDoc.LoadXml("" + xmlStr +"");
+		xmlDoc.LoadXml(xmlStr);
 		// Only the first element of each tag is used; a missing section leaves a null node and the
 		// loop below then throws.
 		XmlNode pvpNode = xmlDoc.GetElementsByTagName("pvp")[0];

@@ -41,7 +41,7 @@ class LevelXMLReader
 		StringReader stringReader = new StringReader(textAsset.text);
 		string xmlStr = stringReader.ReadToEnd();		
 		XmlDocument xmlDoc = new XmlDocument();
-		xmlDoc.LoadXml("" + xmlStr +"");
+		xmlDoc.LoadXml(xmlStr);
 		
 		XmlNodeList mainNodeList = xmlDoc.GetElementsByTagName("common_params");
 		XmlNode mainNode = mainNodeList[0];
@@ -87,7 +87,7 @@ class LevelXMLReader
 		MissionDescriptor	result = new MissionDescriptor();
 		
 		XmlDocument xmlDoc = new XmlDocument();
-		xmlDoc.LoadXml("" + xmlStr +"");
+		xmlDoc.LoadXml(xmlStr);
 		
 		XmlNodeList mainNodeList = xmlDoc.GetElementsByTagName("M");
 		XmlNode mainNode = mainNodeList[0];

@@ -30,7 +30,7 @@ class LevelsPage : BaseBehaviour
 	{
 		if (elements.Count < rowLength * columnLength) {
 			element.parent = cachedTransform;
-			element.localPosition = new Vector3(((float)(elements.Count % rowLength)) * horizDistance - (rowLength - 1) * horizDistance / 2, -(elements.Count / rowLength) * verticDistance - startY, 0f);
+			element.localPosition = new Vector3((elements.Count % rowLength) * horizDistance - (rowLength - 1) * horizDistance / 2, -(elements.Count / rowLength) * verticDistance - startY, 0f);
 			elements.Add(element);
 			return true;
 		}

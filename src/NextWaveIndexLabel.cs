@@ -12,7 +12,7 @@ internal class NextWaveIndexLabel : BaseBehaviour
 
     public void Init(int index)
     {
-        counterLabel.text = ((int)index).ToString();
+        counterLabel.text = index.ToString();
         // Moved to y 2000, the middle of the UI camera's view, where the label shows for its two
         // seconds.
         this.cachedTransform.position = new Vector3(0f, 2000f, 0f);
