@@ -20,7 +20,7 @@ internal class DissolveItem : BaseBehaviour
 	{
 		float timer = time;
 
-		// The fade pauses outside Normal mode. Alpha is remaining/total, so halfway through a
+		// The fade pauses outside Play mode. Alpha is remaining/total, so halfway through a
 		// 2-second fade alpha is 0.5.
 		while (timer >= 0f)
 		{

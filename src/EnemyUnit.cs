@@ -266,7 +266,7 @@ public class EnemyUnit : BaseBehaviour
 
     public void Update()
     {
-        // All movement and timers stop outside Default mode or once either side is out of lives.
+        // All movement and timers stop outside Play mode or once either side is out of lives.
         if (GameService.instance.mode != GameModes.Play
             || ProfileService.instance.currentLevelData == null 
             || ProfileService.instance.currentLevelData.lives <= 0 
@@ -364,7 +364,7 @@ public class EnemyUnit : BaseBehaviour
             }
             else
             {
-                // Otherwise it moves the fraction move/gap of the way toward the path point.
+                // Otherwise it moves the fraction move/realDistance of the way toward the path point.
                 float between = move / (realDirection - direction).length();
                 
                 direction += (realDirection - direction) * between;
@@ -512,7 +512,7 @@ public class EnemyUnit : BaseBehaviour
         while (true)
         {
             // A random sound every 15–30 seconds of game time; the countdown pauses outside
-            // Default mode.
+            // Play mode.
             float localTime = Random.Range(15, 30);
             while (localTime > 0)
             {
