@@ -5,7 +5,7 @@ using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: achievements (counting, award, pop-up, Google Play Games and Facebook, the window) and the tutorial.
+// Achievements (counting, award, pop-up, Google Play Games and Facebook, the window) and the tutorial.
 [Collection("Game")]
 public class AchievementsTests : GameRun
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Heroes and commanders (issue 11): towers kept in hero slots after a win and offered in the next level; the commanders
+// Heroes and commanders: towers kept in hero slots after a win and offered in the next level; the commanders
 // tab (friends and the bot friend with their bonuses, raised for stars) and a commander's bonuses on a tower's shots.
 [Collection("Game")]
 public class HeroesCommandersTests : GameRun

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: supplies in a level, between-wave saves, winning, losing and infinite waves, as the player drives them.
+// Supplies in a level, between-wave saves, winning, losing and infinite waves, as the player drives them.
 // The first level (XML/Missions/SimpleMode.1): 20 lives, five waves.
 [Collection("Game")]
 public class LevelEndTests : GameRun

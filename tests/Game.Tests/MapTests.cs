@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the level map, the start-level window, the slot machine and loading a level.
+// The level map, the start-level window, the slot machine and loading a level.
 [Collection("Game")]
 public class MapTests : GameRun
 {

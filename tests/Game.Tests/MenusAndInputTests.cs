@@ -5,7 +5,7 @@ using Deadzone.Managers;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the main menu, the back key, the options, sounds, the language, input routing and the cheat panel.
+// The main menu, the back key, the options, sounds, the language, input routing and the cheat panel.
 [Collection("Game")]
 public class MenusAndInputTests : GameRun
 {

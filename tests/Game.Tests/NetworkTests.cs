@@ -7,7 +7,7 @@ using Deadzone.Managers;
 using UnityEngine;
 using Xunit;
 
-// PvP and co-op games (issue 14): the network map, matchmaking against a player met in a room or the bot, the level, and
+// PvP and co-op games: the network map, matchmaking against a player met in a room or the bot, the level, and
 // the bot's choice of layout.
 [Collection("Game")]
 public class NetworkTests : GameRun

@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the shop (research for stars, supplies, the castle), the bank (store packages, lives and money for stars,
+// The shop (research for stars, supplies, the castle), the bank (store packages, lives and money for stars,
 // the beginner pack) and the free stars with the return bonus, driven as a player would from the host's start.
 [Collection("Game")]
 public class ShopBankTests : GameRun

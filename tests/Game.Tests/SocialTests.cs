@@ -6,7 +6,7 @@ using Com.SelmeTor.Game.Tower_Defense_Sniper_Strike;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the social sign-ins, friends' progress and scores, analytics, the rate prompt, local notifications, ads
+// The social sign-ins, friends' progress and scores, analytics, the rate prompt, local notifications, ads
 // and e-mail, from the host's start.
 [Collection("Game")]
 public class SocialTests : GameRun

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: tournaments against the tournament server stand-in (stubs/TournamentServer, tournament.json): the player
+// Tournaments against the tournament server stand-in (stubs/TournamentServer, tournament.json): the player
 // (Alex) was second of three in the finished bronze tournament 1; the silver tournament 2 runs now on level 1, led by
 // Maria with 2500.
 [Collection("Game")]

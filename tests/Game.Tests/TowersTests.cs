@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Towers in a level (issue 8): building on a place, the tower menu, and shooting at enemies, as the player drives them.
+// Towers in a level: building on a place, the tower menu, and shooting at enemies, as the player drives them.
 [Collection("Game")]
 public class TowersTests : GameRun
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Playing a level (issue 7): waves, enemies and lives, speed and pause, the early next wave, enemies shooting towers.
+// Playing a level: waves, enemies and lives, speed and pause, the early next wave, enemies shooting towers.
 // The first level (XML/Missions/SimpleMode.1): 20 lives, 300 money, one path; wave 1 is 6 footmen 2 s apart, wave 2 is
 // 8 + 4 footmen, wave 3 adds 2 doublemen (carriers of 2 troops each) from its sixth second.
 [Collection("Game")]
