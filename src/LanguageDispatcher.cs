@@ -49,7 +49,7 @@ class LanguageDispatcher
     public string GetString(string tag)
     {
         // A linear search on each call; if a tag appears more than once the first entry is used.
-        StringElement element = strings.AsEnumerable().FirstOrDefault(a => a.text == tag);
+        StringElement element = strings.AsEnumerable().FirstOrDefault(a => a.tag == tag);
         if (element == null)
         {
             // Unknown tags come back unchanged, so text that is not a tag shows as it is.
@@ -61,6 +61,6 @@ class LanguageDispatcher
 
 class StringElement
 {
-    public string text;
+    public string tag;
     public string translation;
 }

@@ -30,7 +30,7 @@ class LanguageParser
                 switch(childNode.Name)
                 {
                     case "tag":
-                        element.text = childNode.InnerText;
+                        element.tag = childNode.InnerText;
                         break;
                     case "text":
                         element.translation = childNode.InnerText;
