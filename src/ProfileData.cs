@@ -71,7 +71,7 @@ public class CommonData : ISerializable
 				{
 					// Counts a level as completed once its Easy result is anything but None; First
 					// throws if a level lacks an Easy entry.
-					if((int)level.results.First(a => a.type == ComplexityLevelTypes.Easy).result != 0) count++;
+					if(level.results.First(a => a.type == ComplexityLevelTypes.Easy).result != LevelResult.None) count++;
 				}
 			}
 			return count;
@@ -216,7 +216,7 @@ public class WorldData : ISerializable
 		get
 		{
 			// Sums level scores into an int, so a very large total can overflow.
-			return levels.Aggregate(0, (acc, ld) => (int) (acc + ld.score));
+			return levels.Aggregate(0, (acc, ld) => acc + ld.score);
 		}
 	}
 	#region Serialization
@@ -262,9 +262,7 @@ public class WorldData : ISerializable
 	/// </summary>
 	public int GetStars()
 	{
-		int res = 0;
-
-        return res;
+		return 0;
 	}
 	#endregion
 }
@@ -322,9 +320,7 @@ public class LevelData : ISerializable
 			int count = info.GetInt32("results.count");
 			for (int i = 0; i < count; ++i)
 			{
-				var comp = info.GetValue("results[" + i + "]", typeof(ComplexityResult));
-				var d = (ComplexityResult) comp;
-				results.Add(d);
+				results.Add((ComplexityResult)info.GetValue("results[" + i + "]", typeof(ComplexityResult)));
 			}
 			score = info.GetInt32("score");
 		}

@@ -205,13 +205,13 @@ public class TutorialData: ISerializable {
 			int tutorialsCount = info.GetInt32 ("tutorials.count");
 			tutorials = new List<BaseTutorial> ();
 			for (int i = 0; i < tutorialsCount; ++i) {
-				tutorials.Add (((BaseTutorial)info.GetValue ("tutorials[" + i.ToString () + "]", typeof(BaseTutorial))));
+				tutorials.Add ((BaseTutorial)info.GetValue ("tutorials[" + i.ToString () + "]", typeof(BaseTutorial)));
 			}
 		} else {
 			int tutorialsCount = info.GetInt32 ("tc");
 			tutorials = new List<BaseTutorial> ();
 			for (int i = 0; i < tutorialsCount; ++i) {
-				tutorials.Add (((BaseTutorial)info.GetValue ("t" + i, typeof(BaseTutorial))));
+				tutorials.Add ((BaseTutorial)info.GetValue ("t" + i, typeof(BaseTutorial)));
 			}
 		}
     }
@@ -314,7 +314,7 @@ public class TournInfo : ISerializable
 			bestScore = info.GetInt32 ("bestScore");
 			int count = info.GetInt32 ("friends.count");
 			 	for (int i = 0; i < count; ++i) {
-					friends.Add (((IWFacebookUserEntity)info.GetValue ("friends["+i+"]", typeof(IWFacebookUserEntity))));
+					friends.Add ((IWFacebookUserEntity)info.GetValue ("friends["+i+"]", typeof(IWFacebookUserEntity)));
 				}
 			dontShowOvertakeWindow = info.GetBoolean ("dontShowOvertakeWindow");
 			lastTimeTournamentDateTime = info.GetInt64 ("lastTimeTournamentDateTime");
@@ -324,7 +324,7 @@ public class TournInfo : ISerializable
 			 bestScore = info.GetInt32 ("bs");
 			 int count = info.GetInt32 ("fc");
 			 	for (int i = 0; i < count; ++i) {
-					friends.Add (((IWFacebookUserEntity)info.GetValue ("f" + i, typeof(IWFacebookUserEntity))));
+					friends.Add ((IWFacebookUserEntity)info.GetValue ("f" + i, typeof(IWFacebookUserEntity)));
 				}
 			 dontShowOvertakeWindow = info.GetBoolean ("dsow");
 			 lastTimeTournamentDateTime = info.GetInt64 ("lttdt");
