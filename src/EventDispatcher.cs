@@ -112,7 +112,7 @@ class EventDispatcher
 			{
 				if(i < paramEvents[type].Count && paramEvents[type][i] != null)
 				{
-				paramEvents[type][i](par);
+					paramEvents[type][i](par);
 				}
 			}
 		}

@@ -234,7 +234,7 @@ class MainWorkflow : MonoBehaviour
             string msg = (proc.PrivateMemorySize64 / 1024 / 1024) + " MB" + "\r\n" + "FPS: " + (avFps / 10).ToString();
             
             statsMesh.text = msg;
-            statsMesh.GetComponent<tk2dTextMesh>().Commit();
+            statsMesh.Commit();
 
             counter = 10;
         }
@@ -259,7 +259,7 @@ class MainWorkflow : MonoBehaviour
         {
             // Substring(0, 5) needs at least five characters in loadedData; a shorter non-null
             // string throws here.
-            AddLogOnScreen("and loadedData:" + loadedData.ToString().Substring(0, 5) + "...; ");
+            AddLogOnScreen("and loadedData:" + loadedData.Substring(0, 5) + "...; ");
         }
         else
         {
@@ -429,7 +429,7 @@ class MainWorkflow : MonoBehaviour
         else
         {
             // First throws if no entry in worlds matches the current world type.
-            WorldTypes nextW = worlds.AsEnumerable<WorldDefinition>().First(a => a.worldType == ProfileService.instance.currentLevelData.worldType).nextWorld;
+            WorldTypes nextW = worlds.First(a => a.worldType == ProfileService.instance.currentLevelData.worldType).nextWorld;
 
             if (nextW != WorldTypes.None)
             {
@@ -621,7 +621,7 @@ class MainWorkflow : MonoBehaviour
                     if (i == 0)
                     {
                         wp = WindowManager.instance.OpenWindow(WindowTypes.ReceiveGift);
-                        ((wp.mainWindowScript as ReceiveGiftWindow)).Init(list[i]);
+                        (wp.mainWindowScript as ReceiveGiftWindow).Init(list[i]);
                     }
                     else
                     {
@@ -674,7 +674,7 @@ class MainWorkflow : MonoBehaviour
         {
             // The window type is found by matching the instance name without Unity's "(Clone)"
             // suffix against the prefab names; First throws if nothing matches.
-            KeyValuePair<WindowTypes, string> prefab = WindowManager.instance.prefabNames.AsEnumerable<KeyValuePair<WindowTypes, string>>().First(a => a.Value == wpc.name.Replace("(Clone)", string.Empty));
+            KeyValuePair<WindowTypes, string> prefab = WindowManager.instance.prefabNames.First(a => a.Value == wpc.name.Replace("(Clone)", string.Empty));
             // These windows are not just closed; each handles back through its own button logic so
             // its exit behaves the same as tapping its button.
             List<WindowTypes> lst = new List<WindowTypes>

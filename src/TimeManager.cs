@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Drives a scaled game clock. Ticks fire only in Mode.Game, so pausing means leaving that mode or
+/// Drives a scaled game clock. Ticks fire only in GameModes.Play, so pausing means leaving that mode or
 /// setting the scale to 0.
 /// </summary>
 class TimeManager : MonoBehaviour
