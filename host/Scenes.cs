@@ -8,7 +8,7 @@ using UnityEngine;
 static class Scenes
 {
 	// A root object: its name, world position, components (type names in the Game assembly) and inspector values.
-	// A component whose type is not in the build yet is skipped, so the scenes fill in as classes join the build.
+	// A component whose type is not in the build is skipped.
 	// A value "@Name" refers to the root object of that name (its GameObject, Transform or component of the field's
 	// type), "@Name/a/b" to the child at that path under it (made, with the component asked for, where missing) (for a
 	// List field each such value adds one item, for an array "@A, @B/c, ..." lists them all); other
