@@ -60,9 +60,9 @@ class CamerasManager : BaseBehaviour
     /// </summary>
     public MouseEventReceiver GetMouseEventReceiver(Vector3 pos, out Vector3 point)
     {
-        Camera[] camerrrras = new Camera[Camera.allCameras.Length];
-        Array.Copy(Camera.allCameras, camerrrras, camerrrras.Length);
-        System.Array.Sort(camerrrras, delegate(Camera x, Camera y)
+        Camera[] sortedCameras = new Camera[Camera.allCameras.Length];
+        Array.Copy(Camera.allCameras, sortedCameras, sortedCameras.Length);
+        System.Array.Sort(sortedCameras, delegate(Camera x, Camera y)
         {
             int cmp = -x.depth.CompareTo(y.depth);
             if (cmp == 0)
@@ -73,7 +73,7 @@ class CamerasManager : BaseBehaviour
             }
             return cmp;
         });
-        foreach (Camera camera in camerrrras)
+        foreach (Camera camera in sortedCameras)
         {
             if (camera.enabled == false)
             {
@@ -87,15 +87,14 @@ class CamerasManager : BaseBehaviour
             {
                 return a.distance.CompareTo(b.distance);
             });
-            foreach (RaycastHit s in hits)
+            foreach (RaycastHit hit in hits)
             {
-                int p = (1 << s.collider.gameObject.layer) & camera.cullingMask;
-                if (p != 0)
+                if (((1 << hit.collider.gameObject.layer) & camera.cullingMask) != 0)
                 {
-                    point = s.point;
+                    point = hit.point;
                     // Can return null when the hit object has no MouseEventReceiver; later cameras
                     // are not checked in that case.
-                    return s.collider.gameObject.GetComponent<MouseEventReceiver>();
+                    return hit.collider.gameObject.GetComponent<MouseEventReceiver>();
                 }
             }
         }

@@ -28,15 +28,15 @@ internal class GameOverWindow : MainWindowScript
     {
         // World units per screen pixel for the orthographic UI camera: 2 * orthographicSize /
         // height.
-        var d = 2 * GameService.instance.screenUIController.uiCamera.orthographicSize / UnityEngine.Screen.height;
+        var unitsPerPixel = 2 * GameService.instance.screenUIController.uiCamera.orthographicSize / UnityEngine.Screen.height;
         // Screen width in world units less a fixed 442, written into the y dimension of both dark
         // strips.
-        var w = UnityEngine.Screen.width * d - 442;
+        var width = UnityEngine.Screen.width * unitsPerPixel - 442;
 
-        var a = lowDarkSprite.dimensions;
-        a.y = w;
-        lowDarkSprite.dimensions = a;
-        upDarkSprite.dimensions = a;
+        var dimensions = lowDarkSprite.dimensions;
+        dimensions.y = width;
+        lowDarkSprite.dimensions = dimensions;
+        upDarkSprite.dimensions = dimensions;
     }
 
     public override void Init()

@@ -88,7 +88,7 @@ class MainMenu : BaseBehaviour
   {
     EventsService.Instance.LogEvent("tap_subscribe_in_mainmenu", null);
 
-    ConnectChecker.CheckAndDo(res1 => {
+    ConnectChecker.CheckAndDo(res => {
       MyEmail.SendNewsMessage();
     });
   }

@@ -6,21 +6,17 @@ internal class ScalableMenu : BaseBehaviour
 {
 	public float maxScaleHeight_inches = 3f;
 
-	public ScalableMenu()
-	{
-	}
-
 	private void Awake()
 	{
 		// Screen height in inches: 1280 px at 320 dpi gives 4 inches. A dpi of 0 gives infinity,
 		// which takes the unscaled branch.
-		float num = UnityEngine.Screen.height / UnityEngine.Screen.dpi;
-		if (num < this.maxScaleHeight_inches)
+		float screenHeightInches = UnityEngine.Screen.height / UnityEngine.Screen.dpi;
+		if (screenHeightInches < this.maxScaleHeight_inches)
 		{
 			// At 2 inches with a 3-inch limit the menu scales by 1.5; taller screens stay at scale
 			// 1.
-			float num2 = this.maxScaleHeight_inches / num;
-			this.cachedTransform.localScale = new UnityEngine.Vector3(num2, num2, 1f);
+			float scale = this.maxScaleHeight_inches / screenHeightInches;
+			this.cachedTransform.localScale = new UnityEngine.Vector3(scale, scale, 1f);
 		}
 		else
 		{

@@ -21,48 +21,48 @@ internal class StandaloneBlock : BaseBehaviour
 
     private void Awake()
     {
-        bool result = false;
+        bool platformMatches = false;
 
         // WebPlayer and IOS are never treated as matching, and Android always is.
         switch (dependentPlatform)
         {
             case BlockDependentPalatform.Standalone:
-                result = GameService.instance.mainWorkflow.IsStandaloneVersion;
+                platformMatches = GameService.instance.mainWorkflow.IsStandaloneVersion;
                 break;
             case BlockDependentPalatform.WebPlayer:
                 break;
             case BlockDependentPalatform.Android:
-                result = true;
+                platformMatches = true;
                 break;
             case BlockDependentPalatform.IOS:
                 break;
         }
 
-        bool result2 = true;
+        bool moveObjects = true;
 
         switch (status)
         {
             case StandaloneStatus.Active:
-                gameObject.SetActive(result);
+                gameObject.SetActive(platformMatches);
                 break;
 
             case StandaloneStatus.Inactive:
-                gameObject.SetActive(!result);
+                gameObject.SetActive(!platformMatches);
                 break;
 
             case StandaloneStatus.ActiveCollider:
-                collider.enabled = result;
+                collider.enabled = platformMatches;
                 break;
 
             case StandaloneStatus.InactiveCollider:
-                collider.enabled = !result;
+                collider.enabled = !platformMatches;
                 break;
 
             // Only changes visibility when the platform matches. The reposition below then applies
             // only in the full version.
             case StandaloneStatus.ActiveInFreeVersion:
-                result2 = !GameService.instance.mainWorkflow.parameters.freeVersion;
-                if (result)
+                moveObjects = !GameService.instance.mainWorkflow.parameters.freeVersion;
+                if (platformMatches)
                 {
                     gameObject.SetActive(GameService.instance.mainWorkflow.parameters.freeVersion);
                 }
@@ -70,12 +70,12 @@ internal class StandaloneBlock : BaseBehaviour
             
             default:
                 // For unknown statuses the objects are never moved.
-                result2 = false;
+                moveObjects = false;
                 break;
         }
 
         // Objects are moved only when the platform matches and the status allows it.
-        if (result && result2)
+        if (platformMatches && moveObjects)
         {
             foreach (var objectToReplace in objectsToReplace)
             {

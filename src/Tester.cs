@@ -16,7 +16,7 @@ class Tester : BaseBehaviour
         StartCoroutine(BotCor());
 	}
 
-    IEnumerator Cor()
+    IEnumerator FacebookScoresCoroutine()
     {
         // Waits so other services can start before the Facebook login attempt.
         yield return new WaitForSeconds(2);

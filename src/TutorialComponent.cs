@@ -25,30 +25,30 @@ class TutorialComponent : MainWindowScript
 		tutType = _tutType;
 	
 		// Inicialise personaje animation and text
-		tk2dTextMesh tmph = null;
-		// An unlisted persType leaves tmph null, so the text assignment below throws.
+		tk2dTextMesh words = null;
+		// An unlisted persType leaves words null, so the text assignment below throws.
 		switch (persType)
 		{
 		case TutorialPersType.Commandor:
 			commandor.SetActive(true); 
 			zombie.SetActive(false);
 			woman.SetActive(false); 
-			tmph = commandorWords;
+			words = commandorWords;
 			break;
 		case TutorialPersType.Zombie: 
 			commandor.SetActive(false);
 			zombie.SetActive(true);
 			woman.SetActive(false); 
-			tmph = zombieWords;
+			words = zombieWords;
 			break;
 		case TutorialPersType.Woman:  
 			commandor.SetActive(false);
 			zombie.SetActive(false); 
 			woman.SetActive(true);
-			tmph = womanWords;
+			words = womanWords;
 			break;
 		}
-		tmph.text = LanguageDispatcher.instance.GetString(textTag);
+		words.text = LanguageDispatcher.instance.GetString(textTag);
 		
 		// Close tutorial if play touch in any place
 		if (MouseDispatcher.instance.onMouseDown == null || 

@@ -129,17 +129,16 @@ internal class VictoryWindow : MainWindowScript
         // StarsAppearing.
         cld.levelResult = (LevelResult)(3 - medalState);
         lastLevelData.Init(cld);
-        var addScore = additBonusScore;
         // On Hard the level award goes to crystals and only the bonus score goes to stars; other
         // difficulties add both to stars.
         if (ProfileService.instance.currentLevelData.complexityType == ComplexityLevelTypes.Hard)
         {
-            awardCount = addScore;
+            awardCount = additBonusScore;
             crystCount = cld.award;
         }
         else
         {
-            awardCount = cld.award + addScore;
+            awardCount = cld.award + additBonusScore;
         }
         
         ProfileService.instance.commonData.stars += awardCount;
@@ -289,12 +288,12 @@ internal class VictoryWindow : MainWindowScript
         }
         
         yield return new WaitForSeconds(0.5f);
-        var res = 3 - GetMedalColor();
+        var starCount = 3 - GetMedalColor();
         for (var i = 0; i < resultSprites.Length; i++)
         {
             // Only as many stars are shown as the medal earns (3 - medal color); the rest are
             // hidden.
-            if (i < res)
+            if (i < starCount)
             {
                 resultSprites[i].SetSprite(spriteName);
                 float scaleVal = 10.0f;
