@@ -50,7 +50,7 @@ public class AchievementWindowItem : BaseBehaviour
 			progressLabel.text = achiev.counter.ToString() + "/" + achiev.count.ToString();
 			// Horizontal fill is counter over count, for example 3/10 clips to 0.3 of the width;
 			// count of zero gives a non-finite width.
-			progressFill.ClipRect = new Rect(0f, 0f, (float)achiev.counter / (float)achiev.count, 1f);
+			progressFill.ClipRect = new Rect(0f, 0f, (float)achiev.counter / achiev.count, 1f);
 		}
 	}
 	/// <summary>

@@ -20,250 +20,250 @@ class AchievementsXMLReader
         foreach(AchievementTypes achiev in achievementValues)
         {
             var descriptor = new AchievementDescriptor();
-            string postfix = string.Empty;
+            string prefix = string.Empty;
             // Enum values without a case keep an empty prefix, giving the keys "t" and "d".
             switch (achiev)
             {
                 case AchievementTypes.UpgradeBattleTower:
-                    postfix = "a_ubt_";
+                    prefix = "a_ubt_";
                     break;
                 case AchievementTypes.RepairTower:
-                    postfix = "a_rt_1_";
+                    prefix = "a_rt_1_";
                     break;
                 case AchievementTypes.Repair3Towers:
-                    postfix = "a_rt_3_";
+                    prefix = "a_rt_3_";
                     break;
                 case AchievementTypes.Repair10Towers:
-                    postfix = "a_rt_10_";
+                    prefix = "a_rt_10_";
                     break;
                 case AchievementTypes.TrySlots:
-                    postfix = "a_ts_";
+                    prefix = "a_ts_";
                     break;
                 case AchievementTypes.AllTowersUpgrade:
-                    postfix = "a_atu_";
+                    prefix = "a_atu_";
                     break;
                 case AchievementTypes.MaxAcidUpgrade:
-                    postfix = "a_mau_";
+                    prefix = "a_mau_";
                     break;
                 case AchievementTypes.MaxFireUpgrade:
-                    postfix = "a_mfu_";
+                    prefix = "a_mfu_";
                     break;
                 case AchievementTypes.MaxTeslaUpgrade:
-                    postfix = "a_mtu_";
+                    prefix = "a_mtu_";
                     break;
                 case AchievementTypes.MaxRocketUpgrade:
-                    postfix = "a_mru_";
+                    prefix = "a_mru_";
                     break;
                 case AchievementTypes.UseBonus:
-                    postfix = "a_ub_";
+                    prefix = "a_ub_";
                     break;
                 case AchievementTypes.Use1Freezing:
-                    postfix = "a_u_1_f_";
+                    prefix = "a_u_1_f_";
                     break;
                 case AchievementTypes.Use5Freezings:
-                    postfix = "a_u_5_f_";
+                    prefix = "a_u_5_f_";
                     break;
                 case AchievementTypes.Use10Freezings:
-                    postfix = "a_u_10_f_";
+                    prefix = "a_u_10_f_";
                     break;
                 case AchievementTypes.Use100Freezings:
-                    postfix = "a_u_100_f_";
+                    prefix = "a_u_100_f_";
                     break;
                 case AchievementTypes.UpgradeFreezing:
-                    postfix = "a_uf_1_";
+                    prefix = "a_uf_1_";
                     break;
                 case AchievementTypes.FullFreezingUpgrade:
-                    postfix = "a_fuf_";
+                    prefix = "a_fuf_";
                     break;
                 case AchievementTypes.Use1Autorepair:
-                    postfix = "a_u_1_a_";
+                    prefix = "a_u_1_a_";
                     break;
                 case AchievementTypes.Use5Autorepairs:
-                    postfix = "a_u_5_a_";
+                    prefix = "a_u_5_a_";
                     break;
                 case AchievementTypes.Use10Autorepairs:
-                    postfix = "a_u_10_a_";
+                    prefix = "a_u_10_a_";
                     break;
                 case AchievementTypes.Use100Autorepairs:
-                    postfix = "a_u_100_a_";
+                    prefix = "a_u_100_a_";
                     break;
                 case AchievementTypes.UpgradeAutorepair:
-                    postfix = "a_ua_1_";
+                    prefix = "a_ua_1_";
                     break;
                 case AchievementTypes.FullAutorepairUpgrade:
-                    postfix = "a_fua_";
+                    prefix = "a_fua_";
                     break;
                 case AchievementTypes.Use1Firestorm:
-                    postfix = "a_u_1_fs_";
+                    prefix = "a_u_1_fs_";
                     break;
                 case AchievementTypes.Use5Firestorms:
-                    postfix = "a_u_5_fs_";
+                    prefix = "a_u_5_fs_";
                     break;
                 case AchievementTypes.Use10Firestorms:
-                    postfix = "a_u_10_fs_";
+                    prefix = "a_u_10_fs_";
                     break;
                 case AchievementTypes.Use100Firestorms:
-                    postfix = "a_u_100_fs_";
+                    prefix = "a_u_100_fs_";
                     break;
                 case AchievementTypes.UpgradeFirestorm:
-                    postfix = "a_ufs_1_";
+                    prefix = "a_ufs_1_";
                     break;
                 case AchievementTypes.FullFirestormUpgrade:
-                    postfix = "a_fufs_";
+                    prefix = "a_fufs_";
                     break;
                 case AchievementTypes.Use1Epidemic:
-                    postfix = "a_u_1_e_";
+                    prefix = "a_u_1_e_";
                     break;
                 case AchievementTypes.Use5Epidemics:
-                    postfix = "a_u_5_e_";
+                    prefix = "a_u_5_e_";
                     break;
                 case AchievementTypes.Use10Epidemics:
-                    postfix = "a_u_10_e_";
+                    prefix = "a_u_10_e_";
                     break;
                 case AchievementTypes.Use100Epidemics:
-                    postfix = "a_u_100_e_";
+                    prefix = "a_u_100_e_";
                     break;
                 case AchievementTypes.UpgradeEpidemic:
-                    postfix = "a_ue_1_";
+                    prefix = "a_ue_1_";
                     break;
                 case AchievementTypes.FullEpidemicUpgrade:
-                    postfix = "a_fue_";
+                    prefix = "a_fue_";
                     break;
                 case AchievementTypes.UpgradeCommander:
-                    postfix = "a_uc_";
+                    prefix = "a_uc_";
                     break;
                 case AchievementTypes.Upgrade5Commanders:
-                    postfix = "a_uc_5_";
+                    prefix = "a_uc_5_";
                     break;
                 case AchievementTypes.Upgrade20Commanders:
-                    postfix = "a_uc_20_";
+                    prefix = "a_uc_20_";
                     break;
                 case AchievementTypes.UpgradeBastion:
-                    postfix = "a_ubast_";
+                    prefix = "a_ubast_";
                     break;
                 case AchievementTypes.FullBastionUpgrade:
-                    postfix = "a_fub_";
+                    prefix = "a_fub_";
                     break;
                 case AchievementTypes.Kill50Zombies:
-                    postfix = "a_k_50_";
+                    prefix = "a_k_50_";
                     break;
                 case AchievementTypes.Kill150Zombies:
-                    postfix = "a_k_150_";
+                    prefix = "a_k_150_";
                     break;
                 case AchievementTypes.Kill500Zombies:
-                    postfix = "a_k_500_";
+                    prefix = "a_k_500_";
                     break;
                 case AchievementTypes.Kill1000Zombies:
-                    postfix = "a_k_1k_";
+                    prefix = "a_k_1k_";
                     break;
                 case AchievementTypes.Kill5000Zombies:
-                    postfix = "a_k_5k_";
+                    prefix = "a_k_5k_";
                     break;
                 case AchievementTypes.Kill10000Zombies:
-                    postfix = "a_k_10k_";
+                    prefix = "a_k_10k_";
                     break;
                 case AchievementTypes.Kill20000Zombies:
-                    postfix = "a_k_20k_";
+                    prefix = "a_k_20k_";
                     break;
                 case AchievementTypes.Kill100000Zombies:
-                    postfix = "a_k_100k_";
+                    prefix = "a_k_100k_";
                     break;
                 case AchievementTypes.Complete10Levels:
-                    postfix = "a_10_l_";
+                    prefix = "a_10_l_";
                     break;
                 case AchievementTypes.Complete20Levels:
-                    postfix = "a_20_l_";
+                    prefix = "a_20_l_";
                     break;
                 case AchievementTypes.Complete50Levels:
-                    postfix = "a_50_l_";
+                    prefix = "a_50_l_";
                     break;
                 case AchievementTypes.Silver10Levels:
-                    postfix = "a_10_sl_";
+                    prefix = "a_10_sl_";
                     break;
                 case AchievementTypes.Silver20Levels:
-                    postfix = "a_20_sl_";
+                    prefix = "a_20_sl_";
                     break;
                 case AchievementTypes.Silver50Levels:
-                    postfix = "a_50_sl_";
+                    prefix = "a_50_sl_";
                     break;
                 case AchievementTypes.Gold10Levels:
-                    postfix = "a_10_gl_";
+                    prefix = "a_10_gl_";
                     break;
                 case AchievementTypes.Gold20Levels:
-                    postfix = "a_20_gl_";
+                    prefix = "a_20_gl_";
                     break;
                 case AchievementTypes.Gold50Levels:
-                    postfix = "a_50_gl_";
+                    prefix = "a_50_gl_";
                     break;
                 case AchievementTypes.Infinite10Waves:
-                    postfix = "a_i_10_w_";
+                    prefix = "a_i_10_w_";
                     break;
                 case AchievementTypes.Infinite50Waves:
-                    postfix = "a_i_50_w_";
+                    prefix = "a_i_50_w_";
                     break;
                 case AchievementTypes.Infinite100Waves:
-                    postfix = "a_i_100_w_";
+                    prefix = "a_i_100_w_";
                     break;
                 case AchievementTypes.Tournament:
-                    postfix = "a_t_";
+                    prefix = "a_t_";
                     break;
                 case AchievementTypes.TournamentBronze3:
-                    postfix = "a_tb_3_";
+                    prefix = "a_tb_3_";
                     break;
                 case AchievementTypes.TournamentBronze2:
-                    postfix = "a_tb_2_";
+                    prefix = "a_tb_2_";
                     break;
                 case AchievementTypes.TournamentBronze1:
-                    postfix = "a_tb_1_";
+                    prefix = "a_tb_1_";
                     break;
                 case AchievementTypes.TournamentSilver3:
-                    postfix = "a_ts_3_";
+                    prefix = "a_ts_3_";
                     break;
                 case AchievementTypes.TournamentSilver2:
-                    postfix = "a_ts_2_";
+                    prefix = "a_ts_2_";
                     break;
                 case AchievementTypes.TournamentSilver1:
-                    postfix = "a_ts_1_";
+                    prefix = "a_ts_1_";
                     break;
                 case AchievementTypes.TournamentGold3:
-                    postfix = "a_tg_3_";
+                    prefix = "a_tg_3_";
                     break;
                 case AchievementTypes.TournamentGold2:
-                    postfix = "a_tg_2_";
+                    prefix = "a_tg_2_";
                     break;
                 case AchievementTypes.TournamentGold1:
-                    postfix = "a_tg_1_";
+                    prefix = "a_tg_1_";
                     break;
                 case AchievementTypes.Complete5Coop:
-                    postfix = "a_c_5_l_";
+                    prefix = "a_c_5_l_";
                     break;
                 case AchievementTypes.Complete10Coop:
-                    postfix = "a_c_10_l_";
+                    prefix = "a_c_10_l_";
                     break;
                 case AchievementTypes.Complete30Coop:
-                    postfix = "a_c_30_l_";
+                    prefix = "a_c_30_l_";
                     break;
                 case AchievementTypes.Pvp:
-                    postfix = "a_p_";
+                    prefix = "a_p_";
                     break;
                 case AchievementTypes.Complete5Pvp:
-                    postfix = "a_p_5_";
+                    prefix = "a_p_5_";
                     break;
                 case AchievementTypes.Complete15Pvp:
-                    postfix = "a_p_15_";
+                    prefix = "a_p_15_";
                     break;
                 case AchievementTypes.Complete50Pvp:
-                    postfix = "a_p_50_";
+                    prefix = "a_p_50_";
                     break;
                 case AchievementTypes.Complete100Pvp:
-                    postfix = "a_p_100_";
+                    prefix = "a_p_100_";
                     break;
             }
             descriptor.type = achiev;
             // Title and description are localisation keys built from the prefix, e.g. "a_ubt_"
             // gives "a_ubt_t" and "a_ubt_d".
-            descriptor.title = postfix + "t";
-            descriptor.description = postfix + "d";
+            descriptor.title = prefix + "t";
+            descriptor.description = prefix + "d";
             achievements.Add(descriptor);
         }
         //Получаем id для GoogleServices

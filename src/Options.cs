@@ -48,7 +48,7 @@ public class Options : ISerializable
     /// The older long-key format is detected by "_musicVolume"; setters are bypassed, so loading
     /// fires no UpdateVolume.
     /// </summary>
-    public Options(SerializationInfo info, StreamingContext xontext)
+    public Options(SerializationInfo info, StreamingContext context)
     {
         if (info.Contains("_musicVolume"))
         {
