@@ -50,12 +50,12 @@ internal class AttackMarker : BaseBehaviour
         // Slope of the line from the screen centre to a point 50 px in from the side and 97 px in
         // from the top; its angle is the boundary between hitting a side edge and hitting the top.
         // Example on 1024x768: (-384+97)/(-512+50) = 287/462, about 31.8 degrees.
-        float sl = (0 - Screen.height / 2 + 97)/(float)(0 - Screen.width / 2 + 50);    
-        topRightAngle = (float)Math.Atan(sl) * 180 / Mathf.PI;
+        float slope = (0 - Screen.height / 2 + 97)/(float)(0 - Screen.width / 2 + 50);    
+        topRightAngle = (float)Math.Atan(slope) * 180 / Mathf.PI;
         // Same for the bottom boundary with a 47 px inset, giving a different angle so the marker
         // clears differing top and bottom UI.
-        sl = (0 - Screen.height / 2 + 47) / (float)(0 - Screen.width / 2 + 50);
-        bottomLeftAngle = (float)Math.Atan(sl) * 180 / Mathf.PI;
+        slope = (0 - Screen.height / 2 + 47) / (float)(0 - Screen.width / 2 + 50);
+        bottomLeftAngle = (float)Math.Atan(slope) * 180 / Mathf.PI;
 
         unitsInPoint = GameService.instance.worldScaling.defaultScale * 2 / Screen.height;
 
@@ -150,16 +150,16 @@ internal class AttackMarker : BaseBehaviour
         {
             angle += 180;
         }
-        Quaternion slq = arrowTransform.localRotation;
-        slq.eulerAngles = new Vector3(0, 0, angle);
-        arrowTransform.rotation = slq;
+        Quaternion rotation = arrowTransform.localRotation;
+        rotation.eulerAngles = new Vector3(0, 0, angle);
+        arrowTransform.rotation = rotation;
         // The angle is tested against the corner diagonals found in Init to decide which screen
         // edge the marker sits on; the four branches below are left edge, right edge, bottom and
         // top, and each clamps to the neighbouring edge when the projected point runs past a
         // corner.
         if (angle >= 180 - topRightAngle && angle <= 180 + bottomLeftAngle)
         {
-            // ѕопали в нижний левый угол.
+            // Попали в нижний левый угол.
             if (Y(leftCorner, pos) + delta > topCorner)
             {
                 cachedTransform.position = new Vector3(X(topCorner, pos) + delta, topCorner, -5);
@@ -180,7 +180,7 @@ internal class AttackMarker : BaseBehaviour
         {
             if (angle >= -bottomLeftAngle && angle <= topRightAngle)
             {
-                // ѕопали в верхний правый угол.
+                // Попали в верхний правый угол.
                 if (Y(rightCorner, pos) + delta > topCorner)
                 {
                     cachedTransform.position = new Vector3(X(topCorner, pos) + delta, topCorner, -5);
@@ -201,7 +201,7 @@ internal class AttackMarker : BaseBehaviour
             {
                 if (angle > 180 + bottomLeftAngle || angle < -bottomLeftAngle)
                 {
-                    // ќтсюда снизу.
+                    // Отсюда снизу.
                     if (X(downCorner, pos) + delta > rightCorner)
                     {
                         cachedTransform.position = new Vector3(rightCorner, Y(rightCorner, pos) + delta, -5);
@@ -220,7 +220,7 @@ internal class AttackMarker : BaseBehaviour
                 }
                 else
                 {
-                    // ќтсюда сверху.
+                    // Отсюда сверху.
                     if (X(topCorner, pos) + delta > rightCorner)
                     {
                         cachedTransform.position = new Vector3(rightCorner, Y(rightCorner, pos) + delta, -5);
@@ -324,13 +324,11 @@ internal class AttackMarkerManager : BaseBehaviour
         {
             return;
         }
-		SubWave sw;
 		foreach (var subwave in waveManager.waves[waveManager.waveIndex].subWaves) {
-			sw = subwave;
-			if (sw.startTime < time + timeToShowMarker) {
-				var subwaveMan = waveManager.subwaveManagers.FirstOrDefault (a => a.subwave == sw);
+			if (subwave.startTime < time + timeToShowMarker) {
+				var subwaveMan = waveManager.subwaveManagers.FirstOrDefault (a => a.subwave == subwave);
 				if (subwaveMan != null && !subwaveMan.allCreated) {
-					multiAttackMarkers [sw.pathId].InitMarkerCurrentWave (sw);
+					multiAttackMarkers [subwave.pathId].InitMarkerCurrentWave (subwave);
 				}
 			}
 		}
@@ -678,9 +676,9 @@ internal class BankBonusChooseBlockElement : BaseBehaviour
 
     public void Init()
     {
-        var bo = ProfileService.instance.purchasesData.GetBonusItem(bonusType);
+        var bonusItem = ProfileService.instance.purchasesData.GetBonusItem(bonusType);
         // Border frame index is the bonus level plus one.
-        border.SetSprite("Spells_part" + ((int)bo.levelType + 1).ToString());
+        border.SetSprite("Spells_part" + ((int)bonusItem.levelType + 1).ToString());
         // Subscribes on each Init; the dispatcher ignores a repeat, so the handler is held once.
         EventDispatcher.instance.Subscribe(EventTypes.BonusItemCountChanged, BonusItemCountChangedHandler);
         BonusItemCountChangedHandler();
@@ -750,8 +748,8 @@ internal class BankBonusElement : BaseBehaviour
                 icon.SetSprite("Spells_part9");
                 break;
         }
-        var bo = ProfileService.instance.purchasesData.GetBonusItem(bonusType);
-        border.SetSprite("Spells_part" + ((int)bo.levelType + 1).ToString());
+        var bonusItem = ProfileService.instance.purchasesData.GetBonusItem(bonusType);
+        border.SetSprite("Spells_part" + ((int)bonusItem.levelType + 1).ToString());
 
         // Index picks one of three packs; any other index leaves count and price at their previous
         // values.
