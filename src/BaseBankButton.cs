@@ -1,0 +1,7 @@
+public class BaseBankButton : BaseBehaviour
+{
+    public virtual void Init()
+    {
+        
+    }
+}
