@@ -84,35 +84,35 @@ class InputDialog : MainWindowScript
 		// orientations leave the camera as it was.
 		if (Input.deviceOrientation != orientation) {
 			orientation = Input.deviceOrientation;
-			ScreenOrientation ori = Screen.orientation;
-			Quaternion qua = viewCamera.rotation;
+			ScreenOrientation screenOrientation = Screen.orientation;
+			Quaternion rotation = viewCamera.rotation;
 			switch (orientation) {
 				case DeviceOrientation.LandscapeLeft:
-					qua.eulerAngles = new Vector3(0, 0, 0);
-					viewCamera.rotation = qua;
+					rotation.eulerAngles = new Vector3(0, 0, 0);
+					viewCamera.rotation = rotation;
 					viewCamera.localPosition = new Vector3(0, 35, -10);
 					break;
 				case DeviceOrientation.LandscapeRight:
-					qua.eulerAngles = new Vector3(0, 0, 0);
-					viewCamera.rotation = qua;
+					rotation.eulerAngles = new Vector3(0, 0, 0);
+					viewCamera.rotation = rotation;
 					viewCamera.localPosition = new Vector3(0, 35, -10);
 					break;
 				// In portrait the camera rolls 90 degrees either way, depending on which landscape
 				// the screen is locked to, so the text stays upright.
 				case DeviceOrientation.Portrait:
-					if (ori == ScreenOrientation.LandscapeLeft)
-						qua.eulerAngles = new Vector3(0, 0, -90);
+					if (screenOrientation == ScreenOrientation.LandscapeLeft)
+						rotation.eulerAngles = new Vector3(0, 0, -90);
 					else
-						qua.eulerAngles = new Vector3(0, 0, 90);					
-					viewCamera.rotation = qua;
+						rotation.eulerAngles = new Vector3(0, 0, 90);					
+					viewCamera.rotation = rotation;
 					viewCamera.localPosition = new Vector3(0, -125, -10);
 					break;
 				case DeviceOrientation.PortraitUpsideDown:
-					if (ori == ScreenOrientation.LandscapeRight)
-						qua.eulerAngles = new Vector3(0, 0, -90);
+					if (screenOrientation == ScreenOrientation.LandscapeRight)
+						rotation.eulerAngles = new Vector3(0, 0, -90);
 					else
-						qua.eulerAngles = new Vector3(0, 0, 90);					
-					viewCamera.rotation = qua;
+						rotation.eulerAngles = new Vector3(0, 0, 90);					
+					viewCamera.rotation = rotation;
 					viewCamera.localPosition = new Vector3(0, -125, -10);
 					break;
 			}

@@ -77,10 +77,10 @@ class ScreenUIController: MonoBehaviour
         
         // The computed width goes into the y of the dimensions, so the tiled dark sprites are laid
         // out rotated; both get the same size.
-        Vector2 v = lowDarkSprite.dimensions;
-		v.y = width;
-		lowDarkSprite.dimensions = v;
-		upDarkSprite.dimensions = v;
+        Vector2 dimensions = lowDarkSprite.dimensions;
+		dimensions.y = width;
+		lowDarkSprite.dimensions = dimensions;
+		upDarkSprite.dimensions = dimensions;
 	}
 
 	public void MoneyButtonClick()
