@@ -37,15 +37,15 @@ internal class TournamentEndLine : BaseBehaviour
 		{
 			case 1:
 				this.topPlaceSprite.gameObject.SetActive(true);
-				this.topPlaceSprite.SetSprite("window_Tournament_cut_19");
+				this.topPlaceSprite.SetSprite(firstPlaceSpriteName);
 				break;
 			case 2:
 				this.topPlaceSprite.gameObject.SetActive(true);
-				this.topPlaceSprite.SetSprite("window_Tournament_cut_17");
+				this.topPlaceSprite.SetSprite(secondPlaceSpriteName);
 				break;
 			case 3:
 				this.topPlaceSprite.gameObject.SetActive(true);
-				this.topPlaceSprite.SetSprite("window_Tournament_cut_14");
+				this.topPlaceSprite.SetSprite(thirdPlaceSpriteName);
 				break;
 			default:
 				this.topPlaceSprite.gameObject.SetActive(false);
