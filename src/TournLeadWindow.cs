@@ -84,7 +84,7 @@ internal class TournLeadWindow : MainWindowScript
 	public void FacebookClick()
     {
         
-        ConnectChecker.CheckAndDo(delegate(bool res1)
+        ConnectChecker.CheckAndDo(delegate(bool connected)
         {
 
             if (!FBWrapper.Instance.IsLoggedIn)
@@ -119,7 +119,7 @@ internal class TournLeadWindow : MainWindowScript
     {
 
 
-        ConnectChecker.CheckAndDo(delegate(bool res1)
+        ConnectChecker.CheckAndDo(delegate(bool connected)
         {
             if (!IWTwitterApiManager.Instance.IsLoggedIn)
             {

@@ -43,42 +43,39 @@ internal class TournLoseWindow : MainWindowScript
 			if (tournament != null && tournament.topPlayers != null)
 			{
 				this.playersList = tournament.topPlayers;
-				int num = 0;
-				// Computed but never read in this method; the share text repeats the same score
-				// minus starting money.
-				int num2 = ProfileService.instance.currentLevelData.score - GameService.instance.levelManager.missionDescriptor.moneyStart;
+				int row = 0;
 				using (List<IWFacebookUserEntity>.Enumerator enumerator = tournament.topPlayers.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						IWFacebookUserEntity iWFacebookUserEntity = enumerator.Current;
+						IWFacebookUserEntity player = enumerator.Current;
 						// playerlist[0] is the template row set up in the scene, so the list must
 						// never be empty; extra rows are cloned from it on demand and kept for
 						// reuse.
-						if (this.playerlist.Count <= num)
+						if (this.playerlist.Count <= row)
 						{
-							UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(this.playerlist[0].gameObject) as UnityEngine.GameObject;
-							this.playerlist.Add(gameObject.GetComponent<TournamentEndLine>());
+							UnityEngine.GameObject rowObject = UnityEngine.Object.Instantiate(this.playerlist[0].gameObject) as UnityEngine.GameObject;
+							this.playerlist.Add(rowObject.GetComponent<TournamentEndLine>());
 						}
-						this.playerlist[num].Init(num + 1);
+						this.playerlist[row].Init(row + 1);
 						// Rows are stacked 140 units apart below the template, so row 3 sits 420
 						// units lower.
-						this.playerlist[num].transform.position = this.playerlist[0].transform.position + new UnityEngine.Vector3(0f, (float)(-140 * num), 0f);
+						this.playerlist[row].transform.position = this.playerlist[0].transform.position + new UnityEngine.Vector3(0f, -140 * row, 0f);
 						// Clones are moved under the template's parent so they scroll with the
 						// list.
-						this.playerlist[num].transform.parent = this.playerlist[0].transform.parent;
-						this.playerlist[num].name.text = iWFacebookUserEntity.nickName;
-						this.playerlist[num].score.text = iWFacebookUserEntity.score.ToString();
-						this.playerlist[num].gameObject.SetActive(true);
+						this.playerlist[row].transform.parent = this.playerlist[0].transform.parent;
+						this.playerlist[row].name.text = player.nickName;
+						this.playerlist[row].score.text = player.score.ToString();
+						this.playerlist[row].gameObject.SetActive(true);
 						// The avatar arrives asynchronously; the row index is captured so the
 						// texture lands on the row it was requested for.
-						this.SetAvatar(iWFacebookUserEntity.id, num);
-						num++;
+						this.SetAvatar(player.id, row);
+						row++;
 					}
 				}
 				// Scroll length matches the row pitch: 5 players give 700 units. With an empty
 				// list it becomes 0.
-				this.scrollablePlayerList.ContentLength = (float)(num * 140);
+				this.scrollablePlayerList.ContentLength = row * 140;
 			}
 		});
 	}
@@ -116,7 +113,7 @@ internal class TournLoseWindow : MainWindowScript
 
 	public void FacebookButtonClick()
 	{
-		ConnectChecker.CheckAndDo(delegate(bool res1)
+		ConnectChecker.CheckAndDo(delegate(bool connected)
 		{
 			if (!FBWrapper.Instance.IsLoggedIn)
 			{
@@ -130,15 +127,15 @@ internal class TournLoseWindow : MainWindowScript
 						// The message fills its placeholders with level number (levelType + 1),
 						// world name, score minus starting money and the best tournament score.
 						WindowPanelController windowPanelController = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
-						(windowPanelController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), (int)(ProfileService.instance.currentLevelData.levelType + 1), ProfileService.instance.currentLevelData.worldType.ToString(), ProfileService.instance.currentLevelData.score - GameService.instance.levelManager.missionDescriptor.moneyStart, ProfileService.instance.tournInfo.bestScore), new System.Action<string>(this.SendFacebookMessage));
+						(windowPanelController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), (int)(ProfileService.instance.currentLevelData.levelType + 1), ProfileService.instance.currentLevelData.worldType.ToString(), ProfileService.instance.currentLevelData.score - GameService.instance.levelManager.missionDescriptor.moneyStart, ProfileService.instance.tournInfo.bestScore), this.SendFacebookMessage);
 					}
 					this.planeBefore.SetActive(false);
 				});
 				return;
 			}
 			// Already logged in: the same input dialog is opened directly, without the login step.
-			WindowPanelController windowPanelController2 = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
-			(windowPanelController2.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), (int)(ProfileService.instance.currentLevelData.levelType + 1), ProfileService.instance.currentLevelData.worldType.ToString(), ProfileService.instance.currentLevelData.score - GameService.instance.levelManager.missionDescriptor.moneyStart, ProfileService.instance.tournInfo.bestScore), new System.Action<string>(this.SendFacebookMessage));
+			WindowPanelController dialogController = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
+			(dialogController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), (int)(ProfileService.instance.currentLevelData.levelType + 1), ProfileService.instance.currentLevelData.worldType.ToString(), ProfileService.instance.currentLevelData.score - GameService.instance.levelManager.missionDescriptor.moneyStart, ProfileService.instance.tournInfo.bestScore), this.SendFacebookMessage);
 		});
 	}
 

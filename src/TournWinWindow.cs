@@ -26,13 +26,13 @@ internal class TournWinWindow : MainWindowScript
 		// The second value is the place, 1 here; the other places report 2 and 3 from
 		// TournamentEndWindow.
 		EventDispatcher.instance.FireEvent(EventTypes.TournResult, new int[] { (int)tournament.league, 1 });
-		Dictionary<TournamentLeague, TournamentLeagueDescriptor> dictionary = GameService.instance.networkingData.tournamentData;
+		Dictionary<TournamentLeague, TournamentLeagueDescriptor> tournamentData = GameService.instance.networkingData.tournamentData;
 		this.scoreLabel.text = me.score.ToString();
-		int num = dictionary[tournament.league].firstPositionPrise;
-		ProfileService.instance.commonData.stars += num;
+		int prize = tournamentData[tournament.league].firstPositionPrise;
+		ProfileService.instance.commonData.stars += prize;
 		EventsService.Instance.LogEvent(FlurryLogs.ReceiveStars, new Dictionary<string, object>
 		{
-			{ "summ", num.ToString() },
+			{ "summ", prize.ToString() },
 			{ "target", "tournament_win_window" }
 		});
 		// Saved immediately so the awarded stars survive the app being closed.
@@ -41,7 +41,7 @@ internal class TournWinWindow : MainWindowScript
 
 	public void FacebookButtonClick()
 	{
-		ConnectChecker.CheckAndDo(delegate(bool res1)
+		ConnectChecker.CheckAndDo(delegate(bool connected)
 		{
 			if (!FBWrapper.Instance.IsLoggedIn)
 			{
@@ -50,13 +50,13 @@ internal class TournWinWindow : MainWindowScript
 					if (status)
 					{
 						WindowPanelController windowPanelController = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
-						(windowPanelController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), this.scoreLabel.text), new System.Action<string>(this.SendFacebookMessage));
+						(windowPanelController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), this.scoreLabel.text), this.SendFacebookMessage);
 					}
 				});
 				return;
 			}
-			WindowPanelController windowPanelController2 = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
-			(windowPanelController2.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), this.scoreLabel.text), new System.Action<string>(this.SendFacebookMessage));
+			WindowPanelController dialogController = WindowManager.instance.OpenWindow(WindowTypes.InputDialog, new UnityEngine.Vector3(0f, 2000f, -10f));
+			(dialogController.mainWindowScript as InputDialog).Init(InputDialog.InputType.Facebook, string.Format(LanguageDispatcher.instance.GetString(this.twitterMessage), this.scoreLabel.text), this.SendFacebookMessage);
 		});
 	}
 

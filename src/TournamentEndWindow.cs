@@ -14,22 +14,20 @@ internal class TournamentEndWindow : MainWindowScript
 	public void Init(TournamentInfo tournament)
 	{
 		List<IWFacebookUserEntity> topPlayers = tournament.topPlayers;
-		bool flag = false;
-		int num = 0;
+		bool currentUserListed = false;
+		int row = 0;
 		// More than four top players would index past the fixed rows.
-		foreach (IWFacebookUserEntity iWFacebookUserEntity in topPlayers)
+		foreach (IWFacebookUserEntity player in topPlayers)
 		{
-			this.lines[num].name.text = iWFacebookUserEntity.nickName;
-			this.lines[num].score.text = iWFacebookUserEntity.score.ToString();
-			this.SetAvatar(iWFacebookUserEntity.id, num);
+			this.lines[row].name.text = player.nickName;
+			this.lines[row].score.text = player.score.ToString();
+			this.SetAvatar(player.id, row);
 			Dictionary<TournamentLeague, TournamentLeagueDescriptor> tournamentData = GameService.instance.networkingData.tournamentData;
-			string id = iWFacebookUserEntity.id;
-			IWFacebookUserEntity currentUser = FBWrapper.Instance.CurrentUser;
-			// num is 0-based, so case 1 is second place and case 2 third; first place is handled
+			// row is 0-based, so case 1 is second place and case 2 third; first place is handled
 			// by TournWinWindow and lower places get no stars.
-			if (id == currentUser.id)
+			if (player.id == FBWrapper.Instance.CurrentUser.id)
 			{
-				switch (num)
+				switch (row)
 				{
 					case 1:
 						ProfileService.instance.commonData.stars += tournamentData[tournament.league].secondPositionPrise;
@@ -51,20 +49,20 @@ internal class TournamentEndWindow : MainWindowScript
 						break;
 				}
 				// Set for any place of the current user, including ones without a prize.
-				flag = true;
+				currentUserListed = true;
 			}
-			num++;
+			row++;
 		}
 		// With fewer than three players, the unused rows up to index 3 are hidden. Three players
 		// keep all four rows active unless the flag below hides row 3.
-		if (num < 3)
+		if (row < 3)
 		{
-			for (; num < 4; num++)
+			for (; row < 4; row++)
 			{
-				this.lines[num].gameObject.SetActive(false);
+				this.lines[row].gameObject.SetActive(false);
 			}
 		}
-		if (flag)
+		if (currentUserListed)
 		{
 			// Row 3 is hidden when the current user is already in the list.
 			this.lines[3].gameObject.SetActive(false);

@@ -57,7 +57,7 @@ internal class TournamentWindow : MainWindowScript
 		{
 			// Results of the previous tournament are shown before the current tournament info is
 			// loaded.
-			this.CheckTournResults(new System.Action(this.LoadTournamentInfo));
+			this.CheckTournResults(this.LoadTournamentInfo);
 			this.isLoggining = false;
 			this.loginBlock.SetActive(false);
 		}
@@ -78,12 +78,12 @@ internal class TournamentWindow : MainWindowScript
 
 	public void EnterButtonClick()
 	{
-		ConnectChecker.CheckAndDo(delegate(bool res1) {
+		ConnectChecker.CheckAndDo(delegate(bool connected) {
 			this.isLoggining = true;
 			FBWrapper.Instance.Login(this.GetType().Name, delegate(bool status) {
 				if (status)
 				{
-					this.CheckTournResults(new System.Action(this.LoadTournamentInfo));
+					this.CheckTournResults(this.LoadTournamentInfo);
 				}
 				this.isLoggining = false;
 			});
@@ -97,7 +97,7 @@ internal class TournamentWindow : MainWindowScript
 		TournamentServerManager.Instance.RegisterPlayerInGroup(delegate(bool status) {
 			if (status)
 			{
-				TournamentServerManager.Instance.GetTournamentInfo(new System.Action<TournamentInfo>(this.ParseTournamentData));
+				TournamentServerManager.Instance.GetTournamentInfo(this.ParseTournamentData);
 			}
 			else
 			{
@@ -127,7 +127,7 @@ internal class TournamentWindow : MainWindowScript
 		{
 			ProfileService.instance.tournInfo.friends = tournament.topPlayers;
 			SaveLoader.Save();
-			int num = 0;
+			int row = 0;
 			// An empty leaderboard gets the current user as its only row, added after the list was
 			// saved to the profile, so the saved list stays empty.
 			if (tournament.topPlayers.Count == 0)
@@ -135,24 +135,24 @@ internal class TournamentWindow : MainWindowScript
 				tournament.topPlayers.Add(FBWrapper.Instance.CurrentUser);
 			}
 
-			foreach (IWFacebookUserEntity iWFacebookUserEntity in tournament.topPlayers)
+			foreach (IWFacebookUserEntity player in tournament.topPlayers)
 			{
-				if (this.playerlist.Count <= num)
+				if (this.playerlist.Count <= row)
 				{
 					// Rows are cloned from playerlist[0], which must exist in the scene.
-					UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(this.playerlist[0].gameObject) as UnityEngine.GameObject;
-					this.playerlist.Add(gameObject.GetComponent<TournamentEndLine>());
+					UnityEngine.GameObject rowObject = UnityEngine.Object.Instantiate(this.playerlist[0].gameObject) as UnityEngine.GameObject;
+					this.playerlist.Add(rowObject.GetComponent<TournamentEndLine>());
 				}
-				this.playerlist[num].Init(num + 1);
-				this.playerlist[num].transform.position = this.playerlist[0].transform.position + new UnityEngine.Vector3(0f, (float)(-140 * num), 0f);
-				this.playerlist[num].transform.parent = this.playerlist[0].transform.parent;
-				this.playerlist[num].name.text = iWFacebookUserEntity.nickName;
-				this.playerlist[num].score.text = iWFacebookUserEntity.score.ToString();
-				this.SetAvatar(iWFacebookUserEntity.id, num);
-				num++;
+				this.playerlist[row].Init(row + 1);
+				this.playerlist[row].transform.position = this.playerlist[0].transform.position + new UnityEngine.Vector3(0f, -140 * row, 0f);
+				this.playerlist[row].transform.parent = this.playerlist[0].transform.parent;
+				this.playerlist[row].name.text = player.nickName;
+				this.playerlist[row].score.text = player.score.ToString();
+				this.SetAvatar(player.id, row);
+				row++;
 			}
 			// The last row counts 100 units instead of 140: 3 rows give 380 units.
-			this.scrollablePlayerList.ContentLength = (float)(num * 140 - 40);
+			this.scrollablePlayerList.ContentLength = row * 140 - 40;
 			level = tournament.level;
 			league.text = tournament.league + " LEAGUE";
 			tournamentEndTime =
@@ -178,7 +178,7 @@ internal class TournamentWindow : MainWindowScript
 
 	private void BattleButtonClick()
 	{
-		ConnectChecker.CheckAndDo(delegate(bool res) {
+		ConnectChecker.CheckAndDo(delegate(bool connected) {
 			GameService.instance.mainWorkflow.ToTournamentLevel(level);
 		});
 	}
