@@ -48,8 +48,8 @@ public class TournamentServerManager : MonoBehaviour
         var query = "?player_fb_id=" + uid + "&limit=" + limit + "&last=" + last;
 		StartCoroutine(Request("top.json" + query, (bool status, string response) =>
         {
-            var ti = new TournamentInfo();
-            ti.topPlayers = new List<IWFacebookUserEntity>();
+            var tournament = new TournamentInfo();
+            tournament.topPlayers = new List<IWFacebookUserEntity>();
 
             if (status)
             {                
@@ -57,41 +57,41 @@ public class TournamentServerManager : MonoBehaviour
                 if (!IWFacebookObjectParser.GetObjectFromJson("status", data).ToString().Equals("OK"))
                 {
                     Debug.Log(TAG + IWFacebookObjectParser.GetObjectFromJson("message", data).ToString());
-                    callback(ti);
+                    callback(tournament);
                     return;
                 }
                 var topArray = IWFacebookObjectParser.GetObjectFromJson("top", data) as ArrayList;
                 foreach (var item in topArray)
                 {
-                    var up = new IWFacebookUserEntity();
-                    up.nickName = IWFacebookObjectParser.GetObjectFromJson("player.name", item).ToString();
-                    up.id = IWFacebookObjectParser.GetObjectFromJson("player.facebook_id", item).ToString();
-                    up.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score", item).ToString());
-                    up.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + up.id + "/picture?type=square";
+                    var player = new IWFacebookUserEntity();
+                    player.nickName = IWFacebookObjectParser.GetObjectFromJson("player.name", item).ToString();
+                    player.id = IWFacebookObjectParser.GetObjectFromJson("player.facebook_id", item).ToString();
+                    player.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score", item).ToString());
+                    player.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + player.id + "/picture?type=square";
 
-                    ti.topPlayers.Add(up);
+                    tournament.topPlayers.Add(player);
                 }
-                ti.id = int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.id", data).ToString());
-                ti.league = (TournamentLeague)Enum.Parse(typeof(TournamentLeague), IWFacebookObjectParser.GetObjectFromJson("tournament.league", data).ToString().ToUpper());
-                ti.level = (LevelTypes)(int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.map_index", data).ToString()) - 1);
+                tournament.id = int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.id", data).ToString());
+                tournament.league = (TournamentLeague)Enum.Parse(typeof(TournamentLeague), IWFacebookObjectParser.GetObjectFromJson("tournament.league", data).ToString().ToUpper());
+                tournament.level = (LevelTypes)(int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.map_index", data).ToString()) - 1);
 
                 string pattern = "dd-MM-yyyy HH:mm:ss +00:00";
                 string finishTime = IWFacebookObjectParser.GetObjectFromJson("tournament.finish_date", data).ToString();
-                DateTime date1 = DateTime.ParseExact(finishTime, pattern, null);
+                DateTime finishDate = DateTime.ParseExact(finishTime, pattern, null);
 
-                ti.secondsToFinish = Convert.ToInt32((date1 - DateTime.UtcNow).TotalSeconds);
+                tournament.secondsToFinish = Convert.ToInt32((finishDate - DateTime.UtcNow).TotalSeconds);
 
             }
 
-            callback(ti);
+            callback(tournament);
         }));
     }
 
     public void UpdateScore(long score, Action<bool> callback)
     {
         string uid = GetCurrentUserId();
-        var q = new Dictionary<string, string> { { "player_fb_id", uid }, { "score", score.ToString() } };
-        StartCoroutine(EncodedRequest("registerScore", MiniJSON.jsonEncode(q), (bool status, string content) =>
+        var parameters = new Dictionary<string, string> { { "player_fb_id", uid }, { "score", score.ToString() } };
+        StartCoroutine(EncodedRequest("registerScore", MiniJSON.jsonEncode(parameters), (bool status, string content) =>
         {
             callback(status);
         }));
@@ -118,8 +118,8 @@ public class TournamentServerManager : MonoBehaviour
 
                 string pattern = "dd-MM-yyyy HH:mm:ss +00:00";
                 string finishTime = IWFacebookObjectParser.GetObjectFromJson("tournament.finish_date", data).ToString();
-                DateTime date1 = DateTime.ParseExact(finishTime, pattern, null);
-                if ((date1 - DateTime.UtcNow).TotalSeconds < 0 && ProfileService.instance.tournInfo.lastTournId != tournamentId)
+                DateTime finishDate = DateTime.ParseExact(finishTime, pattern, null);
+                if ((finishDate - DateTime.UtcNow).TotalSeconds < 0 && ProfileService.instance.tournInfo.lastTournId != tournamentId)
                 {
                     ProfileService.instance.tournInfo.lastTournId = tournamentId;
                 }
@@ -162,7 +162,7 @@ public class TournamentServerManager : MonoBehaviour
         var query = "?player_fb_id=" + uid + "&position=" + position;
         StartCoroutine(Request("playerAtPosition.json" + query, (bool status, string response) =>
         {
-            var up = new IWFacebookUserEntity(null, null, null, false);
+            var player = new IWFacebookUserEntity(null, null, null, false);
 
             if (status)
             {
@@ -170,16 +170,16 @@ public class TournamentServerManager : MonoBehaviour
                 if (!IWFacebookObjectParser.GetObjectFromJson("status", data).ToString().Equals("OK"))
                 {
                     Debug.Log(TAG + IWFacebookObjectParser.GetObjectFromJson("message", data).ToString());
-                    callback(up);
+                    callback(player);
                     return;
                 }
-                up.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score.score", data).ToString());
-                up.nickName = IWFacebookObjectParser.GetObjectFromJson("score.player.name", data).ToString();
-                up.id = IWFacebookObjectParser.GetObjectFromJson("score.player.facebook_id", data).ToString();
-                up.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + up.id + "/picture?type=square";
+                player.score = long.Parse(IWFacebookObjectParser.GetObjectFromJson("score.score", data).ToString());
+                player.nickName = IWFacebookObjectParser.GetObjectFromJson("score.player.name", data).ToString();
+                player.id = IWFacebookObjectParser.GetObjectFromJson("score.player.facebook_id", data).ToString();
+                player.avatarURL = (Environment.GetEnvironmentVariable("FACEBOOK_GRAPH") ?? "http://graph.facebook.com/") + player.id + "/picture?type=square";
             }
 
-            callback(up);
+            callback(player);
         }));
     }
 
@@ -190,32 +190,32 @@ public class TournamentServerManager : MonoBehaviour
         var query = "?player_fb_id=" + uid;
 		StartCoroutine(Request("nearestTournament.json" + query, (bool status, string response) =>
         {
-            TournamentInfo ti = new TournamentInfo();
-            ti.topPlayers = new List<IWFacebookUserEntity>();
+            TournamentInfo tournament = new TournamentInfo();
+            tournament.topPlayers = new List<IWFacebookUserEntity>();
             if (status)
             {
                 var data = MiniJSON.jsonDecode(response);
                 if (!IWFacebookObjectParser.GetObjectFromJson("status", data).ToString().Equals("OK"))
                 {
                     Debug.Log(TAG + IWFacebookObjectParser.GetObjectFromJson("message", data).ToString());
-                    callback(ti);
+                    callback(tournament);
                     return;
                 }
-                ti.id = int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.id", data).ToString());
-                ti.league = (TournamentLeague)Enum.Parse(typeof(TournamentLeague), IWFacebookObjectParser.GetObjectFromJson("tournament.league", data).ToString().ToUpper());
-                ti.level = (LevelTypes)(int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.map_index", data).ToString()) - 1);
+                tournament.id = int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.id", data).ToString());
+                tournament.league = (TournamentLeague)Enum.Parse(typeof(TournamentLeague), IWFacebookObjectParser.GetObjectFromJson("tournament.league", data).ToString().ToUpper());
+                tournament.level = (LevelTypes)(int.Parse(IWFacebookObjectParser.GetObjectFromJson("tournament.map_index", data).ToString()) - 1);
 
                 string pattern = "dd-MM-yyyy HH:mm:ss +00:00";
                 string finishTime = IWFacebookObjectParser.GetObjectFromJson("tournament.finish_date", data).ToString();
-                DateTime date1 = DateTime.ParseExact(finishTime, pattern, null);
-                ti.secondsToFinish = Convert.ToInt32((date1 - DateTime.UtcNow).TotalSeconds);
+                DateTime finishDate = DateTime.ParseExact(finishTime, pattern, null);
+                tournament.secondsToFinish = Convert.ToInt32((finishDate - DateTime.UtcNow).TotalSeconds);
 
                 string startTime = IWFacebookObjectParser.GetObjectFromJson("tournament.start_date", data).ToString();
-                DateTime date2 = DateTime.ParseExact(startTime, pattern, null);
-                ti.secondsToStart = Convert.ToInt32((date2 - DateTime.UtcNow).TotalSeconds);
+                DateTime startDate = DateTime.ParseExact(startTime, pattern, null);
+                tournament.secondsToStart = Convert.ToInt32((startDate - DateTime.UtcNow).TotalSeconds);
             }
 
-            callback(ti);
+            callback(tournament);
         }));
     }
 
@@ -223,8 +223,8 @@ public class TournamentServerManager : MonoBehaviour
     {
         var uid = GetCurrentUserId();
         string nickName = FBWrapper.Instance.CurrentUser.nickName ?? "NoName";
-        var q = new Dictionary<string, string> { { "player_fb_id", uid }, { "name", nickName } };
-        StartCoroutine(EncodedRequest("registerPlayerInGroup", MiniJSON.jsonEncode(q), (bool status, string content) =>
+        var parameters = new Dictionary<string, string> { { "player_fb_id", uid }, { "name", nickName } };
+        StartCoroutine(EncodedRequest("registerPlayerInGroup", MiniJSON.jsonEncode(parameters), (bool status, string content) =>
         {
             if (status)
             {
@@ -339,9 +339,8 @@ public class TournamentServerManager : MonoBehaviour
 			callback(true);
 			return;
 		}		
-        var q = new Dictionary<string, string> { { "facebook_id", facebookId }, { "attribute_name", attributeName }, { "new_value", newValue.ToString() } };
-        var url = "upgradeTowerCommander";
-        StartCoroutine(EncodedRequest(url, MiniJSON.jsonEncode(q), (bool status, string content) =>
+        var parameters = new Dictionary<string, string> { { "facebook_id", facebookId }, { "attribute_name", attributeName }, { "new_value", newValue.ToString() } };
+        StartCoroutine(EncodedRequest("upgradeTowerCommander", MiniJSON.jsonEncode(parameters), (bool status, string content) =>
         {
             if (status)
             {
@@ -361,11 +360,11 @@ public class TournamentServerManager : MonoBehaviour
 
 	public TowerCommander GetFriendBotCommander()
 	{
-		var tc = new TowerCommander(FBWrapper.Instance.FriendBot);
-		tc.fireRateBonusLevel = ProfileService.instance.friendBotInfo.firerateBonusLevel;
-		tc.damageBonusLevel = ProfileService.instance.friendBotInfo.damageBonusLevel;
-		tc.rangeBonusLevel = ProfileService.instance.friendBotInfo.rangeBonusLevel;
-		return tc;
+		var commander = new TowerCommander(FBWrapper.Instance.FriendBot);
+		commander.fireRateBonusLevel = ProfileService.instance.friendBotInfo.firerateBonusLevel;
+		commander.damageBonusLevel = ProfileService.instance.friendBotInfo.damageBonusLevel;
+		commander.rangeBonusLevel = ProfileService.instance.friendBotInfo.rangeBonusLevel;
+		return commander;
 	}
 
 	public void UpgradeFriendBotCommander(string attributeName, int newValue)
@@ -393,9 +392,9 @@ public class TournamentServerManager : MonoBehaviour
             return;
         }
 
-        var q = new Dictionary<string, string> { { "player_fb_id", FBWrapper.Instance.CurrentUser.id }, { "name", FBWrapper.Instance.CurrentUser.nickName }, { "game_progress", levelIndex.ToString() } };
+        var parameters = new Dictionary<string, string> { { "player_fb_id", FBWrapper.Instance.CurrentUser.id }, { "name", FBWrapper.Instance.CurrentUser.nickName }, { "game_progress", levelIndex.ToString() } };
 
-        StartCoroutine(EncodedRequest("registerPlayerProgress", MiniJSON.jsonEncode(q), (bool status, string content) =>
+        StartCoroutine(EncodedRequest("registerPlayerProgress", MiniJSON.jsonEncode(parameters), (bool status, string content) =>
         {
             if (status)
             {
