@@ -75,17 +75,17 @@ class CleverNetworkBot : BaseBehaviour
         Health = health;
         towerBases = new Dictionary<int, TowerTargetPlace>();
         towers = new Dictionary<int, BaseTower>();
-        List<TowerTargetPlace> temp = GameService.instance.levelManager.towerPlaces;
+        List<TowerTargetPlace> places = GameService.instance.levelManager.towerPlaces;
         // Keys are indices into the level's full tower place list, so ids stay stable across both
         // teams and match the keys used by PlaceTower and SellCoroutine.
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < places.Count; i++)
         {
-            if (temp[i].team == team)
+            if (places[i].team == team)
             {
-                towerBases.Add(i, temp[i]);
-                if (temp[i].tower!=null)
+                towerBases.Add(i, places[i]);
+                if (places[i].tower!=null)
                 {
-                    towers.Add(i, temp[i].tower);
+                    towers.Add(i, places[i].tower);
                 }
             }
         }
@@ -140,8 +140,8 @@ class CleverNetworkBot : BaseBehaviour
         float nowHealth = tower.health;
         // Repair cost is the missing health fraction times the full price times repairCoef,
         // rounded up. Example: 30 of 100 health missing, price 200, coef 0.5 gives 30.
-        float healToRepear = (fullHealth - nowHealth)/fullHealth*tower.descriptor.fullGamePrice* UpgradeDescriptor.repairCoef;
-        return (int)System.Math.Ceiling(healToRepear);
+        float price = (fullHealth - nowHealth)/fullHealth*tower.descriptor.fullGamePrice* UpgradeDescriptor.repairCoef;
+        return (int)System.Math.Ceiling(price);
     }
 
     protected virtual int? GetUpgradePrice(BaseTower tower)
@@ -246,7 +246,7 @@ class CleverNetworkBot : BaseBehaviour
                 if (tower.cannon.name.Replace("(Clone)", string.Empty) != tower.descriptor.bulletName)
                 {
                     // The old cannon's local position is kept and reused for the new cannon.
-                    Vector3 transform = tower.cannon.cachedTransform.localPosition;
+                    Vector3 cannonPosition = tower.cannon.cachedTransform.localPosition;
 
                     Object.Destroy(tower.cannon.cachedGameObject);
 
@@ -255,7 +255,7 @@ class CleverNetworkBot : BaseBehaviour
                     tower.cannon = cannon.GetComponent<TowerCannon>();
                     tower.cannon.cachedTransform.parent = tower.spriteTransform;
 
-                    tower.cannon.cachedTransform.localPosition = transform;
+                    tower.cannon.cachedTransform.localPosition = cannonPosition;
                 }
         }
     }

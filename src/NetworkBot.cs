@@ -62,15 +62,15 @@ public abstract class NetworkBot : MonoBehaviour
         Health = health;
         towerBases = new Dictionary<int, TowerTargetPlace>();
         towers = new Dictionary<int, BaseTower>();
-        List<TowerTargetPlace> temp = GameService.instance.levelManager.towerPlaces;
-        for (int i = 0; i < temp.Count; i++)
+        List<TowerTargetPlace> places = GameService.instance.levelManager.towerPlaces;
+        for (int i = 0; i < places.Count; i++)
         {
-            if (temp[i].team == team)
+            if (places[i].team == team)
             {
-                towerBases.Add(i, temp[i]);
-                if (temp[i].tower!=null)
+                towerBases.Add(i, places[i]);
+                if (places[i].tower!=null)
                 {
-                    towers.Add(i, temp[i].tower);
+                    towers.Add(i, places[i].tower);
                 }
             }
         }
@@ -232,8 +232,8 @@ public abstract class NetworkBot : MonoBehaviour
     {
         float fullHealth = tower.descriptor.health;
         float nowHealth = tower.health;
-        float healToRepear = (fullHealth - nowHealth) / fullHealth * tower.descriptor.fullGamePrice * UpgradeDescriptor.repairCoef;
-        return (int)System.Math.Ceiling(healToRepear);
+        float price = (fullHealth - nowHealth) / fullHealth * tower.descriptor.fullGamePrice * UpgradeDescriptor.repairCoef;
+        return (int)System.Math.Ceiling(price);
     }
 
     protected virtual int? GetUpgradePrice(BaseTower tower)
@@ -283,7 +283,7 @@ public abstract class NetworkBot : MonoBehaviour
         yield return new WaitForSeconds(time);
         if (!ProfileService.instance.currentLevelData.finished)
         {
-            bool fullyRepaired = RepairTower(towerToRepair);
+            RepairTower(towerToRepair);
         }
     }
 
@@ -325,7 +325,7 @@ public abstract class NetworkBot : MonoBehaviour
         yield return new WaitForSeconds(time);
         if (!ProfileService.instance.currentLevelData.finished)
         {
-            bool upgraded = UpgradeTower(towerToUpgrade);
+            UpgradeTower(towerToUpgrade);
         }
     }
 
