@@ -90,9 +90,6 @@ class BotSimulator
                 // this tower can hit.
                 if (descriptor.hitCoefficients[(int)sortedEnemies[i].descriptor.type] > 0f && Vector3.Distance(pos, sortedEnemies[i].position) < sumRange)
                 {
-                    int currentI = i;
-                    int nextI = i;
-                    Vector3 currentPos = sortedEnemies[i].position;
                     // The death callback runs synchronously inside GetDamage, before the break, so
                     // i still indexes the enemy that was hit. Spawned troops are added to enemies
                     // only, not to sortedEnemies.
@@ -112,10 +109,7 @@ class BotSimulator
                         enemies.Remove(sortedEnemies[i]);
                         
                         sortedEnemies.RemoveAt(i);
-                        
-                        --nextI;
                     });
-                    float bulletRange = descriptor.bulletRange + descriptor.self_radius;
                     break;
                 }
             }
@@ -342,56 +336,42 @@ class BotSimulator
         // Layouts whose total sale value is below curSum are not simulated.
         if (sum < curSum)
             return;
-        List<UpgradeDescriptor> rt = result.towers.Select(a => a.descriptor).ToList();
-
         // A layout counts as already simulated when every slot has the same descriptor reference
         // as a stored result. Stored results must have at least as many towers.
-        foreach (SimulationResult tempresult in results)
+        foreach (SimulationResult storedResult in results)
         {
-            bool eq = true;
+            bool sameLayout = true;
             for (int i = 0; i < result.towers.Count; i++)
             {
-                if (result.towers[i].descriptor != tempresult.towers[i].descriptor)
+                if (result.towers[i].descriptor != storedResult.towers[i].descriptor)
                 {
-                    eq = false;
+                    sameLayout = false;
                     break;
                 }
             }
-            if (eq)
+            if (sameLayout)
                 return;
         }
         float startTime = 0f;
         float timeStep = 0.2f;
         List<Wave> waves = GameService.instance.levelManager.waveManager.waves;
         List<SimpleEnemy> enemies = new List<SimpleEnemy>();
-        string temp = "Wave: " + waveIndex + " ";
-        foreach (SimpleTower tow in towers)
-        {
-            if(tow.descriptor == null)
-            {
-               temp += "null;";
-            }
-            else
-                temp += tow.descriptor.type + ";";
-        }
-        temp += "    StartMoney: " + money;
-
-        InfiniteWavesData datas = InfiniteWavesParamsXMLReader.Read();
-        InfiniteWavesParams tparams = datas.pvp;
-        List<SubWave> tsubWaves = new List<SubWave>();
+        InfiniteWavesData wavesData = InfiniteWavesParamsXMLReader.Read();
+        InfiniteWavesParams pvpParams = wavesData.pvp;
+        List<SubWave> subWaves = new List<SubWave>();
         foreach (SubWave subWave in waves[waveIndex].subWaves)
         {
-            SubWave newsw = new SubWave(subWave);
-            tsubWaves.Add(newsw);
+            SubWave newSubWave = new SubWave(subWave);
+            subWaves.Add(newSubWave);
             // Health scales with fortification level. The speed bonus is capped at
             // maxSpeedMultiplier.
-            newsw.factorHealth += tparams.healthMultiplier * GameService.instance.levelManager.waveManager.wavesFortificationLevel;
-            newsw.factorSpeedMove += Mathf.Min(tparams.speedMultiplier * GameService.instance.levelManager.waveManager.wavesFortificationLevel, tparams.maxSpeedMultiplier);
+            newSubWave.factorHealth += pvpParams.healthMultiplier * GameService.instance.levelManager.waveManager.wavesFortificationLevel;
+            newSubWave.factorSpeedMove += Mathf.Min(pvpParams.speedMultiplier * GameService.instance.levelManager.waveManager.wavesFortificationLevel, pvpParams.maxSpeedMultiplier);
         }
         while (true)
         {
             // Only subwaves sent by the other team attack the bot's towers.
-            foreach (SubWave sw in tsubWaves.Where(a=>a.team != NetworkManager.Instance.Bot.Team))
+            foreach (SubWave sw in subWaves.Where(a=>a.team != NetworkManager.Instance.Bot.Team))
             {
                 if (sw.startTime < startTime)
                 {
@@ -498,7 +478,7 @@ class BotSimulator
         {
             // Towers whose type falls in these enum ranges are never sold. This check relies on
             // the declaration order of UpgradeTypes.
-            if((int)towers[towerIndex].descriptor.type >= (int)UpgradeTypes.BulletsTower && (int)towers[towerIndex].descriptor.type <= (int)UpgradeTypes.KaBOOM  || (int)towers[towerIndex].descriptor.type >= (int)UpgradeTypes.HillardAnnihilator && (int)towers[towerIndex].descriptor.type <= (int)UpgradeTypes.Healing)
+            if(towers[towerIndex].descriptor.type >= UpgradeTypes.BulletsTower && towers[towerIndex].descriptor.type <= UpgradeTypes.KaBOOM  || towers[towerIndex].descriptor.type >= UpgradeTypes.HillardAnnihilator && towers[towerIndex].descriptor.type <= UpgradeTypes.Healing)
             {
                 return;
             }
