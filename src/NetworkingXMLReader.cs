@@ -9,16 +9,16 @@ public class NetworkingXMLReader : MonoBehaviour
 {
 	public static NetworkingData Read()
 	{
-		NetworkingData readedData = new NetworkingData();
+		NetworkingData data = new NetworkingData();
 		
 		TextAsset textAsset = Resources.Load("XML/networking") as TextAsset;
 		StringReader stringReader = new StringReader(textAsset.text);
 		string xmlStr = stringReader.ReadToEnd();
 		XmlDocument xmlDoc = new XmlDocument();
-		xmlDoc.LoadXml("" + xmlStr +"");
+		xmlDoc.LoadXml(xmlStr);
 		
-		XmlNodeList XMLLevels = xmlDoc.GetElementsByTagName("network_data");
-		XmlNode mainNode = XMLLevels[0];
+		XmlNodeList networkDataNodes = xmlDoc.GetElementsByTagName("network_data");
+		XmlNode mainNode = networkDataNodes[0];
 		foreach (XmlNode childNode in mainNode.ChildNodes)
 		{
 			switch (childNode.Name)
@@ -31,7 +31,7 @@ public class NetworkingXMLReader : MonoBehaviour
 						int index = int.Parse(level.Attributes["index"].InnerText) - 1;
 						int bet = int.Parse(level.Attributes["bet"].InnerText);
 						NetworkPvPLevelDescriptor pvpLevelDescriptor = new NetworkPvPLevelDescriptor(WorldTypes.PvP, (LevelTypes)index, bet);
-						readedData.pvpLevels.Add(pvpLevelDescriptor);
+						data.pvpLevels.Add(pvpLevelDescriptor);
 					}
 					break;
 					
@@ -47,8 +47,8 @@ public class NetworkingXMLReader : MonoBehaviour
 						int goldPrise = int.Parse(level.Attributes["goldPrise"].InnerText);
 						// Co-op levels are always built with the SimpleMode world, whatever the
 						// file holds.
-						NetworkCoopLevelDescriptor coopLevelDescriptorEasy = new NetworkCoopLevelDescriptor(WorldTypes.SimpleMode, (LevelTypes)index, bet, startLives, startMoney, bronzePrise, silverPrise, goldPrise);
-						readedData.coopLevels.Add(coopLevelDescriptorEasy);
+						NetworkCoopLevelDescriptor coopLevelDescriptor = new NetworkCoopLevelDescriptor(WorldTypes.SimpleMode, (LevelTypes)index, bet, startLives, startMoney, bronzePrise, silverPrise, goldPrise);
+						data.coopLevels.Add(coopLevelDescriptor);
 					}
 					break;
 					
@@ -65,13 +65,13 @@ public class NetworkingXMLReader : MonoBehaviour
 						descriptor.thirdPositionPrise = int.Parse(league.Attributes["thirdPositionPrise"].InnerText);			
 						// A repeated league name throws, because Dictionary.Add rejects duplicate
 						// keys.
-						readedData.tournamentData.Add(descriptor.league, descriptor);
+						data.tournamentData.Add(descriptor.league, descriptor);
 					}
 					
 					break;
 			}
 		}
 		
-		return readedData;
+		return data;
 	}
 }
