@@ -47,22 +47,21 @@ internal class FriendsPanelController : UnityEngine.MonoBehaviour
 	{
 		// Friend ids already commanding a tower; their slots are disabled so one friend cannot
 		// command two towers.
-		HashSet<string> hashSet = new HashSet<string>();
+		HashSet<string> commandingFriendIds = new HashSet<string>();
 		foreach (TowerTargetPlace towerPlace in GameService.instance.levelManager.towerPlaces)
 		{
 			BaseTower tower = towerPlace.tower;
 			if (tower != null && tower.commander != null)
 			{
-				string id = tower.commander.friend.id;
-				hashSet.Add(id);
+				commandingFriendIds.Add(tower.commander.friend.id);
 			}
 		}
-		foreach (UnityEngine.Transform transform in friendsContainer.elements)
+		foreach (UnityEngine.Transform element in friendsContainer.elements)
 		{
-			FriendSlotItem component = transform.GetComponent<FriendSlotItem>();
-			if (component != null)
+			FriendSlotItem slot = element.GetComponent<FriendSlotItem>();
+			if (slot != null)
 			{
-				component.SetEnabled(!hashSet.Contains(component.commander.friend.id));
+				slot.SetEnabled(!commandingFriendIds.Contains(slot.commander.friend.id));
 			}
 		}
 		// Clears the selection and hides the info panel after every refresh.
@@ -92,12 +91,12 @@ internal class FriendsPanelController : UnityEngine.MonoBehaviour
 					{
 						UnityEngine.GameObject friendGameobject = UnityEngine.Object.Instantiate(
 							UnityEngine.Resources.Load(this.friendItemPrefab)) as UnityEngine.GameObject;
-						FriendSlotItem component = friendGameobject.GetComponent<FriendSlotItem>();
-						component.InitializeItem(commander);
-						component.container = this;
+						FriendSlotItem slot = friendGameobject.GetComponent<FriendSlotItem>();
+						slot.InitializeItem(commander);
+						slot.container = this;
 						friendsContainer.AddElement(
 							friendGameobject.transform,
-							new List<MouseEventReceiver> { component.mouseEventReceiver });
+							new List<MouseEventReceiver> { slot.mouseEventReceiver });
 					}
 					friendsContainer.colliderHeight = 110f;
 					friendsContainer.gameObject.SetActive(true);
@@ -115,9 +114,9 @@ internal class FriendsPanelController : UnityEngine.MonoBehaviour
 				UnityEngine.Object.Instantiate(
 					UnityEngine.Resources.Load(this.friendItemPrefab)
 				) as UnityEngine.GameObject;
-			FriendSlotItem component = friendGameobject.GetComponent<FriendSlotItem>();
-			component.InitializeItem(TournamentServerManager.Instance.GetFriendBotCommander());
-			component.container = this;
+			FriendSlotItem slot = friendGameobject.GetComponent<FriendSlotItem>();
+			slot.InitializeItem(TournamentServerManager.Instance.GetFriendBotCommander());
+			slot.container = this;
 			friendsContainer.AddElement(friendGameobject.transform, new List<MouseEventReceiver>());
 			friendGameobject =
 				UnityEngine.Object.Instantiate(

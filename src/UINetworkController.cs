@@ -97,19 +97,19 @@ class UINetworkController : MonoBehaviour
                 }
             }
             
-            WindowPanelController towerMenScript = WindowManager.instance.GetWindowController(WindowTypes.TowerMenu);
+            WindowPanelController towerMenuController = WindowManager.instance.GetWindowController(WindowTypes.TowerMenu);
             // The buy-units panel hides while a tower menu or tower slot menu is open and
             // reappears when it closes.
-            towerMenScript.onChangeState += OnTowerMenusStateChanged;
-            towerMenScript = WindowManager.instance.GetWindowController(WindowTypes.TowerSlotMenu);
-            towerMenScript.onChangeState += OnTowerMenusStateChanged;
+            towerMenuController.onChangeState += OnTowerMenusStateChanged;
+            towerMenuController = WindowManager.instance.GetWindowController(WindowTypes.TowerSlotMenu);
+            towerMenuController.onChangeState += OnTowerMenusStateChanged;
         }
     }
     
     public void OnNetworkMenuButtonClick()
     {
-        WindowPanelController windowpan = WindowManager.instance.OpenWindow(WindowTypes.Dialog, new Vector3(0, 2000, -10));
-        (windowpan.mainWindowScript as Dialog).Init(CompleteMainMenu, null, 
+        WindowPanelController windowController = WindowManager.instance.OpenWindow(WindowTypes.Dialog, new Vector3(0, 2000, -10));
+        (windowController.mainWindowScript as Dialog).Init(CompleteMainMenu, null, 
                                              DialogButtonTextTypes.Yes, DialogButtonTextTypes.No, DialogTextTypes.real_quit);
     }
     
@@ -122,8 +122,8 @@ class UINetworkController : MonoBehaviour
     
     public void OnNetworkOptionsButtonClick()
     {
-        WindowPanelController windowpan = WindowManager.instance.OpenWindow(WindowTypes.Options, new Vector3(0, 2000, -10));
-        (windowpan.mainWindowScript as OptionsController).InitFromLevel();
+        WindowPanelController windowController = WindowManager.instance.OpenWindow(WindowTypes.Options, new Vector3(0, 2000, -10));
+        (windowController.mainWindowScript as OptionsController).InitFromLevel();
     }
 
     void OnTowerMenusStateChanged(bool isOpened, bool isShowed)
@@ -164,8 +164,8 @@ class UINetworkController : MonoBehaviour
     void CompleteMainMenu()
     {
         NetworkManager.Instance.EndGame();
-        WindowPanelController windowpan = WindowManager.instance.OpenWindow(WindowTypes.Matchmaker, new Vector3(0, 0, -5));
-        (windowpan.mainWindowScript as NetworkMatchmakingPanel).InitGameLost();
+        WindowPanelController windowController = WindowManager.instance.OpenWindow(WindowTypes.Matchmaker, new Vector3(0, 0, -5));
+        (windowController.mainWindowScript as NetworkMatchmakingPanel).InitGameLost();
         ProfileService.instance.beetweenWavesData = null;
         
         // In multiplayer PvP the quit is also reported as the bastion falling.
