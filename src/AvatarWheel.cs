@@ -35,11 +35,11 @@ public class AvatarWheel : MonoBehaviour {
 		if (IsScrolling) {
 			// Speed changes by 1 per frame, so going from 15 down to 3 takes 12 frames.
 			if (speed < maxSpeed) {
-				speed = Mathf.Min(speed+deltaSpeed, maxSpeed);;
+				speed = Mathf.Min(speed+deltaSpeed, maxSpeed);
 			}
 		} else {
 			if (speed > minSpeed) {
-				speed = Mathf.Max(speed-deltaSpeed, minSpeed);;				
+				speed = Mathf.Max(speed-deltaSpeed, minSpeed);				
 			}
 		}
 		foreach (Transform element in elements) {

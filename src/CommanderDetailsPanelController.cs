@@ -100,9 +100,6 @@ class CommanderDetailsPanelController : BaseBehaviour {
 				
 				commanderItem.UpdateView();
 				ShowCommanderDetails(commanderItem);
-
-				IWFacebookUserEntity user = FBWrapper.Instance.CurrentUser;
-				string message = user.nickName + " increased your fire rate bonus!";
 			}
 			else {
 				// On failure the price is refunded and the commander is reloaded, because the
@@ -148,9 +145,6 @@ class CommanderDetailsPanelController : BaseBehaviour {
 				
 				commanderItem.UpdateView();
 				ShowCommanderDetails(commanderItem);
-
-				IWFacebookUserEntity user = FBWrapper.Instance.CurrentUser;
-				string message = user.nickName + " increased your damage bonus!";
 			}
 			else {
 				// Same failure handling as fire rate: reload from the server and refund the stars.
@@ -190,9 +184,6 @@ class CommanderDetailsPanelController : BaseBehaviour {
 				
 				commanderItem.UpdateView();
 				ShowCommanderDetails(commanderItem);
-
-				IWFacebookUserEntity user = FBWrapper.Instance.CurrentUser;
-				string message = user.nickName + " increased your range bonus!";
 			}
 			else {
 				TournamentServerManager.Instance.LoadTowerCommanders(new System.Collections.Generic.List<IWFacebookUserEntity> { commander.friend }, delegate (System.Collections.Generic.List<TowerCommander> towerCommanders) {
