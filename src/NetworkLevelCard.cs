@@ -36,8 +36,8 @@ class NetworkLevelCard : BaseBehaviour
 			if (ProfileService.instance.commonData.stars >= level.bet)
 				map.StartLevel(level);
 			else {
-				WindowPanelController wpc = WindowManager.instance.OpenWindow(WindowTypes.Bank, map.cachedTransform.position + new Vector3(0.0f, 0.0f, -5.0f));
-				ZombieBank zombieBank = wpc.mainWindowScript as ZombieBank;
+				WindowPanelController bankWindow = WindowManager.instance.OpenWindow(WindowTypes.Bank, map.cachedTransform.position + new Vector3(0.0f, 0.0f, -5.0f));
+				ZombieBank zombieBank = bankWindow.mainWindowScript as ZombieBank;
 				zombieBank.InitAsBuyStars();
 			}
 			
