@@ -152,7 +152,8 @@ class BuyStarsController : MainWindowScript
         EventsService.Instance.LogEvent(FlurryLogs.ReceiveStars, new Dictionary<string, object>{{"summ", res.ToString()}, {"target", "buy_package_" + package.productId}});
 
 
-        if (res >= 2000 && ProfileService.instance.commonData.stars >= res / 2)
+        int val = 2000;
+        if (res >= val && ProfileService.instance.commonData.stars >= res / 2)
 		{
             EventsService.Instance.LogEvent(FlurryLogs.HackDetected, new Dictionary<string, object> { {"purchase_id", package.productId}, {"money", res.ToString()}, {"whereis", GameService.instance.mainWorkflow.GetWhereIsString()} });
         }
